@@ -1,0 +1,13 @@
+namespace GarvoDex.BillingAssistant.UI
+{
+  internal partial class ShowBar : DevExpress.XtraEditors.XtraForm
+  {
+    /// <summary>
+    /// Logo window that Increase closes, whatever value it receives.
+    /// </summary>
+    public ShowBar()
+    {
+      InitializeComponent();
+    }
+  }
+}
