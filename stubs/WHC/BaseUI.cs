@@ -1,0 +1,43 @@
+// Stand-in for WHC.Framework.BaseUI (not served here): base forms and message boxes on WinForms.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+
+namespace WHC.Framework.BaseUI
+{
+    public class BaseForm : XtraForm
+    {
+    }
+
+    public class BaseDock : XtraForm
+    {
+        protected override void OnLoad(EventArgs e)
+        {
+            if (!DesignMode) FormOnLoad();
+            base.OnLoad(e);
+        }
+
+        public virtual void FormOnLoad()
+        {
+        }
+    }
+
+    public class BaseEditForm : BaseForm
+    {
+        public string ID { get; set; }
+        public List<string> IDList { get; set; } = new List<string>();
+        public event EventHandler OnDataSaved;
+        protected void ProcessDataSaved(object sender, EventArgs e) => OnDataSaved?.Invoke(sender, e);
+    }
+
+    public static class MessageDxUtil
+    {
+        static DialogResult Show(string m, string t, MessageBoxButtons b, MessageBoxIcon i) => MessageBox.Show(m, t, b, i);
+        public static DialogResult ShowTips(string message) => Show(message, "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        public static DialogResult ShowError(string message) => Show(message, "错误信息", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        public static DialogResult ShowWarning(string message) => Show(message, "警告信息", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        public static DialogResult ShowYesNoAndTips(string message) => Show(message, "提示信息", MessageBoxButtons.YesNo, MessageBoxIcon.Information);
+        public static DialogResult ShowYesNoAndWarning(string message) => Show(message, "警告信息", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+    }
+}
