@@ -15,9 +15,7 @@ using System.Data.OleDb;
 using System.Management;
 using WHC.Framework.BaseUI;
 using WHC.Framework.ControlUtil;
-using WHC.Security.BLL;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Mask;
 using System.Reflection;
 using Newtonsoft.Json;
 using GarvoDex.BillingAssistant.Entity;
@@ -25,8 +23,6 @@ using System.Data.Common;
 using ExtensionHelper;
 using GarvoDex.KP;
 using GarvoDex.BillingAssistant.UI.SplashScreen;
-using GarvoDex.BillingAssistant.bll;
-using GarvoDex.BillingAssistant.entity;
 using GarvoDex.BillingAssistant.BLL;
 using GarvoDex.BillingAssistant.UI.KpBill.DataSync;
 

@@ -168,6 +168,20 @@ namespace GarvoDex.BillingAssistant.UI
             }
         }
 
+        /// <summary>The tax codes (DutyCode) and their names (税收编码名称) known from the products.</summary>
+        public DataTable GetDutyCodeItems()
+        {
+            return KpBill.DataSync.DbHelper.GetData("select distinct DutyCode,ExtendField3 as DutyCodeName from GarvoDex_Product where ISNULL(DutyCode,'')<>'' and ISNULL(ExtendField3,'')<>''");
+        }
+
+        public string getDutyCodeName(string dutyCode)
+        {
+            if (dutyCodeItemsTable == null) dutyCodeItemsTable = GetDutyCodeItems();
+            foreach (DataRow row in dutyCodeItemsTable.Rows)
+                if (dutyCode.Equals(row["DutyCode"].ToString())) return row["DutyCodeName"].ToString();
+            return "";
+        }
+
         public long DateTimeToStamp(DateTime time)
         {
             return (long)(time.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalSeconds;

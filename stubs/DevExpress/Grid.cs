@@ -406,7 +406,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         Dictionary<object, int> handleOf = new Dictionary<object, int>();
         readonly HashSet<object> selected = new HashSet<object>();
         object focusKey; int focused = GridControl.InvalidRowHandle;
-        int sync, inGridEvent, updating; bool summariesDirty = true;
+        int sync, inGridEvent, updating; bool summariesDirty = true, layoutPending;
         DataGridView grid; Control footer;
 
         public GridView() { Init(); }
@@ -479,13 +479,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public void PopulateColumns()
         {
-            BeginUpdate();
+            updating++;
             Columns.Clear();
             if (props != null)
                 foreach (PropertyDescriptor p in props)
                     if (p.PropertyType == typeof(string) || p.PropertyType == typeof(byte[]) || !typeof(IList).IsAssignableFrom(p.PropertyType))
                         Columns.Add(new GridColumn { FieldName = p.Name, Name = "col" + p.Name, Caption = p.DisplayName, Visible = true });
-            EndUpdate();
+            updating--;
+            LayoutChanged();
         }
 
         public void BeginUpdate() => updating++;
@@ -535,9 +536,9 @@ namespace DevExpress.XtraGrid.Views.Grid
             summariesDirty = true;
             focused = prevKey != null && handleOf.TryGetValue(prevKey, out int fh) ? fh : order.Count == 0 ? GridControl.InvalidRowHandle : Math.Min(Math.Max(hint, 0), order.Count - 1);
             focusKey = focused >= 0 ? Key(Item(focused)) : null;
-            if (newSource && focusKey != null) selected.Add(focusKey);
+            if (newSource && focusKey != null && !CheckMode) selected.Add(focusKey);
             LayoutChanged();
-            if (newSource || focused != prevFocused || !Equals(focusKey, prevKey))
+            if (focused != prevFocused || !Equals(focusKey, prevKey))
                 FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prevFocused, focused));
         }
 
@@ -620,7 +621,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 if (value < 0 || value >= order.Count) return;
                 int prev = focused; focused = value; focusKey = Key(Item(value));
-                if (!OptionsSelection.MultiSelect || prev != value) { selected.Clear(); selected.Add(focusKey); }
+                if (!CheckMode && (!OptionsSelection.MultiSelect || prev != value)) { selected.Clear(); selected.Add(focusKey); }
                 PushState();
                 if (prev != value) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, value));
             }
@@ -653,6 +654,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void UnselectRow(int rowHandle) => ChangeSelection(rowHandle, false);
         public void SelectAll() { if (!OptionsSelection.MultiSelect) return; for (int h = 0; h < order.Count; h++) selected.Add(Key(Item(h))); SelectionDone(-1); }
         public void ClearSelection() { selected.Clear(); SelectionDone(-1); }
+        // CheckBoxRowSelect: a check box column in front selects rows; clicking elsewhere only moves the focus.
+        bool CheckMode => OptionsSelection.MultiSelect && OptionsSelection.MultiSelectMode == GridMultiSelectMode.CheckBoxRowSelect;
+        void ToggleCheck(int rowHandle) => ChangeSelection(rowHandle, !IsRowSelected(rowHandle));
         void ChangeSelection(int rowHandle, bool on)
         {
             var it = Item(rowHandle);
@@ -803,6 +807,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.SelectionChanged += (s, e) =>
             {
                 if (sync > 0) return;
+                if (CheckMode) { if (grid.IsHandleCreated && !grid.Disposing) grid.BeginInvoke((Action)PushState); return; }
                 selected.Clear();
                 foreach (DataGridViewRow r in grid.SelectedRows) if (r.Index < disp.Count && disp[r.Index] >= 0) selected.Add(Key(Item(disp[r.Index])));
                 inGridEvent++;
@@ -816,8 +821,13 @@ namespace DevExpress.XtraGrid.Views.Grid
                 WidthChanged(gc, true);
                 Layout?.Invoke(this, EventArgs.Empty);
             };
+            grid.CellMouseClick += (s, e) =>
+            {
+                if (CheckMode && e.ColumnIndex == 0 && grid.Columns[0].Tag == null && e.RowIndex >= 0 && e.RowIndex < disp.Count && disp[e.RowIndex] >= 0) ToggleCheck(disp[e.RowIndex]);
+            };
             grid.ColumnHeaderMouseClick += (s, e) =>
             {
+                if (CheckMode && e.ColumnIndex == 0 && grid.Columns[0].Tag == null) { if (GetSelectedRows().Length == order.Count) ClearSelection(); else SelectAll(); return; }
                 if (e.Button != MouseButtons.Left || !OptionsCustomization.AllowSort || !(grid.Columns[e.ColumnIndex].Tag is GridColumn gc)) return;
                 var next = gc.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
                 if ((Control.ModifierKeys & Keys.Shift) == 0) foreach (var o in Columns) if (o != gc) o.SortOrderSilent = ColumnSortOrder.None;
@@ -828,7 +838,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.DoubleClick += (s, e) => DoubleClick?.Invoke(this, e);
             grid.MouseDown += (s, e) => MouseDown?.Invoke(this, e);
             grid.MouseUp += (s, e) => MouseUp?.Invoke(this, e);
-            grid.KeyDown += (s, e) => KeyDown?.Invoke(this, e);
+            grid.KeyDown += (s, e) => { if (CheckMode && e.KeyCode == Keys.Space && focused >= 0) { ToggleCheck(focused); e.Handled = true; } KeyDown?.Invoke(this, e); };
             grid.HandleCreated += (s, e) => PushState();
             LayoutChanged();
         }
@@ -837,11 +847,17 @@ namespace DevExpress.XtraGrid.Views.Grid
         internal void LayoutChanged()
         {
             if (grid == null || updating > 0) return;
+            if (inGridEvent > 0 && grid.IsHandleCreated)
+            {
+                if (!layoutPending) { layoutPending = true; grid.BeginInvoke((Action)(() => { layoutPending = false; LayoutChanged(); })); }
+                return;
+            }
             sync++;
             try
             {
                 grid.RowCount = 0;
                 grid.Columns.Clear();
+                if (CheckMode) grid.Columns.Add(new DataGridViewCheckBoxColumn { Name = "DX$CheckboxSelectorColumn", HeaderText = "", Width = 30, ReadOnly = true, Frozen = true });
                 var cols = Columns.Where(c => c.Visible && (OptionsView.ShowGroupedColumns || c.GroupIndex < 0))
                     .OrderBy(c => c.Fixed == FixedStyle.Left ? 0 : c.Fixed == FixedStyle.None ? 1 : 2).ThenBy(c => c.VisibleIndex);
                 foreach (var c in cols)
@@ -876,8 +892,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             sync++;
             try
             {
-                var first = grid.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
-                if (focused >= 0 && first != null) grid.CurrentCell = grid[grid.CurrentCell?.ColumnIndex ?? first.Index, dispOf[focused]];
+                if (focused >= 0) grid.CurrentCell = grid[grid.CurrentCell?.ColumnIndex ?? 0, dispOf[focused]];
                 grid.ClearSelection();
                 foreach (var h in GetSelectedRows()) grid.Rows[dispOf[h]].Selected = true;
             }
@@ -886,8 +901,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         void OnCellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
         {
-            if (e.RowIndex >= disp.Count || !(grid.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
+            if (e.RowIndex >= disp.Count) return;
             int d = disp[e.RowIndex];
+            if (d >= 0 && grid.Columns[e.ColumnIndex].Tag == null) e.Value = IsRowSelected(d);
+            if (!(grid.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
             if (d >= 0) e.Value = c.ColumnType == typeof(bool) ? (object)(GetRowCellValue(d, c) is bool b && b) : GetRowCellDisplayText(d, c);
             else if ((-1 - d) % 2 == 1) e.Value = GroupText((-1 - d) / 2, true, c);
         }

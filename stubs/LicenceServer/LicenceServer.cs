@@ -1,7 +1,6 @@
 // Stand-in for the registration (licence) server, which can't be had here: it refuses every request.
 // Usage: mono LicenceServer.exe <port> [parentPid]
 using System;
-using System.Diagnostics;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -15,8 +14,8 @@ class LicenceServer
         listener.Start();
         if (args.Length > 1)
         {
-            var parent = Process.GetProcessById(int.Parse(args[1]));
-            new Thread(() => { parent.WaitForExit(); Environment.Exit(0); }) { IsBackground = true }.Start();
+            string parent = "/proc/" + args[1];
+            new Thread(() => { while (System.IO.Directory.Exists(parent)) Thread.Sleep(500); Environment.Exit(0); }) { IsBackground = true }.Start();
         }
         while (true)
         {

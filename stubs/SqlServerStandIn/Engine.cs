@@ -381,6 +381,7 @@ class Engine
             case "ISNULL": r = $"IFNULL({A(0)}, {A(1)})"; break;
             case "GETDATE": r = Now; break;
             case "LEN": r = $"LENGTH(RTRIM({A(0)}))"; break;
+            case "REPLICATE": r = $"REPLACE(HEX(ZEROBLOB({A(1)})), '00', {A(0)})"; break;
             case "ISDATE": r = $"(julianday({A(0)}) IS NOT NULL)"; break;
             case "SCOPE_IDENTITY": case "IDENT_CURRENT": r = "CAST(last_insert_rowid() AS REAL)"; break;
             case "OBJECT_ID": r = $"(SELECT name FROM sqlite_master WHERE name = {Obj(a[0])} COLLATE NOCASE)"; break;

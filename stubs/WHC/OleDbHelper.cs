@@ -1,9 +1,10 @@
-// Stand-in for WHC.Framework.Commons.OleDbHelper (MS Access/Jet is not served here): runs the same SQL on a SQLite file at the path the Access connection string names.
+// Stand-in for WHC.Framework.Commons.OleDbHelper (MS Access/Jet is not served here): runs the same SQL on a SQLite file (System.Data.SQLite, as parts 001/002 use) at the path the Access connection string names.
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
-using Mono.Data.Sqlite;
+using System.Data.SQLite;
 
 namespace WHC.Framework.Commons
 {
@@ -21,10 +22,10 @@ namespace WHC.Framework.Commons
             file = Path.GetFullPath(p.Replace('\\', Path.DirectorySeparatorChar));
         }
 
-        SqliteConnection Open()
+        SQLiteConnection Open()
         {
             if (!File.Exists(file)) throw new FileNotFoundException("Could not find file '" + file + "'.", file);
-            var c = new SqliteConnection("Data Source=" + file + ";Version=3");
+            var c = new SQLiteConnection("Data Source=" + file + ";Version=3");
             c.Open();
             return c;
         }
@@ -32,21 +33,45 @@ namespace WHC.Framework.Commons
         static string Translate(string sql) => Regex.IsMatch(sql, @"^\s*(create|alter)\s+table", RegexOptions.IgnoreCase)
             ? Regex.Replace(sql, @"\bcounter(\s+primary\s+key)?", "integer primary key autoincrement", RegexOptions.IgnoreCase) : sql;
 
-        public DataSet ExecuteDataSet(string sql)
+        /// <summary>Values bind to the ? placeholders in order, as with OleDb.</summary>
+        static SQLiteCommand Command(SQLiteConnection c, string sql, object[] values)
+        {
+            var cmd = new SQLiteCommand(Translate(sql), c);
+            foreach (var v in values ?? new object[0]) cmd.Parameters.Add(new SQLiteParameter { Value = v ?? DBNull.Value });
+            return cmd;
+        }
+
+        public DataSet ExecuteDataSet(string sql, params object[] values)
         {
             using (var c = Open())
-            using (var a = new SqliteDataAdapter(Translate(sql), c))
+            using (var a = new SQLiteDataAdapter(Command(c, sql, values)))
             {
                 var ds = new DataSet();
                 a.Fill(ds);
+                foreach (DataTable t in ds.Tables) Jet32(t);
                 return ds;
             }
         }
 
-        public int ExecuteNoQuery(string sql)
+        /// <summary>Jet has no 64-bit integers: SQLite's integer columns come back as Int32, as Access's Long does.</summary>
+        static void Jet32(DataTable t)
+        {
+            foreach (DataColumn col in t.Columns.Cast<DataColumn>().Where(x => x.DataType == typeof(long)).ToList())
+            {
+                var n = t.Columns.Add(col.ColumnName + "\0", typeof(int));
+                foreach (DataRow r in t.Rows) r[n] = r[col] == DBNull.Value ? (object)DBNull.Value : Convert.ToInt32(r[col]);
+                int at = col.Ordinal;
+                t.Columns.Remove(col);
+                n.ColumnName = col.ColumnName;
+                n.SetOrdinal(at);
+            }
+            t.AcceptChanges();
+        }
+
+        public int ExecuteNoQuery(string sql, params object[] values)
         {
             using (var c = Open())
-            using (var cmd = new SqliteCommand(Translate(sql), c))
+            using (var cmd = Command(c, sql, values))
                 return cmd.ExecuteNonQuery();
         }
     }

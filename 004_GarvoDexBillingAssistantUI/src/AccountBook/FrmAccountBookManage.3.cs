@@ -10,14 +10,12 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using GarvoDex.BillingAssistant.Properties;
 using ExtensionHelper;
-using GarvoDex.BillingAssistant.Utility;
 using System.IO;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Columns;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using com.force.json;
 using System.Dynamic;
 
 

@@ -6,20 +6,11 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using WHC.Framework.BaseUI;
 using GarvoDex.BillingAssistant;
-using GarvoDex.BillingAssistant.Helper;
 using WHC.Framework.Commons;
 using System.Data.OleDb;
-using WHC.DictionaryDx.UI;
 using Newtonsoft.Json;
 using GarvoDex.BillingAssistant.Properties;
-using GarvoDex.BillingAssistant.UI.Accounting;
-using GarvoDex.BillingAssistant.Model;
-using WHC.Pager.WinControlDx;
-using WHC.Pager.Entity;
-using WHC.Sdk.Services;
 using ExtensionHelper;
-using log4net;
-using WHC.Pager.Servers;
 namespace GarvoDex.BillingAssistant.UI.AccountBook
 {
     public partial class FrmAccountBookManage : BaseDock

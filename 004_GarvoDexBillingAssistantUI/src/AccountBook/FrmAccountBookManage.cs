@@ -16,7 +16,6 @@ using WHC.Framework.BaseUI;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
 using WHC.Pager.WinControl;
-using WHC.Pager.Entity;
 
 namespace GarvoDex.BillingAssistant.UI.AccountBook
 {
