@@ -9,6 +9,9 @@ using Xunit;
 namespace GarvoDex.Tests
 {
     /// <summary>The test classes that use the SQL Server stand-in share one fixture and run one after another.</summary>
+    [CollectionDefinition("SqlServer")]
+    public class SqlServerCollection : ICollectionFixture<SqlServerFixture> { }
+
     /// <summary>Starts the SQL Server stand-in if its port is free, points the `sqlserver` connection at a new database and runs Schema.sql into it.</summary>
     public class SqlServerFixture
     {

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using GarvoDex.BillingAssistant.UI.SplashScreen;
+using WHC.Framework.BaseUI;
 
 namespace GarvoDex.BillingAssistant.UI
 {
@@ -15,6 +16,9 @@ namespace GarvoDex.BillingAssistant.UI
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // As on Windows, an error in an event handler is shown and the program goes on.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            Application.ThreadException += (sender, e) => MessageDxUtil.ShowError(e.Exception.Message);
             Splasher.Show();
             using (Logon logon = new Logon())
             {

@@ -210,7 +210,7 @@ namespace GarvoDex.BillingAssistant.UI.AccountBook
                  // The same GetSomeSQL call supplies the column list here and the values below, so
                  // both must list the template columns in the same order. Flag is 0 because saving
                  // alone never activates a book.
-                 SelectedString = string.Format("insert into AccountBook", null);
+                 SelectedString = "insert into AccountBook";
                  SelectedString = SelectedString + "(Version_ID,BookName,DataUser,DataPassword,Version_Name,DataServer,DataBaseType,Databases,Flag," + GetSomeSQL() + ",ExtendField1,ExtendField2) values ";
                  SelectedString += String.Format("({0},'{1}','{2}','{3}','{4}'", VYear, SqlText(this.txtName.Text.Trim()), SqlText(comboBoxEdit4.Text.Trim()), SqlText(comboBoxEdit5.Text.Trim()), SqlText(comboBoxEdit2.SelectedItem));
                  SelectedString += String.Format(",'{0}','{1}','{2}',{3}", SqlText(comboBoxEdit3.Text.Trim()), "SQLSERVER", SqlText(comboBoxEdit1.SelectedItem), 0);
@@ -629,7 +629,7 @@ namespace GarvoDex.BillingAssistant.UI.AccountBook
             }
             else
             {
-                SelectedString = string.Format("insert into AccountBook", null);
+                SelectedString = "insert into AccountBook";
                 SelectedString = SelectedString + "(Version_ID,BookName,DataUser,DataPassword,Version_Name,DataServer,DataBaseType,Databases,Flag," + GetSomeSQL() + ",ExtendField1,ExtendField2) values ";
                 SelectedString += String.Format("({0},'{1}','{2}','{3}','{4}'", VYear, SqlText(this.txtName.Text.Trim()), SqlText(comboBoxEdit4.Text.Trim()), SqlText(comboBoxEdit5.Text.Trim()), SqlText(comboBoxEdit2.SelectedItem));
                 //账套单据复选框改变为字符串：对应ExtendField1
