@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using GarvoDex.BillingAssistant.Model;
 using System.IO;
 using System.Reflection;
 using GarvoDex.BillingAssistant.UI.Settings;
