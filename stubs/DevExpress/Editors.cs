@@ -340,7 +340,7 @@ namespace DevExpress.XtraEditors
 
     public class CheckEdit : CheckBox, IEditor
     {
-        public CheckEdit() { Properties = new RepositoryItemCheckEdit { Owner = this }; base.Text = Properties.Caption; }
+        public CheckEdit() { Properties = new RepositoryItemCheckEdit { Owner = this }; base.Text = Properties.Caption; SetStyle(ControlStyles.StandardClick | ControlStyles.StandardDoubleClick, true); }
         public RepositoryItemCheckEdit Properties { get; }
         public override string Text { get => Properties.Caption; set => Properties.Caption = value; }
         public object EditValue { get => Checked; set => Checked = Convert.ToBoolean(value); }
