@@ -37,6 +37,8 @@ namespace GarvoDex.BillingAssistant.UI
         public bool bRegisted = false;
         public int remainDay = TrialDays;
         public string clientCompanyName = "";
+        /// <summary>Tax-code prefix of refined oil (成品油), group 1070101 of the fixed fallback 1070101990000000000 其他石油制品.</summary>
+        public string CPYStr = "1070101";
 
         /// <summary>The database connection is configured once the account book has been set up.</summary>
         public bool userParaFinished
@@ -228,6 +230,29 @@ namespace GarvoDex.BillingAssistant.UI
             {
                 bRegisted = false;
             }
+        }
+
+        /// <summary>Sends a registration code for this machine to the registration server; message is its answer.</summary>
+        public bool Register(string code, out string message)
+        {
+            string url = new AppConfig().AppConfigGet("RegisterServerUrl");
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    client.Encoding = System.Text.Encoding.UTF8;
+                    message = client.DownloadString(url + "?machine=" + Uri.EscapeDataString(HardwareInfoHelper.GetMacAddress()) + "&code=" + Uri.EscapeDataString(code));
+                }
+            }
+            catch (WebException ex)
+            {
+                message = ex.Response == null ? ex.Message : new StreamReader(ex.Response.GetResponseStream()).ReadToEnd();
+                return false;
+            }
+            Match m = Regex.Match(message, "^registered:(.*)$");
+            bRegisted = m.Success;
+            if (m.Success) clientCompanyName = m.Groups[1].Value.Trim();
+            return m.Success;
         }
 
         public void ValidateRegisterStatus()

@@ -246,8 +246,9 @@ namespace DevExpress.XtraGrid.Columns
     public class GridColumnCollection : DXCollection<GridColumn>
     {
         public GridColumn this[string fieldName] => ColumnByFieldName(fieldName);
-        public GridColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
-        public GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
+        internal Func<string, GridColumn> Extra;
+        public GridColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName) ?? Extra?.Invoke(fieldName);
+        public GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name) ?? Extra?.Invoke(name);
         public GridColumn AddField(string fieldName) { var c = new GridColumn { FieldName = fieldName }; Add(c); return c; }
         public GridColumn AddVisible(string fieldName, string caption = "") { var c = new GridColumn { FieldName = fieldName, Caption = caption, Visible = true }; Add(c); return c; }
     }
@@ -406,7 +407,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         Dictionary<object, int> handleOf = new Dictionary<object, int>();
         readonly HashSet<object> selected = new HashSet<object>();
         object focusKey; int focused = GridControl.InvalidRowHandle;
-        int sync, inGridEvent, updating; bool summariesDirty = true, layoutPending;
+        int sync, inGridEvent, updating; bool summariesDirty = true, layoutPending, wasCheck;
+        // CheckBoxRowSelect's check column: found by name in Columns, not one of them; its value is the row's selection.
+        readonly GridColumn check = new GridColumn { FieldName = "CheckMarkSelection", Name = "CheckMarkSelection", Width = 30, UnboundType = UnboundColumnType.Boolean };
         DataGridView grid; Control footer;
 
         public GridView() { Init(); }
@@ -421,6 +424,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             };
             GroupSummary.Changed = (i, added) => { if (i != null) i.View = this; LayoutChanged(); };
             FormatConditions.Changed = (i, added) => grid?.Invalidate();
+            check.view = this; check.visibleIndex = 0;
+            Columns.Extra = n => CheckMode && n == check.Name ? check : null;
         }
 
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
@@ -545,6 +550,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         object ValueOf(object item, GridColumn c)
         {
             if (item == null) return null;
+            if (c == check) return selected.Contains(Key(item));
             if (c.UnboundType != UnboundColumnType.Bound) return c.Unbound.TryGetValue(Key(item), out var v) ? v : null;
             return Prop(c.FieldName)?.GetValue(item);
         }
@@ -823,11 +829,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             };
             grid.CellMouseClick += (s, e) =>
             {
-                if (CheckMode && e.ColumnIndex == 0 && grid.Columns[0].Tag == null && e.RowIndex >= 0 && e.RowIndex < disp.Count && disp[e.RowIndex] >= 0) ToggleCheck(disp[e.RowIndex]);
+                if (CheckMode && e.ColumnIndex >= 0 && grid.Columns[e.ColumnIndex].Tag == check && e.RowIndex >= 0 && e.RowIndex < disp.Count && disp[e.RowIndex] >= 0) ToggleCheck(disp[e.RowIndex]);
             };
             grid.ColumnHeaderMouseClick += (s, e) =>
             {
-                if (CheckMode && e.ColumnIndex == 0 && grid.Columns[0].Tag == null) { if (GetSelectedRows().Length == order.Count) ClearSelection(); else SelectAll(); return; }
+                if (CheckMode && e.ColumnIndex >= 0 && grid.Columns[e.ColumnIndex].Tag == check) { if (GetSelectedRows().Length == order.Count) ClearSelection(); else SelectAll(); return; }
                 if (e.Button != MouseButtons.Left || !OptionsCustomization.AllowSort || !(grid.Columns[e.ColumnIndex].Tag is GridColumn gc)) return;
                 var next = gc.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
                 if ((Control.ModifierKeys & Keys.Shift) == 0) foreach (var o in Columns) if (o != gc) o.SortOrderSilent = ColumnSortOrder.None;
@@ -846,6 +852,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         // Rebuilds the DataGridView's columns and rows from the view.
         internal void LayoutChanged()
         {
+            // entering or leaving CheckBoxRowSelect: only ticked rows count there, the focused row elsewhere
+            if (wasCheck != CheckMode) { wasCheck = CheckMode; selected.Clear(); if (!CheckMode && focusKey != null) selected.Add(focusKey); }
             if (grid == null || updating > 0) return;
             if (inGridEvent > 0 && grid.IsHandleCreated)
             {
@@ -857,16 +865,15 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 grid.RowCount = 0;
                 grid.Columns.Clear();
-                if (CheckMode) grid.Columns.Add(new DataGridViewCheckBoxColumn { Name = "DX$CheckboxSelectorColumn", HeaderText = "", Width = 30, ReadOnly = true, Frozen = true });
-                var cols = Columns.Where(c => c.Visible && (OptionsView.ShowGroupedColumns || c.GroupIndex < 0))
+                var cols = (CheckMode ? Columns.Prepend(check) : Columns).Where(c => c.Visible && (OptionsView.ShowGroupedColumns || c.GroupIndex < 0))
                     .OrderBy(c => c.Fixed == FixedStyle.Left ? 0 : c.Fixed == FixedStyle.None ? 1 : 2).ThenBy(c => c.VisibleIndex);
                 foreach (var c in cols)
                 {
                     DataGridViewColumn dc = c.ColumnType == typeof(bool) ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
-                    dc.Name = c.FieldName; dc.HeaderText = c.GetCaption(); dc.Tag = c; dc.SortMode = DataGridViewColumnSortMode.Programmatic;
-                    dc.ReadOnly = !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly;
+                    dc.Name = c.FieldName; dc.HeaderText = c == check ? c.Caption : c.GetCaption(); dc.Tag = c; dc.SortMode = DataGridViewColumnSortMode.Programmatic;
+                    dc.ReadOnly = c == check || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly;
                     dc.HeaderCell.SortGlyphDirection = c.SortOrder == ColumnSortOrder.Ascending ? SortOrder.Ascending : c.SortOrder == ColumnSortOrder.Descending ? SortOrder.Descending : SortOrder.None;
-                    if (OptionsView.ColumnAutoWidth) { dc.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill; dc.FillWeight = c.Width; } else dc.Width = c.Width;
+                    if (OptionsView.ColumnAutoWidth && c != check) { dc.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill; dc.FillWeight = c.Width; } else dc.Width = c.Width;
                     grid.Columns.Add(dc);
                     dc.Frozen = c.Fixed == FixedStyle.Left;
                 }
@@ -903,10 +910,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (e.RowIndex >= disp.Count) return;
             int d = disp[e.RowIndex];
-            if (d >= 0 && grid.Columns[e.ColumnIndex].Tag == null) e.Value = IsRowSelected(d);
             if (!(grid.Columns[e.ColumnIndex].Tag is GridColumn c)) return;
             if (d >= 0) e.Value = c.ColumnType == typeof(bool) ? (object)(GetRowCellValue(d, c) is bool b && b) : GetRowCellDisplayText(d, c);
-            else if ((-1 - d) % 2 == 1) e.Value = GroupText((-1 - d) / 2, true, c);
+            else if ((-1 - d) % 2 == 1 && c != check) e.Value = GroupText((-1 - d) / 2, true, c);
         }
 
         void OnCellValuePushed(object sender, DataGridViewCellValueEventArgs e)

@@ -1,6 +1,4 @@
 using GarvoDex.BillingAssistant.UI.Settings;
-using GarvoDex.BillingAssistant.UtilDB;
-using GarvoDex.DBUtility;
 using Newtonsoft.Json;
 using System;
 using System.Data;

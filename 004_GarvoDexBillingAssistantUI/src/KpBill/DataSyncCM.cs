@@ -2,9 +2,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 {
     using GarvoDex.BillingAssistant;
     using GarvoDex.BillingAssistant.BLL;
-    using GarvoDex.BillingAssistant.Common;
     using GarvoDex.BillingAssistant.Entity;
-    using GarvoDex.BillingAssistant.UI.KpBill.Forms.Settings;
     using GarvoDex.BillingAssistant.UI.Other;
     using GarvoDex.BillingAssistant.UI.Settings;
     using System;
@@ -16,7 +14,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
     using System.Windows.Forms;
     using WHC.Framework.ControlUtil;
     using WHC.Framework.Commons;
-    using WHC.PagerWinControl;
 
     /// <summary>
     /// 自动开票通接口业务逻辑类

@@ -5,7 +5,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using GarvoDex.BillingAssistant;
-using GarvoDex.BillingAssistant.UI.Common;
 using GarvoDex.BillingAssistant.Entity;
 using GarvoDex.BillingAssistant.BLL;
 using GarvoDex.BillingAssistant.UI.KpBill;

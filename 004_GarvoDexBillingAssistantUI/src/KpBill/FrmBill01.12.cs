@@ -5,17 +5,13 @@ using System.Linq;
 using System.Windows.Forms;
 using WHC.Framework.BaseUI;
 using WHC.Pager.WinControl;
-using GarvoDex.BillingAssistant.Model;
-using WHC.Pager.Entity;
 using WHC.Framework.Commons;
 using GarvoDex.KP;
 using GarvoDex.BillingAssistant.Entity;
 using WHC.Framework.ControlUtil;
 using DevExpress.XtraEditors;
 using GarvoDex.BillingAssistant.BLL;
-using GarvoDex.BillingAssistant.DAL;
 using Newtonsoft.Json;
-using com.force.json;
 using Updater.Core;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill

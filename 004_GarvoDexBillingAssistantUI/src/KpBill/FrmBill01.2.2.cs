@@ -11,18 +11,12 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraPrinting;
 using GarvoDex.BillingAssistant.BLL;
 using GarvoDex.BillingAssistant.Entity;
-using GarvoDex.BillingAssistant.Entity.ParamEntity;
 using GarvoDex.BillingAssistant.UI.Settings;
-using GarvoDex.BillSync.ExchangeManager.BillResolverAsync;
-using GarvoDex.CPYInterface.BaseImport;
 using GarvoDex.KP;
-using GarvoDex.SaleBill.Drivers;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
-using WHC.Pager.Entity;
 using WHC.Pager.WinControl;
 using WHC.Framework.BaseUI;
 

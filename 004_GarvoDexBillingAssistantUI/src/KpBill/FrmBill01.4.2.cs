@@ -9,9 +9,7 @@ using WHC.Framework.ControlUtil;
 using GarvoDex.BillingAssistant.BLL;
 using GarvoDex.BillingAssistant.Entity;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraPrinting;
 using GarvoDex.BillingAssistant.UI.Settings;
-using GarvoDex.BillingAssistant.UI.Common;
 using System.Threading;
 using GarvoDex.BillingAssistant.UI.KpBill;
 

@@ -2,10 +2,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using GarvoDex.BillingAssistant.BLL;
-using GarvoDex.BillingAssistant.Common;
 using GarvoDex.BillingAssistant.Entity;
-using GarvoDex.BillingAssistant.Entity.QueryObject;
-using GarvoDex.BillingAssistant.OCRCommon;
 using GarvoDex.BillingAssistant.UI.Settings;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
@@ -20,7 +17,6 @@ using System.Windows.Forms;
 using WHC.Framework.BaseUI;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
-using WHC.OrderWinForm;
 using WHC.Pager.WinControl;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill

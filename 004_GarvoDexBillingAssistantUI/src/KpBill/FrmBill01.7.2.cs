@@ -2,10 +2,8 @@ using DevExpress.Utils;
 using DevExpress.XtraBars;
 using GarvoDex.BillingAssistant.BLL;
 using GarvoDex.BillingAssistant.Entity;
-using GarvoDex.BillingAssistant.UI.Bill;
 using GarvoDex.BillingAssistant.UI.Other;
 using GarvoDex.BillingAssistant.UI.Settings;
-using GarvoDex.BillingAssistant.UI.StockOutBill;
 using GarvoDex.KP;
 using Newtonsoft.Json;
 using System;
@@ -15,8 +13,6 @@ using System.Windows.Forms;
 using WHC.Framework.BaseUI;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
-using WHC.OrderWinForm.W58Print;
-using WHC.Pager.Entity;
 using WHC.Pager.WinControl;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Security;
 using System.Windows.Forms;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
@@ -20,7 +19,6 @@ using Newtonsoft.Json;
 using WHC.Framework.BaseUI;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
-using WHC.Pager.Entity;
 using WHC.Pager.WinControl;
 namespace GarvoDex.BillingAssistant.UI.KpBill
 {

@@ -20,7 +20,6 @@ using System.Windows.Forms;
 using WHC.Framework.BaseUI;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
-using WHC.Pager.Entity;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using WHC.Pager.Entity;
 using WHC.Framework.ControlUtil;
 using WHC.Pager.WinControl;
 using WHC.Framework.Commons;
@@ -16,19 +15,15 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 using GarvoDex.BillingAssistant.UI.DORVOTIX_TaxDishManager;
-using GarvoDex.BillingAssistant.UI.DORVOTIX_GSTControl;
 using Newtonsoft.Json.Linq;
-using WHC.Framework.Business;
 using System.Data;
 using GarvoDex.BillingAssistant.UI.AccountBook;
-using GarvoDex.BillingAssistant.UI.DORVOTIX_TaxDishManager.KPWebService;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.HPSF;
 using NPOI.HSSF.Util;
 using ExtensionHelper;
 using NPOI.XSSF.UserModel;
-using GarvoDex.BillingAssistant.UI.MD_API;
 using Newtonsoft.Json;
 namespace GarvoDex.BillingAssistant.UI.KpBill
 {

@@ -8,12 +8,10 @@ using GarvoDex.BillingAssistant.Properties;
 using GarvoDex.BillingAssistant.UI.AccountBook;
 using GarvoDex.BillingAssistant.UI.Other;
 using GarvoDex.BillingAssistant.UI.Settings;
-using GarvoDex.BillingAssistant.UI.Tax;
 using WHC.Framework.BaseUI;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
 using WHC.Pager.WinControl;
-using WHC.Pager.Entity;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
@@ -22,7 +20,6 @@ using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Columns;
 using Newtonsoft.Json.Linq;
-using WHC.TestProject.UIDx;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill
 {

@@ -10,7 +10,6 @@ using System.Data;
 using System.Data.Common;
 using System.Windows.Forms;
 using GarvoDex.BillingAssistant.BLL;
-using GarvoDex.BillingAssistant.entity;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using Newtonsoft.Json;

@@ -8,13 +8,10 @@
 using System;
 using System.Windows.Forms;
 using WHC.Framework.BaseUI;
-using WHC.OrderWinForm;
 using Updater.Core;
 using WHC.Framework.Commons;
 using WHC.Framework.ControlUtil;
-using GarvoDex.BillingAssistant.UI.Settings.Product;
 using GarvoDex.BillingAssistant.IDAL;
-using GarvoDex.BillingAssistant.Model;
 using WHC.Framework.BaseUI.Settings;
 
 namespace GarvoDex.BillingAssistant.UI.Settings

@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using WHC.Framework.BaseUI.Settings;
 using SettingsProviderNet;
 
@@ -8,6 +9,8 @@ namespace GarvoDex.BillingAssistant.UI.Settings
     /// </summary>
     public class PageGlobal : PropertyPage
     {
+        PropertyGrid grid;
+
         SettingsProvider Provider()
         {
             return new SettingsProvider(new DatabaseStorage(null), null);
@@ -21,6 +24,18 @@ namespace GarvoDex.BillingAssistant.UI.Settings
         public void SaveGlobalParameter(GlobalParameter parameter)
         {
             Provider().SaveSettings(parameter);
+        }
+
+        public override void OnInit()
+        {
+            grid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false };
+            grid.SelectedObject = GetGlobalParameter();
+            Controls.Add(grid);
+        }
+
+        public override void OnApply()
+        {
+            if (grid != null) SaveGlobalParameter((GlobalParameter)grid.SelectedObject);
         }
     }
 }

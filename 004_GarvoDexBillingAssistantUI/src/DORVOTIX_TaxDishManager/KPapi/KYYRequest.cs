@@ -1,5 +1,4 @@
 using GarvoDex.BillingAssistant.UI.Other;
-using GarvoDex.BillingAssistant.UI.WSkpbill;
 using Newtonsoft.Json;
 using System;
 using System.Text;
@@ -17,8 +16,8 @@ namespace GarvoDex.BillingAssistant.UI.DORVOTIX_TaxDishManager.KPapi
     /// </summary>
     public class KYYRequest
     {
-        private static string APPKEY = "YOUR_APPKEY_BASE64";
-        private static string URL = "http://openapi.crestv.com:32280/api/openjson";
+        private static string APPKEY = System.Configuration.ConfigurationManager.AppSettings["KYYAppKey"] ?? "YOUR_APPKEY_BASE64";
+        private static string URL = System.Configuration.ConfigurationManager.AppSettings["KYYApiUrl"] ?? "http://openapi.crestv.com:32280/api/openjson";
         public static string DeviceKEY;
         public static string TaxDeviceSN;
 

@@ -1,0 +1,7 @@
+namespace GarvoDex.BillingAssistant.UI.KpBill
+{
+    partial class FrmBill01
+    {
+        
+    }
+}
