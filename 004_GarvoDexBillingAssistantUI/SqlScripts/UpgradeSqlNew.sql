@@ -54,7 +54,7 @@ CREATE TABLE GarvoDex_TaxDiscImpower (
 GO
 IF NOT EXISTS (SELECT * FROM dbo.sysobjects WHERE id = OBJECT_ID(N'[dbo].[GarvoDex_C_PKPinfoRation]') AND OBJECTPROPERTY(id, N'IsUserTable') = 1)
 CREATE TABLE GarvoDex_C_PKPinfoRation (
-  ID nvarchar(50) NOT NULL PRIMARY KEY, Cid nvarchar(50), Pid nvarchar(50), KPName nvarchar(200), ProductSku nvarchar(200),
+  ID int IDENTITY(1, 1) NOT NULL PRIMARY KEY, Cid nvarchar(50), Pid nvarchar(50), KPName nvarchar(200), ProductSku nvarchar(200),
   ProductType nvarchar(200), ProductDutyCode nvarchar(50), ProductDutyCodename nvarchar(200), DutyPercent int, IsGift int, IsCPY int
 )
 GO

@@ -5,6 +5,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         private System.Windows.Forms.ContextMenuStrip rateMenu;
         private System.Windows.Forms.ToolStripMenuItem 普票调整ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem 专票调整ToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem 按行数和限额拆分ToolStripMenuItem;
 
         protected override void Dispose(bool disposing)
         {
@@ -50,6 +51,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             this.toolStripButton21 = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator9 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripButton13 = new System.Windows.Forms.ToolStripButton();
+            this.按行数和限额拆分ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.按商品行数拆分ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.按发票限额拆分ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.按税率拆分订单ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -210,6 +212,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             // toolStripButton8
             // 
             this.toolStripButton8.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.按行数和限额拆分ToolStripMenuItem,
             this.按商品行数拆分ToolStripMenuItem,
             this.按发票限额拆分ToolStripMenuItem,
             this.按税率拆分订单ToolStripMenuItem,
@@ -405,6 +408,13 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             this.toolStripButton13.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
             this.toolStripButton13.Click += new System.EventHandler(this.toolStripButton13_Click);
             // 
+            // 按行数和限额拆分ToolStripMenuItem
+            // 
+            this.按行数和限额拆分ToolStripMenuItem.Name = "按行数和限额拆分ToolStripMenuItem";
+            this.按行数和限额拆分ToolStripMenuItem.Size = new System.Drawing.Size(160, 22);
+            this.按行数和限额拆分ToolStripMenuItem.Text = "按行数和限额拆分";
+            this.按行数和限额拆分ToolStripMenuItem.Click += new System.EventHandler(this.toolStripButton8_Click);
+            // 
             // 按商品行数拆分ToolStripMenuItem
             // 
             this.按商品行数拆分ToolStripMenuItem.Name = "按商品行数拆分ToolStripMenuItem";
@@ -568,7 +578,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             this.winGridView2.ShowExportButton = true;
             this.winGridView2.TabIndex = 0;
             this.winGridView2.OnCheckBoxSelectionChanged += new WHC.Pager.WinControl.SelectionChangedEventHandler(this.winGridView2_OnCheckBoxSelectionChanged);
-            this.winGridView2.OnPageChanged += new System.EventHandler(this.winGridView2_OnPageChanged);
             this.winGridView2.gridView1.FocusedRowChanged += new DevExpress.XtraGrid.Views.Base.FocusedRowChangedEventHandler(this.gridView2_FocusedRowChanged);
             this.winGridView1.gridView1.RowCellStyle += new DevExpress.XtraGrid.Views.Grid.RowCellStyleEventHandler(this.gridView1_RowCellStyle);
             // 

@@ -216,7 +216,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 // that marker, so "凯盈云流水号:ABC" yields "ABC".
                 int qsh = item.ExtendField6.IndexOf("流水号:");
                 string qshkyyls = item.ExtendField6.Remove(0, qsh + 4);
-                var obj = KPapi.KYYRequest.KyyLXRequestApi(qshkyyls, 1);
+                var obj = DORVOTIX_TaxDishManager.KPapi.KYYRequest.KyyLXRequestApi(qshkyyls, 1);
                 // On success the row moves to status 2 and stores the invoice number, code and
                 // time in ExtendField6, 7 and 8, which are the fields the write-back later sends
                 // on.

@@ -38,7 +38,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             return c;
         }
 
-        TextBox Text(string caption, int y)
+        TextBox Box(string caption, int y)
         {
             Add(new Label { Text = caption }, 20, y + 4, 0);
             return Add(new TextBox(), 100, y, 280);
@@ -55,10 +55,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         private void InitializeComponent()
         {
             this.SuspendLayout();
-            this.txtProductCode = Text("商品编码：", 20);
-            this.txtProductName = Text("商品名称：", 50);
-            this.txtProductSku = Text("规格：", 80);
-            this.txtProductType = Text("型号：", 110);
+            this.txtProductCode = Box("商品编码：", 20);
+            this.txtProductName = Box("商品名称：", 50);
+            this.txtProductSku = Box("规格：", 80);
+            this.txtProductType = Box("型号：", 110);
             this.checkCPY = Add(new CheckBox { Text = "成品油" }, 100, 140, 0);
             this.checkDutyFree = Add(new CheckBox { Text = "免税" }, 190, 140, 0);
             this.checkIsGift = Add(new CheckBox { Text = "赠品" }, 280, 140, 0);

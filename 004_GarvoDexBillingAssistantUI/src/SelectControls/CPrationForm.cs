@@ -17,7 +17,7 @@ namespace GarvoDex.BillingAssistant.UI.SelectControls
         public static ComFlush OnComAction;
 
         readonly int id;
-        string cid;
+        string cid, pid;
         readonly ComboBox cboProduct = new ComboBox { DropDownStyle = ComboBoxStyle.DropDown, AutoCompleteMode = AutoCompleteMode.SuggestAppend, AutoCompleteSource = AutoCompleteSource.ListItems };
         readonly TextBox txtName = new TextBox(), txtSku = new TextBox(), txtType = new TextBox(), txtDutyCode = new TextBox(), txtDutyName = new TextBox();
         readonly NumericUpDown numRate = new NumericUpDown { Maximum = 100 };
@@ -28,7 +28,6 @@ namespace GarvoDex.BillingAssistant.UI.SelectControls
         {
             this.cid = cid;
             Text = "添加商品开票信息 - " + cname;
-            cboProduct.SelectedIndexChanged += (s, e) => FillFromProduct();
         }
 
         /// <summary>Edits the row with this ID.</summary>
@@ -59,8 +58,19 @@ namespace GarvoDex.BillingAssistant.UI.SelectControls
             cboProduct.DisplayMember = "商品";
             cboProduct.ValueMember = "ID";
             cboProduct.DataSource = DbHelper.GetData("SELECT ID, ISNULL(Code,'') + ' ' + ISNULL(ExtendField1,'') 商品, Name, SKU, ExtendField4, DutyCode, ExtendField3, ExtendField5 FROM GarvoDex_Product ORDER BY Code");
-            cboProduct.SelectedIndex = -1;
             if (id != 0) LoadRow(id);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (id != 0)
+                cboProduct.SelectedValue = pid;
+            else
+            {
+                cboProduct.SelectedIndex = -1;
+                cboProduct.SelectedIndexChanged += (s, a) => FillFromProduct();
+            }
         }
 
         static DataTable Query(string sql, params object[] values)
@@ -81,7 +91,7 @@ namespace GarvoDex.BillingAssistant.UI.SelectControls
             if (t.Rows.Count == 0) return;
             DataRow r = t.Rows[0];
             cid = Convert.ToString(r["Cid"]);
-            cboProduct.SelectedValue = Convert.ToString(r["Pid"]);
+            pid = Convert.ToString(r["Pid"]);
             cboProduct.Enabled = false;
             txtName.Text = Convert.ToString(r["KPName"]);
             txtSku.Text = Convert.ToString(r["ProductSku"]);
@@ -109,7 +119,7 @@ namespace GarvoDex.BillingAssistant.UI.SelectControls
 
         void Save()
         {
-            string pid = Convert.ToString(cboProduct.SelectedValue);
+            if (id == 0) pid = Convert.ToString(cboProduct.SelectedValue);
             if (string.IsNullOrEmpty(pid))
             {
                 MessageDxUtil.ShowWarning("请选择商品");
