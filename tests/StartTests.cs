@@ -47,6 +47,43 @@ namespace GarvoDex.Tests
         }
 
         [Fact]
+        public void Changed_password_is_the_one_that_logs_in()
+        {
+            string lim = "";
+            Assert.True(DbHelper.ModifyPassword("admin", "新密码"));
+            try
+            {
+                Assert.True(DbHelper.Validation(ref lim, "admin", "新密码"));
+                Assert.False(DbHelper.Validation(ref lim, "admin", ""));
+            }
+            finally
+            {
+                DbHelper.ModifyPassword("admin", "");
+            }
+        }
+
+        [Fact]
+        public void Settings_pages_keep_what_is_saved()
+        {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarvoDex_V2.mdb");
+            if (!File.Exists(file)) File.WriteAllBytes(file, new byte[0]);
+            var sale = new GarvoDex.BillingAssistant.UI.Settings.PageSaleInformation();
+            var info = sale.GetCustomerInfo();
+            info.CustomerName = "甲公司";
+            info.TaxCode = "91110000X";
+            sale.SaveCustomerInfo(info);
+            var page = new GarvoDex.BillingAssistant.UI.Settings.PageGlobal();
+            var global = page.GetGlobalParameter();
+            Assert.Equal("16", global.TaxInvoiceDuty);
+            global.MinSplitNumber = "7";
+            page.SaveGlobalParameter(global);
+
+            var again = new GarvoDex.BillingAssistant.UI.Settings.PageSaleInformation().GetCustomerInfo();
+            Assert.Equal(("甲公司", "91110000X"), (again.CustomerName, again.TaxCode));
+            Assert.Equal("7", new GarvoDex.BillingAssistant.UI.Settings.PageGlobal().GetGlobalParameter().MinSplitNumber);
+        }
+
+        [Fact]
         public void Upgrade_script_brings_an_empty_database_to_the_program_version()
         {
             string conn = new SqlConnectionStringBuilder(Conn) { InitialCatalog = "GarvoDexUpgrade_" + DateTime.Now.Ticks }.ConnectionString;
@@ -72,6 +109,8 @@ namespace GarvoDex.Tests
                 System.Threading.Thread.Sleep(1000);
                 Portal.gc.CheckRemoteRegister();
                 Assert.False(Portal.gc.bRegisted);
+                Assert.False(Portal.gc.Register("ANY-CODE", out string message));
+                Assert.Equal(("refused", false), (message, Portal.gc.bRegisted));
             }
             finally
             {
