@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using GarvoDex.BillingAssistant.BLL;
 using GarvoDex.BillingAssistant.Entity;
@@ -46,7 +45,7 @@ namespace GarvoDex.BillingAssistant.UI
         readonly string[] editFields;
         readonly Dictionary<string, string> alias;
         readonly WinGridView grid;
-        readonly ToolStripTextBox txtFind;
+        readonly TextBox txtFind;
         readonly ProgressBar progress;
         List<T> items = new List<T>();
 
@@ -58,20 +57,22 @@ namespace GarvoDex.BillingAssistant.UI
             Text = title;
             Size = new System.Drawing.Size(1000, 620);
             StartPosition = FormStartPosition.CenterParent;
-            var bar = new ToolStrip();
-            txtFind = new ToolStripTextBox { ToolTipText = "编码/名称" };
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34, Padding = new Padding(4) };
+            txtFind = new TextBox { Width = 140, Margin = new Padding(3, 5, 3, 3) };
             txtFind.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) BindData(); };
-            bar.Items.Add(txtFind);
-            bar.Items.Add("查询", null, (s, e) => BindData());
-            bar.Items.Add(new ToolStripSeparator());
-            string[] captions = { "同步" + noun + "信息", "同步差异" + noun + "信息", importInserts ? "EXCEL导入" + noun + "信息" : "EXCEL导入税收编码", "修改", "删除", "导出" };
-            EventHandler[] actions = { (s, e) => SyncAll(false), (s, e) => SyncAll(true), (s, e) => ImportExcel(), (s, e) => EditSelected(), (s, e) => DeleteChecked(), (s, e) => Export() };
+            bar.Controls.Add(txtFind);
+            string[] captions = { "查询", "同步" + noun + "信息", "同步差异" + noun + "信息", importInserts ? "EXCEL导入" + noun + "信息" : "EXCEL导入税收编码", "修改", "删除", "导出", "关闭" };
+            EventHandler[] actions = { (s, e) => BindData(), (s, e) => SyncAll(false), (s, e) => SyncAll(true), (s, e) => ImportExcel(), (s, e) => EditSelected(), (s, e) => DeleteChecked(), (s, e) => Export(), (s, e) => Close() };
             for (int i = 0; i < captions.Length; i++)
-                bar.Items.Add(captions[i], null, actions[i]).Visible = Portal.gc.GetLimit(rightBase + i);
-            bar.Items.Add("关闭", null, (s, e) => Close());
+            {
+                var button = new Button { Text = captions[i], AutoSize = true, Visible = i == 0 || i == 7 || Portal.gc.GetLimit(rightBase + i - 1) };
+                button.Click += actions[i];
+                bar.Controls.Add(button);
+            }
             grid = new WinGridView { Dock = DockStyle.Fill, ShowCheckBox = true, ShowLineNumber = true, PrintTitle = title, ColumnNameAlias = alias, DisplayColumns = displayColumns, ShowExportButton = Portal.gc.GetLimit(rightBase + 5) };
-            grid.ShowEditMenu = Portal.gc.GetLimit(rightBase + 3);
-            if (grid.ShowEditMenu) grid.OnEditSelected += (s, e) => EditSelected();
+            bool canEdit = Portal.gc.GetLimit(rightBase + 3);
+            grid.ShowEditMenu = canEdit;
+            if (canEdit) grid.OnEditSelected += (s, e) => EditSelected();
             grid.OnRefresh += (s, e) => BindData();
             progress = new ProgressBar { Dock = DockStyle.Bottom, Height = 16, Visible = false };
             Controls.Add(grid);
@@ -172,30 +173,7 @@ namespace GarvoDex.BillingAssistant.UI
                 if (dlg.ShowDialog(this) != DialogResult.OK) return;
                 try
                 {
-                    DataTable t = FormWork.ReadExcel(dlg.FileName);
-                    string codeCol = alias["Code"];
-                    if (!t.Columns.Contains(codeCol)) { MessageDxUtil.ShowError("表格缺少列：" + codeCol); return; }
-                    var props = editFields.Where(p => t.Columns.Contains(alias[p])).ToList();
-                    int insert = 0, modify = 0, skip = 0;
-                    foreach (DataRow r in t.Rows)
-                    {
-                        string code = Convert.ToString(r[codeCol]).Trim();
-                        T item = code.Length == 0 ? null : findByCode(code);
-                        if (item == null && (!importInserts || code.Length == 0)) { skip++; continue; }
-                        bool isNew = item == null;
-                        if (isNew)
-                        {
-                            item = new T();
-                            typeof(T).GetProperty("ID").SetValue(item, Guid.NewGuid().ToString("N"), null);
-                            typeof(T).GetProperty("Code").SetValue(item, code, null);
-                            typeof(T).GetProperty("TypeId").SetValue(item, "", null);
-                        }
-                        foreach (string p in props) typeof(T).GetProperty(p).SetValue(item, Convert.ToString(r[alias[p]]).Trim(), null);
-                        Complete(item);
-                        if (isNew) { bll.Insert(item); insert++; }
-                        else { bll.Update(item, Get(item, "ID")); modify++; }
-                    }
-                    MessageDxUtil.ShowTips(string.Format("导入完成：新增{0}条，修改{1}条，跳过{2}条", insert, modify, skip));
+                    MessageDxUtil.ShowTips(ImportRows(FormWork.ReadExcel(dlg.FileName)));
                 }
                 catch (Exception ex)
                 {
@@ -205,18 +183,51 @@ namespace GarvoDex.BillingAssistant.UI
             }
         }
 
+        string ImportRows(DataTable t)
+        {
+            string codeCol = alias["Code"];
+            if (!t.Columns.Contains(codeCol)) throw new Exception("表格缺少列：" + codeCol);
+            var props = editFields.Where(p => t.Columns.Contains(alias[p])).ToList();
+            int insert = 0, modify = 0, skip = 0;
+            foreach (DataRow r in t.Rows)
+            {
+                string code = Convert.ToString(r[codeCol]).Trim();
+                T item = code.Length == 0 ? null : findByCode(code);
+                if (item == null && (!importInserts || code.Length == 0)) { skip++; continue; }
+                bool isNew = item == null;
+                if (isNew)
+                {
+                    item = new T();
+                    typeof(T).GetProperty("ID").SetValue(item, Guid.NewGuid().ToString("N"), null);
+                    typeof(T).GetProperty("Code").SetValue(item, code, null);
+                    typeof(T).GetProperty("TypeId").SetValue(item, "", null);
+                        }
+                        foreach (string p in props) typeof(T).GetProperty(p).SetValue(item, Convert.ToString(r[alias[p]]).Trim(), null);
+                        Complete(item);
+                        if (isNew) { bll.Insert(item); insert++; }
+                        else { bll.Update(item, Get(item, "ID")); modify++; }
+                    }
+                    return string.Format("导入完成：新增{0}条，修改{1}条，跳过{2}条", insert, modify, skip);
+        }
+
         void Export()
+        {
+            using (var dlg = new SaveFileDialog { Filter = "Excel(*.xlsx)|*.xlsx", FileName = Text + ".xlsx" })
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK) return;
+                NOPItExcelHelper.DataTableToExcel(ExportTable(), dlg.FileName);
+                MessageDxUtil.ShowTips("导出完成");
+            }
+        }
+
+        /// <summary>The listed rows with the grid's visible columns, headed by their captions.</summary>
+        DataTable ExportTable()
         {
             var cols = grid.gridView1.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList();
             var t = new DataTable();
             foreach (var c in cols) t.Columns.Add(c.Caption);
             foreach (T item in (IEnumerable<T>)grid.DataSource ?? items) t.Rows.Add(cols.Select(c => (object)Get(item, c.FieldName)).ToArray());
-            using (var dlg = new SaveFileDialog { Filter = "Excel(*.xlsx)|*.xlsx", FileName = Text + ".xlsx" })
-            {
-                if (dlg.ShowDialog(this) != DialogResult.OK) return;
-                NOPItExcelHelper.DataTableToExcel(t, dlg.FileName);
-                MessageDxUtil.ShowTips("导出完成");
-            }
+            return t;
         }
     }
 }

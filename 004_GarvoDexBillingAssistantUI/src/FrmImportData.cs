@@ -90,7 +90,9 @@ namespace GarvoDex.BillingAssistant.UI
                 for (int i = 0; i < names.Length; i++)
                     if (names[i].Trim().Length > 0 && (i >= used.Length || used[i].Trim() != "0")) lstType.Items.Add(names[i]);
                 if (lstType.Items.Count > 0) lstType.SetItemChecked(0, true);
-                DataTable stype = dbUtil.GetSType();
+                // Branches exist only where the book has a branch template (SQLH1_1); without one there is no choice.
+                DataTable stype = null;
+                try { stype = dbUtil.GetSType(); } catch (Exception) { }
                 if (stype != null && stype.Rows.Count > 0)
                 {
                     cmbSType.DataSource = WithAll(stype, "FullName", "TypeId");

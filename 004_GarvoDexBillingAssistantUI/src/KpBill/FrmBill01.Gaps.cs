@@ -269,41 +269,42 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         }
 
         /// <summary>
-        /// Adds a line to the sub-bill being built. A line that alone exceeds the net limit is cut by
-        /// quantity into parts within the limit; when the batch would pass the limit, the batch is
-        /// written as sub-bill SplitNo first. mode is the split option (5, 7, 8, 9) of the caller.
+        /// Adds a line to the sub-bill being built, whose net total must stay within maxNoDuty: when
+        /// the line does not fit, the batch so far is written as sub-bill SplitNo first; a line over
+        /// the limit by itself is cut by quantity, its first part filling the batch. mode is the
+        /// caller's split option (5, 7, 8, 9).
         /// </summary>
         private void SplitOrderWithAmountNoDuty(List<GarvoDex_BillRelationInfo> makeList, GarvoDex_BillRelationInfo line, decimal maxNoDuty, GarvoDex_BillInfo bill, string billId, int mode)
         {
-            while (line.AmountNoDuty > maxNoDuty && line.ProductNum != 0 && line.PriceNoDuty > 0)
+            if (makeList.Count > 0 && line.AmountNoDuty <= maxNoDuty && makeList.Sum(o => o.AmountNoDuty) + line.AmountNoDuty > maxNoDuty)
+                FlushSplit(makeList, bill, billId);
+            while (line.AmountNoDuty > maxNoDuty && line.PriceNoDuty > 0)
             {
-                if (makeList.Count > 0)
+                decimal num = Math.Floor((maxNoDuty - makeList.Sum(o => o.AmountNoDuty)) / line.PriceNoDuty);
+                if (num > 0)
                 {
-                    SplitNo++;
-                    CreateOrderForSplit(bill, SplitNo, makeList, billId);
-                    makeList.Clear();
+                    var part = ClassUtils.Mapper<GarvoDex_BillRelationInfo, GarvoDex_BillRelationInfo>(line);
+                    part.ProductNum = num;
+                    part.AmountNoDuty = Math.Round(num * line.PriceNoDuty, 2, MidpointRounding.AwayFromZero);
+                    part.DutyNum = Math.Round(part.AmountNoDuty * line.DutyPercent / 100, 2, MidpointRounding.AwayFromZero);
+                    part.AmountInDuty = part.AmountNoDuty + part.DutyNum;
+                    line.ProductNum -= num;
+                    line.AmountNoDuty -= part.AmountNoDuty;
+                    line.DutyNum -= part.DutyNum;
+                    line.AmountInDuty -= part.AmountInDuty;
+                    makeList.Add(part);
                 }
-                decimal num = Math.Floor(maxNoDuty / line.PriceNoDuty * Math.Sign(line.ProductNum));
-                if (num == 0) break;
-                var part = ClassUtils.Mapper<GarvoDex_BillRelationInfo, GarvoDex_BillRelationInfo>(line);
-                part.ProductNum = num;
-                part.AmountNoDuty = Math.Round(num * line.PriceNoDuty, 2, MidpointRounding.AwayFromZero);
-                part.DutyNum = Math.Round(part.AmountNoDuty * line.DutyPercent / 100, 2, MidpointRounding.AwayFromZero);
-                part.AmountInDuty = part.AmountNoDuty + part.DutyNum;
-                line.ProductNum -= num;
-                line.AmountNoDuty -= part.AmountNoDuty;
-                line.DutyNum -= part.DutyNum;
-                line.AmountInDuty -= part.AmountInDuty;
-                SplitNo++;
-                CreateOrderForSplit(bill, SplitNo, new List<GarvoDex_BillRelationInfo> { part }, billId);
-            }
-            if (makeList.Count > 0 && makeList.Sum(o => o.AmountNoDuty) + line.AmountNoDuty > maxNoDuty)
-            {
-                SplitNo++;
-                CreateOrderForSplit(bill, SplitNo, makeList, billId);
-                makeList.Clear();
+                if (makeList.Count == 0) break;
+                FlushSplit(makeList, bill, billId);
             }
             if (line.ProductNum != 0 || line.AmountInDuty != 0) makeList.Add(line);
+        }
+
+        private void FlushSplit(List<GarvoDex_BillRelationInfo> makeList, GarvoDex_BillInfo bill, string billId)
+        {
+            SplitNo++;
+            CreateOrderForSplit(bill, SplitNo, makeList, billId);
+            makeList.Clear();
         }
 
         /// <summary>
@@ -334,7 +335,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
         /// <summary>
         /// Issues the chosen bills as invoices of category (0 plain, 1 special, 2 electronic)
-        /// through the tax-control client in the batch window FrmBill06, printing them when isPrint.
+        /// through the tax-control client in the batch window FrmBill06 (printing them when isPrint);
+        /// the main window is hidden meanwhile, as FrmBill06's 返回 expects.
         /// </summary>
         private void PrintInvoiceByControl(int category, bool isPrint)
         {
@@ -344,7 +346,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             var f = new FrmBill06(this, main);
             foreach (var c in f.Controls.Find("chkSaveAndPrint", true).OfType<CheckBox>()) c.Checked = isPrint;
             foreach (var c in f.Controls.Find("chkSaveNoPrint", true).OfType<CheckBox>()) c.Checked = !isPrint;
-            f.FormClosed += (s, e) => BindData();
+            f.FormClosed += (s, e) => { main?.Show(); BindData(); };
+            main?.Hide();
             f.Show();
         }
 
