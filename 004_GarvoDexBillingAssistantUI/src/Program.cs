@@ -9,7 +9,7 @@ namespace GarvoDex.BillingAssistant.UI
     {
         /// <summary>
         /// The splash screen shows while the login window starts; the login comes first, then the
-        /// main window.
+        /// main window, which closes the splash screen.
         /// </summary>
         [STAThread]
         static void Main()
@@ -28,7 +28,7 @@ namespace GarvoDex.BillingAssistant.UI
                     return;
                 }
             }
-            Splasher.Close();
+            Application.Run(new NewMainForm());
         }
     }
 }

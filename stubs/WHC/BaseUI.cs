@@ -21,6 +21,13 @@ namespace WHC.Framework.BaseUI
         public virtual void FormOnLoad()
         {
         }
+
+        /// <summary>Hosted in a tab (TopLevel false) the form keeps the visibility set before, as on .NET; Mono drops it.</summary>
+        public new bool TopLevel
+        {
+            get { return base.TopLevel; }
+            set { bool visible = Visible; base.TopLevel = value; if (visible && !Visible) Visible = true; }
+        }
     }
 
     public class BaseEditForm : BaseForm
