@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the program as a user runs it here: builds, starts the SQL Server stand-in (databases in
-# ./data) and the licence-server and KYY cloud stand-ins, then runs the program under Mono (under Xvfb when there
+# ./data) and the licence-server, KYY cloud and update-server stand-ins, then runs the program under Mono (under Xvfb when there
 # is no display).
 set -e
 cd "$(dirname "$0")"
@@ -9,6 +9,7 @@ mkdir -p data && touch data/GarvoDex.db
 stubs/SqlServerStandIn/start.sh 14330 "$PWD/data" $$
 mono stubs/LicenceServer/bin/Debug/net48/LicenceServer.exe 14331 $$ >/dev/null 2>&1 &
 mono stubs/KyyServer/bin/Debug/net48/KyyServer.exe 14332 "$(sed -n 's/.*key="KYYAppKey" value="\([^"]*\)".*/\1/p' 004_GarvoDexBillingAssistantUI/App.config)" $$ >/dev/null 2>&1 &
+mono stubs/UpdateServer/bin/Debug/net48/UpdateServer.exe 14333 4.8.0.3046 $$ >/dev/null 2>&1 &
 export MONO_IOMAP=all
 exe=004_GarvoDexBillingAssistantUI/bin/Debug/net48/GarvoDex.BillingAssistant.exe
 if [ -z "${DISPLAY:-}" ]; then exec xvfb-run -a -s "-screen 0 1280x1024x24" mono "$exe"; else exec mono "$exe"; fi

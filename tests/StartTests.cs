@@ -84,6 +84,30 @@ namespace GarvoDex.Tests
         }
 
         [Fact]
+        public void Online_update_offers_a_newer_published_version_only()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdateServer.exe");
+            var form = (NewMainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(NewMainForm));
+            var check = typeof(NewMainForm).GetMethod("updateWorker_DoWork", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            foreach (var (published, offered) in new[] { ("9.0.0.0", 1), ("4.8.0.3046", 0) })
+            {
+                var server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" 14333 {published} {Process.GetCurrentProcess().Id}") { UseShellExecute = false });
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    var e = new System.ComponentModel.DoWorkEventArgs(null);
+                    check.Invoke(form, new object[] { null, e });
+                    Assert.Equal(offered, ((object[])e.Result)[0]);
+                }
+                finally
+                {
+                    server.Kill();
+                    server.WaitForExit();
+                }
+            }
+        }
+
+        [Fact]
         public void Upgrade_script_brings_an_empty_database_to_the_program_version()
         {
             string conn = new SqlConnectionStringBuilder(Conn) { InitialCatalog = "GarvoDexUpgrade_" + DateTime.Now.Ticks }.ConnectionString;

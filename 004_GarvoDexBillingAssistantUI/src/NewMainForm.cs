@@ -397,12 +397,37 @@ namespace GarvoDex.BillingAssistant.UI
 
         private void updateWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            if (e.Error != null)
+            {
+                MessageDxUtil.ShowError(e.Error.Message);
+                return;
+            }
+            object[] result = (object[])e.Result;
+            int iCheckRet = (int)result[0];
+            if (iCheckRet > 0)
+            {
+                if (MessageDxUtil.ShowYesNoAndTips((string)result[1]) == DialogResult.Yes)
+                {
+                    Process.Start(Path.Combine(Application.StartupPath, "Updater.exe"), string.Join(" ", (string)result[2], iCheckRet.ToString()));
+                    Portal.gc.Restart = true;
+                    Application.Exit();
+                }
+            }
+            else if (checkUpdatefromMenu)
+            {
+                MessageDxUtil.ShowTips(string.IsNullOrEmpty((string)result[1]) ? "当前已是最新版本" : (string)result[1]);
+            }
         }
 
+        /// <summary>
+        /// 检查网络上是否有新版本，结果交给 RunWorkerCompleted
+        /// </summary>
         private void updateWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-
+            string strCurrVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            string retMessage;
+            int iCheckRet = new Updater.Core.UpdateClass(strCurrVersion).GetUpdateType(out retMessage);
+            e.Result = new object[] { iCheckRet, retMessage, strCurrVersion };
         }
 
 
