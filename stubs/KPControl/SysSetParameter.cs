@@ -10,6 +10,14 @@ namespace KPControl.SysSetParameter
         public int Confirm_Y { get; set; }
         public int Print_X { get; set; }
         public int Print_Y { get; set; }
+        public int QDLoadIn_X { get; set; }
+        public int QDLoadIn_Y { get; set; }
+        public int ExcelLoad_X { get; set; }
+        public int ExcelLoad_Y { get; set; }
+        public int QDComplate_X { get; set; }
+        public int QDComplate_Y { get; set; }
+        public int LoadXml_X { get; set; }
+        public int LoadXml_Y { get; set; }
         public int InvoiceCode_X1 { get; set; }
         public int InvoiceCode_Y1 { get; set; }
         public int InvoiceCode_X2 { get; set; }
