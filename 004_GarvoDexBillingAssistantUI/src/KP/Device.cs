@@ -58,6 +58,6 @@ namespace GarvoDex.KP
     public static class RunnerParam
     {
         /// <summary>The program folder with a trailing separator.</summary>
-        public static string AppRoot => Application.StartupPath.TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+        public static string AppRoot => AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
     }
 }

@@ -101,10 +101,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     decimal decDQValue = decDiffValue / (billrelationinfolist.Count - intcpcount);//单去差值
                     decimal decDQValueAccumulation = 0;//区和累计
                     bool gs = true;
-                    // dp counts the lines still to be processed, flagged lines included, so "dp >
-                    // 1" means "not the final line of the list" rather than "not the final spread
-                    // line".
-                    int dp = billrelationinfolist.Count;
+                    // dp counts the spread lines still to be processed, so the final one takes the
+                    // remainder.
+                    int dp = billrelationinfolist.Count - intcpcount;
                     decimal decDQProductNumAll = 0;//区和分摊数量累计
 
                     decimal decDQInDutyAmountAll = 0;//区和开票金额累计
@@ -124,7 +123,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             // header exists; a later exception leaves these detail rows under
                             // FuBill.ID with no bill row.
                             BLLFactory<GarvoDex_BillRelation>.Instance.Insert(billrelationinfo);
-                            dp--;
                             continue;
                         }
                         //如果属于分摊商品，需要处理单价、税额、百分比
@@ -351,10 +349,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 decimal amountinvoice = 0;
                 foreach (var billrelationinfo in billrelationinfolist)
                 {
-                    // Contains compares object references, and the objects in deleteinfolist come
-                    // from separate FindByID calls, so a match depends on how the entity type
-                    // defines equality; DeleteDirectly compares by ID instead.
-                    if (deleteinfolist.Contains(billrelationinfo)) continue;
+                    // Lines are matched by ID, as in DeleteDirectly.
+                    if (deleteinfolist.Exists(p => p.ID == billrelationinfo.ID)) continue;
                     amountnum += billrelationinfo.ProductNum;
                     amountinvoice += billrelationinfo.AmountInDuty;
                     billrelationinfo.BillID = FuBill.ID;

@@ -6,6 +6,8 @@ using WHC.Framework.Commons;
 using WHC.Framework.BaseUI;
 using GarvoDex.KP;
 using GarvoDex.BillingAssistant.Entity;
+using GarvoDex.BillingAssistant.BLL;
+using WHC.Framework.ControlUtil;
 using GarvoDex.BillingAssistant.UI.Settings;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill
@@ -202,7 +204,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         /// </summary>
         public static IControl GetControl()
         {
-            string file = System.IO.Path.Combine(Application.StartupPath, "KpDevice.dll");
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "KpDevice.dll");
             if (!System.IO.File.Exists(file))
             {
                 MessageDxUtil.ShowError("未找到税控设备接口(KpDevice.dll)。");
@@ -213,14 +215,30 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         }
 
         /// <summary>
-        /// Invoice header and lines for the device route; not built here (the InvTitle/InvDetail
-        /// fields are not known to this form), so the caller issues nothing.
+        /// Invoice header and lines for the device route, from the bill and its lines (lines with
+        /// ExtendField5 "1" are left off, ExtendField7 "1" marks an exempt line).
         /// </summary>
         public static bool GetinvDetailList(int category, GarvoDex_BillInfo item, out InvTitle invTitle, out List<InvDetail> invDetailList)
         {
-            invTitle = new InvTitle();
-            invDetailList = new List<InvDetail>();
-            MessageDxUtil.ShowError("税控设备开票明细未实现。");
+            GlobalParameter glob = new PageGlobal().GetGlobalParameter();
+            invTitle = new InvTitle
+            {
+                Category = category, BuyerName = item.CustomerName, BuyerTaxNo = item.CustomerDutyNo, BuyerAddressTel = item.CustomerInfo + item.CustomerTelephone,
+                BuyerBankAccount = item.CustomerBankName + item.CustomerBank, Remark = glob.FlagExportRemark == "1" ? item.ExtendField5 : "", Payee = item.Payee, Reviewer = item.Reviewer
+            };
+            var lines = BLLFactory<GarvoDex_BillRelation>.Instance.Find(string.Format(" BillID='{0}'", EscapeSqlValue(item.ID)), "order by SortV asc");
+            invDetailList = lines.Where(i => i.ExtendField5 != "1").Select(i =>
+            {
+                bool free = i.ExtendField7 == "1";
+                decimal rate = free ? 0 : i.DutyPercent / 100m;
+                return new InvDetail
+                {
+                    Name = string.IsNullOrEmpty(i.ExtendField3) ? i.ProductName : "*" + i.ExtendField3 + "*" + i.ProductName, Spec = i.ProductSku, Unit = i.ProductUnit, TaxCode = i.ProductDutyCode,
+                    Quantity = i.ProductNum, Price = i.PriceInDuty, Amount = i.AmountInDuty, TaxRate = rate, Tax = Math.Round(i.AmountInDuty - i.AmountInDuty / (1 + rate), 2), TaxFree = free
+                };
+            }).ToList();
+            if (invDetailList.Count > 0) return true;
+            MessageDxUtil.ShowError("单据没有可开票的明细。");
             return false;
         }
     }

@@ -550,6 +550,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     }
                                     else
                                     {
+                                        haveSucceed = false;
                                         bool connectSuccess = FrmBill01.GetinvDetailList(this.btype, this.billInfoList[index], out invTitle, out invDetailList);
                                         if (connectSuccess)
                                         {
@@ -574,6 +575,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
 
                                             ucPosTherdParty.InputInvoice(invTitle, invDetailList);
+                                            invoiceCode = invTitle.InvoiceCode; invoiceNo = invTitle.InvoiceNo; haveSucceed = !string.IsNullOrEmpty(invoiceNo);
 
                                             // When not printing, the code and number read back
                                             // into invTitle are shown to the user.
@@ -736,6 +738,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
 
                                     myControl.InputInvoice(invTitle, invDetailList);
+                                    invoiceCode = invTitle.InvoiceCode; invoiceNo = invTitle.InvoiceNo; haveSucceed = !string.IsNullOrEmpty(invoiceNo);
 
                                     if (flag)
                                     {

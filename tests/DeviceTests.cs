@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GarvoDex.BillingAssistant.BLL;
+using GarvoDex.BillingAssistant.Entity;
+using GarvoDex.BillingAssistant.UI;
+using GarvoDex.BillingAssistant.UI.AccountBook;
+using GarvoDex.BillingAssistant.UI.KpBill;
+using GarvoDex.BillingAssistant.UI.Settings;
+using WHC.Framework.ControlUtil;
+using Xunit;
+
+namespace GarvoDex.Tests
+{
+    /// <summary>Job 25: pending bills issued through the tax-control device (KpDevice.dll beside the program), the way 批量开票 sends them.</summary>
+    [Collection("SqlServer")]
+    public class DeviceTests : IDisposable
+    {
+        readonly AccountBookManage book = Portal.gc.AccounBook;
+        readonly GlobalParameter saved;
+
+        public DeviceTests()
+        {
+            string mdb = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarvoDex_V2.mdb");
+            if (!File.Exists(mdb)) File.WriteAllBytes(mdb, new byte[0]);
+            saved = new PageGlobal().GetGlobalParameter();
+        }
+
+        public void Dispose()
+        {
+            Portal.gc.AccounBook = book;
+            new PageGlobal().SaveGlobalParameter(saved);
+        }
+
+        static string NewId() => Guid.NewGuid().ToString("N");
+
+        static GarvoDex_BillInfo Bill(string saleNo)
+        {
+            var bill = new GarvoDex_BillInfo { ID = NewId(), SaleNo = saleNo, Status = 0, Type = "0", CustomerName = "甲公司", CustomerDutyNo = "91110000X", CustomerInfo = "北京市 010-1", CustomerBank = "工商银行 6222", Payee = "张三", Reviewer = "李四" };
+            BLLFactory<GarvoDex_Bill>.Instance.Insert(bill);
+            foreach (var (num, price, skip) in new[] { (2m, 11.3m, "0"), (1m, 5m, "0"), (1m, 999m, "1") })
+                BLLFactory<GarvoDex_BillRelation>.Instance.Insert(new GarvoDex_BillRelationInfo { ID = NewId(), BillID = bill.ID, ProductCode = NewId(), ProductName = "螺丝", ProductSku = "M6", ProductUnit = "个", ProductDutyCode = "1080", ProductNum = num, PriceInDuty = price, AmountInDuty = num * price, DutyPercent = 13, SortV = 1, ExtendField4 = "", ExtendField5 = skip, ExtendField7 = "0" });
+            return bill;
+        }
+
+        [Fact]
+        public void Pending_bills_are_issued_through_the_device_and_numbered_in_turn()
+        {
+            var page = new PageGlobal();
+            var global = page.GetGlobalParameter();
+            (global.SystemType, global.SystemVersion, global.CopyScrennType, global.FlagReWriteGJP) = ("航天税控盘版", "2.0", "1", "0");
+            page.SaveGlobalParameter(global);
+            Portal.gc.AccounBook = new AccountBookManage { Version_Name = "自定义", ExtendField1 = "销售单" };
+
+            string no = "XS-" + NewId();
+            var bills = new[] { Bill(no + "-1"), Bill(no + "-2") };
+            var frm01 = new FrmBill01 { billtype = 0, Billlist = bills.Select(b => b.ID).ToList() };
+            var frm06 = new FrmBill06(frm01, null);
+            _ = frm06.Handle;
+            // 保存打印, all bills in one run: btnNext_Click's CopyScreen(2, "SaveAndPrint").
+            var copyScreen = typeof(FrmBill06).GetMethod("CopyScreen", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(1, copyScreen.Invoke(frm06, new object[] { 2, "SaveAndPrint" }));
+
+            Assert.Empty(frm06.billInfoList);
+            var issued = bills.Select(b => BLLFactory<GarvoDex_Bill>.Instance.FindByID(b.ID)).ToList();
+            Assert.All(issued, b => Assert.Equal((2, issued[0].ExtendField6, false, false), (b.Status, b.ExtendField6, string.IsNullOrEmpty(b.ExtendField6), string.IsNullOrEmpty(b.ExtendField8))));
+            Assert.Equal(long.Parse(issued[0].ExtendField7) + 1, long.Parse(issued[1].ExtendField7));
+        }
+    }
+}
