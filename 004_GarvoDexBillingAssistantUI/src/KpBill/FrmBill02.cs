@@ -1113,7 +1113,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         }
 
 
-        private void exportDZFP(string path, GarvoDex_BillInfo billInfo, GlobalParameter parameter, object key)
+        internal static bool exportDZFP(string path, GarvoDex_BillInfo billInfo, GlobalParameter parameter, object key)
         {
             DataCustomerInfo customerInfo = new PageSaleInformation().GetCustomerInfo();
             string where = string.Format(" BillID='{0}'", SqlEscape(key));
@@ -1314,9 +1314,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             jsonString.AppendLine("</business>");
             jsonString = jsonString.Replace("$head_zfj$", "GBK");
             System.IO.File.WriteAllText(path, jsonString.ToString(), Encoding.Default);
+            return true;
         }
 
-        private void exportNormalFP(string path, GarvoDex_BillInfo billInfo, GlobalParameter parameter, object key, int btype)
+        internal static bool exportNormalFP(string path, GarvoDex_BillInfo billInfo, GlobalParameter parameter, object key, int btype)
         {
             Random rad = new Random();
             int i = rad.Next(100, 999);
@@ -1470,6 +1471,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             jsonString = jsonString.Replace("$head_zfj$", "GBK");
             //文件写入
             System.IO.File.WriteAllText(path, jsonString.ToString(), Encoding.Default);
+            return true;
         }
 
         private void toolStripSeparator3_Click(object sender, EventArgs e)
