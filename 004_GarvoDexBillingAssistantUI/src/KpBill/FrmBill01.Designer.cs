@@ -334,25 +334,29 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             // 
             this.toolStripButton18.Name = "toolStripButton18";
             this.toolStripButton18.Size = new System.Drawing.Size(82, 46);
-            this.toolStripButton18.Text = "凯盈云开票";
+            this.toolStripButton18.Text = "凯盈云普票";
+            this.toolStripButton18.Click += new System.EventHandler(this.toolStripButton18_Click);
             // 
             // toolStripButton19
             // 
             this.toolStripButton19.Name = "toolStripButton19";
             this.toolStripButton19.Size = new System.Drawing.Size(82, 46);
-            this.toolStripButton19.Text = "凯盈云普票";
+            this.toolStripButton19.Text = "凯盈云专票";
+            this.toolStripButton19.Click += new System.EventHandler(this.toolStripButton19_Click);
             // 
             // toolStripButton20
             // 
             this.toolStripButton20.Name = "toolStripButton20";
             this.toolStripButton20.Size = new System.Drawing.Size(82, 46);
-            this.toolStripButton20.Text = "凯盈云专票";
+            this.toolStripButton20.Text = "凯盈云电票";
+            this.toolStripButton20.Click += new System.EventHandler(this.toolStripButton20_Click);
             // 
             // toolStripButton21
             // 
             this.toolStripButton21.Name = "toolStripButton21";
             this.toolStripButton21.Size = new System.Drawing.Size(68, 46);
             this.toolStripButton21.Text = "开票结果";
+            this.toolStripButton21.Click += new System.EventHandler(this.toolStripButton21_Click);
             // 
             // toolStripSeparator9
             // 
