@@ -213,26 +213,11 @@ namespace GarvoDex.BillingAssistant.UI
         /// <summary>Asks the registration server (appSettings RegisterServerUrl) whether this machine is registered.</summary>
         public void CheckRemoteRegister()
         {
-            string url = new AppConfig().AppConfigGet("RegisterServerUrl");
-            if (string.IsNullOrEmpty(url)) return;
-            try
-            {
-                using (WebClient client = new WebClient())
-                {
-                    client.Encoding = System.Text.Encoding.UTF8;
-                    string answer = client.DownloadString(url + "?machine=" + Uri.EscapeDataString(HardwareInfoHelper.GetMacAddress()));
-                    Match m = Regex.Match(answer, "^registered:(.*)$");
-                    bRegisted = m.Success;
-                    if (m.Success) clientCompanyName = m.Groups[1].Value.Trim();
-                }
-            }
-            catch (WebException)
-            {
-                bRegisted = false;
-            }
+            string message;
+            if (!string.IsNullOrEmpty(new AppConfig().AppConfigGet("RegisterServerUrl"))) Register(null, out message);
         }
 
-        /// <summary>Sends a registration code for this machine to the registration server; message is its answer.</summary>
+        /// <summary>Asks the registration server about this machine, with a registration code when one is given; message is its answer.</summary>
         public bool Register(string code, out string message)
         {
             string url = new AppConfig().AppConfigGet("RegisterServerUrl");
@@ -241,13 +226,13 @@ namespace GarvoDex.BillingAssistant.UI
                 using (WebClient client = new WebClient())
                 {
                     client.Encoding = System.Text.Encoding.UTF8;
-                    message = client.DownloadString(url + "?machine=" + Uri.EscapeDataString(HardwareInfoHelper.GetMacAddress()) + "&code=" + Uri.EscapeDataString(code));
+                    message = client.DownloadString(url + "?machine=" + Uri.EscapeDataString(HardwareInfoHelper.GetMacAddress()) + (code == null ? "" : "&code=" + Uri.EscapeDataString(code)));
                 }
             }
             catch (WebException ex)
             {
                 message = ex.Response == null ? ex.Message : new StreamReader(ex.Response.GetResponseStream()).ReadToEnd();
-                return false;
+                return bRegisted = false;
             }
             Match m = Regex.Match(message, "^registered:(.*)$");
             bRegisted = m.Success;
