@@ -157,23 +157,8 @@ namespace GarvoDex.Tests
         }
 
         /// <summary>Runs a button's work, answering "yes" to the message boxes it shows; none may be an error.</summary>
-        static void Answering(Action work)
-        {
-            var shown = new List<string>();
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                {
-                    shown.Add(f.Text);
-                    f.DialogResult = DialogResult.Yes;
-                }
-            };
-            timer.Start();
-            try { work(); }
-            finally { timer.Dispose(); }
-            Assert.All(shown, caption => Assert.Contains(caption, new[] { "提示信息", "警告信息" }));
-        }
+        static void Answering(Action work) =>
+            Assert.All(Dialogs.Answering(work), shown => Assert.Contains(shown.Caption, new[] { "提示信息", "警告信息" }));
 
         /// <summary>Checks the bills' rows in the tab's list and clicks the button (its handler).</summary>
         static void Click(Form form, string handler, params GarvoDex_BillInfo[] bills)
