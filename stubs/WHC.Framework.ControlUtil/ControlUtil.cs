@@ -25,14 +25,14 @@ namespace WHC.Framework.ControlUtil
         Dictionary<string, string> GetColumnNameAlias();
     }
 
-    /// <summary>Table access by SQL on the `sqlserver` connection string of the running program's config; conditions are WHERE clause text.</summary>
+    /// <summary>Table access by SQL on the `sqlserver` connection string of the running program's config; read afresh from the file each time, as it changes at login; conditions are WHERE clause text.</summary>
     public abstract class BaseDALSQL<T> : IBaseDAL<T> where T : BaseEntity
     {
         protected readonly string tableName, primaryKey;
 
         protected BaseDALSQL(string tableName, string primaryKey) { this.tableName = tableName; this.primaryKey = primaryKey; }
 
-        public virtual Database CreateDatabase() => new Database(ConfigurationManager.ConnectionStrings["sqlserver"].ConnectionString);
+        public virtual Database CreateDatabase() => new Database(ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).ConnectionStrings.ConnectionStrings["sqlserver"].ConnectionString);
 
         protected abstract T DataReaderToEntity(IDataReader dataReader);
         protected abstract Hashtable GetHashByEntity(T obj);
