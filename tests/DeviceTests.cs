@@ -64,8 +64,9 @@ namespace GarvoDex.Tests
 
             Assert.Empty(frm06.billInfoList);
             var issued = bills.Select(b => BLLFactory<GarvoDex_Bill>.Instance.FindByID(b.ID)).ToList();
-            Assert.All(issued, b => Assert.Equal((2, issued[0].ExtendField6, false, false), (b.Status, b.ExtendField6, string.IsNullOrEmpty(b.ExtendField6), string.IsNullOrEmpty(b.ExtendField8))));
-            Assert.Equal(long.Parse(issued[0].ExtendField7) + 1, long.Parse(issued[1].ExtendField7));
+            // 开票号码 (ExtendField6) is the number, counted per kind; 开票代码 (ExtendField7) the device's code for 普通发票.
+            Assert.All(issued, b => Assert.Equal((2, "031001900104", false), (b.Status, b.ExtendField7, string.IsNullOrEmpty(b.ExtendField8))));
+            Assert.Equal(long.Parse(issued[0].ExtendField6) + 1, long.Parse(issued[1].ExtendField6));
         }
     }
 }

@@ -575,7 +575,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
 
                                             ucPosTherdParty.InputInvoice(invTitle, invDetailList);
-                                            invoiceCode = invTitle.InvoiceCode; invoiceNo = invTitle.InvoiceNo; haveSucceed = !string.IsNullOrEmpty(invoiceNo);
+                                            invoiceCode = invTitle.InvoiceNo; invoiceNo = invTitle.InvoiceCode; haveSucceed = !string.IsNullOrEmpty(invoiceCode);
 
                                             // When not printing, the code and number read back
                                             // into invTitle are shown to the user.
@@ -639,8 +639,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 string item = text;
                                 var bill = BLLFactory<GarvoDex_Bill>.Instance.FindByID(item);
                                 string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                                // Marks the bill as issued (Status 2). ExtendField6 holds the
-                                // invoice code, ExtendField7 the number, ExtendField8 the local
+                                // Marks the bill as issued (Status 2). The issuing calls above take their out values
+                                // crossed (out invoiceNo, out invoiceCode), so invoiceCode holds the number: ExtendField6
+                                // gets the invoice number (开票号码), ExtendField7 the code (开票代码), ExtendField8 the local
                                 // issue time, and ExtendField11 the database server's time in
                                 // style 120 (yyyy-mm-dd hh:mi:ss).
                                 string cmdText = string.Format("Update GarvoDex_Bill set Status=2,ExtendField6='{1}',ExtendField7='{2}',ExtendField8='{3}' ,ExtendField11=CONVERT(varchar,GETDATE(),120)   where id='{0}'", EscapeSqlValue(item), EscapeSqlValue(invoiceCode), EscapeSqlValue(invoiceNo), now);
@@ -738,7 +739,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
 
                                     myControl.InputInvoice(invTitle, invDetailList);
-                                    invoiceCode = invTitle.InvoiceCode; invoiceNo = invTitle.InvoiceNo; haveSucceed = !string.IsNullOrEmpty(invoiceNo);
+                                    invoiceCode = invTitle.InvoiceNo; invoiceNo = invTitle.InvoiceCode; haveSucceed = !string.IsNullOrEmpty(invoiceCode);
 
                                     if (flag)
                                     {
