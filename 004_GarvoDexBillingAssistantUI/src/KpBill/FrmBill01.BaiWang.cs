@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using WHC.Framework.Commons;
 using WHC.Framework.BaseUI;
 using GarvoDex.KP;
 using GarvoDex.BillingAssistant.Entity;
-using GarvoDex.BillingAssistant.BLL;
-using WHC.Framework.ControlUtil;
 using GarvoDex.BillingAssistant.UI.Settings;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill
 {
-    // BaiWangKp joined from the left-out FrmBill01.__.cs; the issuing entry points FrmBill06 calls.
+    // BaiWangKp, moved here from the left-out FrmBill01.__.cs.
     public partial class FrmBill01
     {
         /// <summary>
@@ -174,72 +171,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 return false;
             }
             #endregion
-        }
-
-        // 百旺 copy-screen issuing (CopyScrennType 0): the copy-screen flow BaiWangKp.
-        public static bool BaiWangKp2(int category, GarvoDex_BillInfo item, List<GarvoDex_BillRelationInfo> sub_data, bool isPrint, out string InvoiceCode, out string InvoiceNo)
-        {
-            return BaiWangKp(category, item, sub_data, isPrint, out InvoiceCode, out InvoiceNo);
-        }
-
-        // 百旺 import issuing (other CopyScrennType): the 百旺(新) flow BaiWangKpNew.
-        public static bool BaiWangKp3(int category, GarvoDex_BillInfo item, List<GarvoDex_BillRelationInfo> sub_data, bool isPrint, out string InvoiceCode, out string InvoiceNo)
-        {
-            return BaiWangKpNew(category, item, sub_data, isPrint, out InvoiceCode, out InvoiceNo);
-        }
-            // 税务UKey clients take the same window coordinates (BaiWangParameter) and flows as 百旺.
-        public static bool BaiWangKpUkey(int category, GarvoDex_BillInfo item, List<GarvoDex_BillRelationInfo> sub_data, bool isPrint, out string InvoiceCode, out string InvoiceNo)
-        {
-            return BaiWangKp(category, item, sub_data, isPrint, out InvoiceCode, out InvoiceNo);
-        }
-
-        public static bool BaiWangKpUkey3(int category, GarvoDex_BillInfo item, List<GarvoDex_BillRelationInfo> sub_data, bool isPrint, out string InvoiceCode, out string InvoiceNo)
-        {
-            return BaiWangKpNew(category, item, sub_data, isPrint, out InvoiceCode, out InvoiceNo);
-        }
-
-        /// <summary>
-        /// The tax-control device: the first GarvoDex.KP.IControl type in KpDevice.dll beside the
-        /// program, or null when none is installed.
-        /// </summary>
-        public static IControl GetControl()
-        {
-            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "KpDevice.dll");
-            if (!System.IO.File.Exists(file))
-            {
-                MessageDxUtil.ShowError("未找到税控设备接口(KpDevice.dll)。");
-                return null;
-            }
-            var type = System.Reflection.Assembly.LoadFile(file).GetTypes().FirstOrDefault(t => typeof(IControl).IsAssignableFrom(t) && !t.IsAbstract);
-            return type == null ? null : (IControl)Activator.CreateInstance(type);
-        }
-
-        /// <summary>
-        /// Invoice header and lines for the device route, from the bill and its lines (lines with
-        /// ExtendField5 "1" are left off, ExtendField7 "1" marks an exempt line).
-        /// </summary>
-        public static bool GetinvDetailList(int category, GarvoDex_BillInfo item, out InvTitle invTitle, out List<InvDetail> invDetailList)
-        {
-            GlobalParameter glob = new PageGlobal().GetGlobalParameter();
-            invTitle = new InvTitle
-            {
-                Category = category, BuyerName = item.CustomerName, BuyerTaxNo = item.CustomerDutyNo, BuyerAddressTel = item.CustomerInfo + item.CustomerTelephone,
-                BuyerBankAccount = item.CustomerBankName + item.CustomerBank, Remark = glob.FlagExportRemark == "1" ? item.ExtendField5 : "", Payee = item.Payee, Reviewer = item.Reviewer
-            };
-            var lines = BLLFactory<GarvoDex_BillRelation>.Instance.Find(string.Format(" BillID='{0}'", EscapeSqlValue(item.ID)), "order by SortV asc");
-            invDetailList = lines.Where(i => i.ExtendField5 != "1").Select(i =>
-            {
-                bool free = i.ExtendField7 == "1";
-                decimal rate = free ? 0 : i.DutyPercent / 100m;
-                return new InvDetail
-                {
-                    Name = string.IsNullOrEmpty(i.ExtendField3) ? i.ProductName : "*" + i.ExtendField3 + "*" + i.ProductName, Spec = i.ProductSku, Unit = i.ProductUnit, TaxCode = i.ProductDutyCode,
-                    Quantity = i.ProductNum, Price = i.PriceInDuty, Amount = i.AmountInDuty, TaxRate = rate, Tax = Math.Round(i.AmountInDuty - i.AmountInDuty / (1 + rate), 2), TaxFree = free
-                };
-            }).ToList();
-            if (invDetailList.Count > 0) return true;
-            MessageDxUtil.ShowError("单据没有可开票的明细。");
-            return false;
         }
     }
 }
