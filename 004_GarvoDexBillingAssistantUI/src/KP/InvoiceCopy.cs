@@ -1,5 +1,16 @@
 // Drives the desktop invoicing clients (航信/Aisino, 百旺/BaiWang and the tax UKey client) through their windows: needs Windows.
 // Click points <name>_X/_Y and text areas <name>_X1/_Y1/_X2/_Y2 are the ones FrmPositionTool records (offsets from the client window).
+// Stand-in layout of a client's data (the clients' own tables are not known here; these are the plainest ones the members below
+// read and write, columns named as the fields of FpCopyData and BaiWangFpCopyData):
+//   航信, the Access file FpCopy.mdb in the client's folder (SoftPath):
+//     TempFp (fpdm, fphm, FpCopyData's fields fpzl..hjse): the copy-screen invoice, under code 88889999 and number 3333355555;
+//     TempFpmx (fpdm, fphm, xh, FpCopyData_Info's fields fpzl..lslvbs, FPHXZ): its lines, xh from 1;
+//     TempGfxx (gfmc, gfsh, gfdzdh, gfyhzh, bz, skr, fhr): the buyer that the list import (清单导入) takes;
+//     XmlLoadIn (djbh, xz): the bills the client has loaded from xml files; xz 1 marks the one to issue.
+//   百旺 (SQLite): log_V2.dat Dlrz (czy, dlsj): logins, the latest one's operator is the current one; system_V2.dat Xfxx (yhzh):
+//     the seller's bank and account; the taxpayer's kp file: Kpsz (skr, fhr): payee and reviewer set in the client,
+//     TempCopyFp and TempCopyFpmx (BaiWangFpCopyData's and BaiWangFpCopyData_Info's fields): the copy-screen invoice and lines,
+//     Fpxx (fpdm, fphm, fpzt): the invoices issued, fpzt 10 once issued.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -15,6 +26,7 @@ using GarvoDex.BillingAssistant.UI.Settings;
 using KPControl.SysSetParameter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using WHC.Framework.Commons;
 
 namespace GarvoDex.KP
 {
@@ -91,8 +103,13 @@ namespace GarvoDex.KP
             return true;
         }
 
-        protected static Exception ClientDb(string what) =>
-            new NotSupportedException("不能直接写入开票软件的数据库（" + what + "）：其表结构不在本程序中，请改用清单导入或xml导入方式。");
+        /// <summary>The fields of a copy-data class that are columns of the stand-in layout (its strings and numbers).</summary>
+        protected static string[] Columns(Type t) => t.GetFields().Where(f => f.FieldType == typeof(string) || f.FieldType == typeof(int)).Select(f => f.Name).ToArray();
+
+        protected static object[] Values(object o, string[] columns) => columns.Select(c => o.GetType().GetField(c).GetValue(o)).ToArray();
+
+        protected static string Insert(string table, string[] columns) =>
+            "insert into " + table + " (" + string.Join(",", columns) + ") values (" + string.Join(",", columns.Select(c => "?")) + ")";
     }
 
     /// <summary>航信 (Aisino) client.</summary>
@@ -149,7 +166,12 @@ namespace GarvoDex.KP
             return true;
         }
 
-        public string SoftPath => WinApi.OwnerFolder(Fptk_hwnd);
+        string softPath;
+
+        /// <summary>The client's folder: the one of its window's program unless set.</summary>
+        public string SoftPath { get => softPath ?? WinApi.OwnerFolder(Fptk_hwnd); set => softPath = value; }
+
+        static OleDbHelper Db(string folder) => new OleDbHelper(Path.Combine(folder, "FpCopy.mdb"));
 
         public string SoftVersion
         {
@@ -160,11 +182,44 @@ namespace GarvoDex.KP
             }
         }
 
-        public bool InsertTempData(FpCopyData fp, string softPath) => throw ClientDb("航信拷屏数据");
-        public bool InsertTempData_Reshex(FpCopyData fp, string softPath) => throw ClientDb("航信拷屏数据");
-        public void DeleteTempData(string fpdm, string fphm) => throw ClientDb("航信拷屏数据");
-        public void WriteCustomerInfoWait(string name, string taxNo, string addressTel, string bankAccount, string remark, string payee, string reviewer) => throw ClientDb("购方信息");
-        public bool SelectLoadInOrder(string billId) => throw ClientDb("xml导入单据选择");
+        /// <summary>Writes the copy-screen invoice and its lines (TempFp, TempFpmx) under code 88889999 and number 3333355555.</summary>
+        public bool InsertTempData(FpCopyData fp, string softPath)
+        {
+            var db = Db(softPath);
+            string[] head = Columns(typeof(FpCopyData)), line = Columns(typeof(FpCopyData_Info));
+            db.ExecuteNoQuery(Insert("TempFp", new[] { "fpdm", "fphm" }.Concat(head).ToArray()), new object[] { "88889999", "3333355555" }.Concat(Values(fp, head)).ToArray());
+            for (int i = 0; i < fp.DataList.Count; i++)
+                db.ExecuteNoQuery(Insert("TempFpmx", new[] { "fpdm", "fphm", "xh" }.Concat(line).ToArray()), new object[] { "88889999", "3333355555", i + 1 }.Concat(Values(fp.DataList[i], line)).ToArray());
+            return true;
+        }
+
+        /// <summary>Client versions other than 201912: the stand-in layout is the same for every version.</summary>
+        public bool InsertTempData_Reshex(FpCopyData fp, string softPath) => InsertTempData(fp, softPath);
+
+        /// <summary>Removes the copy-screen invoice of that code and number and its lines (nothing when the client has no data file).</summary>
+        public void DeleteTempData(string fpdm, string fphm)
+        {
+            if (!File.Exists(Path.Combine(SoftPath, "FpCopy.mdb"))) return;
+            foreach (string table in new[] { "TempFp", "TempFpmx" })
+                Db(SoftPath).ExecuteNoQuery("delete from " + table + " where fpdm=? and fphm=?", fpdm, fphm);
+        }
+
+        /// <summary>Puts the buyer that the list import takes in place of the one before (TempGfxx).</summary>
+        public void WriteCustomerInfoWait(string name, string taxNo, string addressTel, string bankAccount, string remark, string payee, string reviewer)
+        {
+            var db = Db(SoftPath);
+            db.ExecuteNoQuery("delete from TempGfxx");
+            db.ExecuteNoQuery("insert into TempGfxx (gfmc, gfsh, gfdzdh, gfyhzh, bz, skr, fhr) values (?, ?, ?, ?, ?, ?, ?)", name, taxNo, addressTel, bankAccount, remark, payee, reviewer);
+        }
+
+        /// <summary>Marks the bill loaded from its xml file as the one to issue (XmlLoadIn); false when the client has not loaded it.</summary>
+        public bool SelectLoadInOrder(string billId)
+        {
+            var db = Db(SoftPath);
+            if (db.ExecuteNoQuery("update XmlLoadIn set xz=1 where djbh=?", billId) == 0) return false;
+            db.ExecuteNoQuery("update XmlLoadIn set xz=0 where djbh<>?", billId);
+            return true;
+        }
 
         public void OpenCopyWindow() => Click("Import");
         public void SelectSourceFp() => Click("Confirm");
@@ -258,13 +313,43 @@ namespace GarvoDex.KP
         public string GetBaiWangNewKpDbFolder() => KpDb().Item1;
         public string GetBaiWangNewKpDbPath() => KpDb().Item2;
 
-        public string GetThis_czy(string logDbPath) => throw ClientDb("操作员");
-        public string GetThis_yhzh(string systemDbPath) => throw ClientDb("收款账号");
-        public string GetThis_skr(string kpDbPath) => throw ClientDb("收款人");
-        public string GetThis_fhr(string kpDbPath) => throw ClientDb("复核人");
-        public bool PutTempCopyData(string kpDbPath, BaiWangFpCopyData data) => throw ClientDb("百旺拷屏数据");
-        public void DeleteTempCopyData(string kpDbPath) => throw ClientDb("百旺拷屏数据");
-        public int CheckFpKjState(string kpDbPath, string fpdm, string fphm) => throw ClientDb("开具状态");
+        static readonly BaiWangV2Db db = new BaiWangV2Db();
+
+        /// <summary>The first value the query reads from the file, "" when the file or the row is missing.</summary>
+        static string First(string file, string sql, params object[] values)
+        {
+            DataTable t = db.GetTable(file, sql, 2, values);
+            return t != null && t.Rows.Count > 0 ? t.Rows[0][0].ToString() : "";
+        }
+
+        public string GetThis_czy(string logDbPath) => First(logDbPath, "select czy from Dlrz order by dlsj desc limit 1");
+        public string GetThis_yhzh(string systemDbPath) => First(systemDbPath, "select yhzh from Xfxx limit 1");
+        public string GetThis_skr(string kpDbPath) => First(kpDbPath, "select skr from Kpsz limit 1");
+        public string GetThis_fhr(string kpDbPath) => First(kpDbPath, "select fhr from Kpsz limit 1");
+
+        /// <summary>Writes the copy-screen invoice and its lines (TempCopyFp, TempCopyFpmx); false when there is no kp file.</summary>
+        public bool PutTempCopyData(string kpDbPath, BaiWangFpCopyData data)
+        {
+            if (!File.Exists(kpDbPath)) return false;
+            string[] head = Columns(typeof(BaiWangFpCopyData)), line = Columns(typeof(BaiWangFpCopyData_Info));
+            db.Execute(kpDbPath, Insert("TempCopyFp", head), Values(data, head));
+            foreach (var l in data.Sub_Data) db.Execute(kpDbPath, Insert("TempCopyFpmx", line), Values(l, line));
+            return true;
+        }
+
+        public void DeleteTempCopyData(string kpDbPath)
+        {
+            if (!File.Exists(kpDbPath)) return;
+            db.Execute(kpDbPath, "delete from TempCopyFp");
+            db.Execute(kpDbPath, "delete from TempCopyFpmx");
+        }
+
+        /// <summary>The issue state of the invoice (Fpxx.fpzt: 10 issued), 0 while the client has not recorded it.</summary>
+        public int CheckFpKjState(string kpDbPath, string fpdm, string fphm)
+        {
+            string state = First(kpDbPath, "select fpzt from Fpxx where fpdm=? and fphm=?", fpdm, fphm);
+            return state == "" ? 0 : Convert.ToInt32(state);
+        }
 
         public void OpenCoyWindow(int category) => CheckBaiWangStateNew(category, true);
 
@@ -276,19 +361,36 @@ namespace GarvoDex.KP
         public void CloseKjMsgWindow() => CloseWindow("提示");
     }
 
-    /// <summary>Reads the 百旺 client's data files (SQLite).</summary>
+    /// <summary>Reads and writes the 百旺 client's data files (SQLite).</summary>
     public class BaiWangV2Db
     {
-        /// <summary>Runs the query on the file; version is the data-file generation (_V2) the caller expects.</summary>
-        public DataTable GetTable(string dbFile, string sql, int version)
+        static SQLiteCommand Command(SQLiteConnection c, string sql, object[] values)
+        {
+            var cmd = new SQLiteCommand(sql, c);
+            foreach (var v in values) cmd.Parameters.Add(new SQLiteParameter { Value = v ?? DBNull.Value });
+            return cmd;
+        }
+
+        /// <summary>Runs the query on the file, values bound to its ? in order; version is the data-file generation (_V2) the caller expects.</summary>
+        public DataTable GetTable(string dbFile, string sql, int version, params object[] values)
         {
             if (!File.Exists(dbFile)) return null;
             using (var c = new SQLiteConnection("Data Source=" + dbFile + ";Read Only=True"))
-            using (var a = new SQLiteDataAdapter(sql, c))
+            using (var a = new SQLiteDataAdapter(Command(c, sql, values)))
             {
                 var t = new DataTable();
                 a.Fill(t);
                 return t;
+            }
+        }
+
+        /// <summary>Runs the statement on the existing file, values bound to its ? in order.</summary>
+        public int Execute(string dbFile, string sql, params object[] values)
+        {
+            using (var c = new SQLiteConnection("Data Source=" + dbFile + ";FailIfMissing=True"))
+            {
+                c.Open();
+                using (var cmd = Command(c, sql, values)) return cmd.ExecuteNonQuery();
             }
         }
     }
