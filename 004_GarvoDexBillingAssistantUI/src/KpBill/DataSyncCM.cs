@@ -168,11 +168,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 dataSet.Tables[0].Columns.Add(dc);
             }
 
-            //计算总销售单据数
-            DataView dv = new DataView(dataSet.Tables[0]);
-            DataTable dt = dv.ToTable(true, new string[] { "单据编号" });
-            totalbillNum = dt.Rows.Count;
-
             //计算进度条
             double cent = 1;
 
@@ -183,6 +178,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             int PercentNum = 1;
             totalSumNum = 0;
             insertSumNum = 0;
+            int billSumNum = 0, billInsertNum = 0;
             decimal totalQty = 0;
             decimal totalAmount = 0;
             while (reader.Read())
@@ -215,10 +211,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         //插入开票子单
                         if (billtype.Equals(BillType[1]))
                             SynchroBillRelation(null, reader["VchCode"].ToString() + ",12", billInfo.ID,
-                           out totalSumNum, out insertSumNum, out totalQty, out totalAmount);
+                           out billSumNum, out billInsertNum, out totalQty, out totalAmount);
                         else
                             SynchroBillRelation(null, reader["VchCode"].ToString() + "," + reader["VchType"].ToString(), billInfo.ID,
-                        out totalSumNum, out insertSumNum, out totalQty, out totalAmount);
+                        out billSumNum, out billInsertNum, out totalQty, out totalAmount);
 
                         billInfo.ExtendField2 = totalQty.ToString();
                         billInfo.ExtendField3 = totalAmount.ToString();
@@ -227,6 +223,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         //保存开票主单
                         BLLFactory<GarvoDex_Bill>.Instance.Insert(billInfo);
                         BillNum++;
+                        totalSumNum += billSumNum; insertSumNum += billInsertNum;
                     }
                     else
                     {
@@ -256,10 +253,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             //插入开票子单
                             if (billtype.Equals(BillType[1]))
                                 SynchroBillRelation(null, reader["VchCode"].ToString() + ",12", billInfo.ID,
-                               out totalSumNum, out insertSumNum, out totalQty, out totalAmount);
+                               out billSumNum, out billInsertNum, out totalQty, out totalAmount);
                             else
                                 SynchroBillRelation(null, reader["VchCode"].ToString() + "," + reader["VchType"].ToString(), billInfo.ID,
-                            out totalSumNum, out insertSumNum, out totalQty, out totalAmount);
+                            out billSumNum, out billInsertNum, out totalQty, out totalAmount);
 
                             billInfo.ExtendField2 = totalQty.ToString();
                             billInfo.ExtendField3 = totalAmount.ToString();
@@ -268,11 +265,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             //保存开票主单
                             BLLFactory<GarvoDex_Bill>.Instance.Update(billInfo, billInfo.ID);
                             ModifyNum++;
+                            totalSumNum += billSumNum; insertSumNum += billInsertNum;
                         }
                     }
 
-                    if (totalSumNum > 0)
-                        cent = (double)100 * ((double)1 / (double)totalSumNum);
+                    if (billSumNum > 0)
+                        cent = (double)100 * ((double)1 / (double)billSumNum);
 
                     int percentNum = Convert.ToInt32((double)cent * PercentNum);
                     worker.ReportProgress(percentNum);
@@ -280,6 +278,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 }
             }
 
+            totalbillNum = BillNum + ModifyNum;
             insertbillNum = BillNum;
             modifybillNum = ModifyNum;
         }
@@ -1145,7 +1144,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 BLLFactory<GarvoDex_BillRelation>.Instance.Insert(billRelationInfo);
                 BillRelationNum++;
             }
-            insertNum = BillRelationNum;
+            insertNum = BillRelationNum - 1;
         }
 
         /// <summary>

@@ -230,6 +230,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             GarvoDex_BillInfo billInfo = null;
             int insertbillNum_ = 0, modifybillNum_ = 0, j = 1, totalSumNum_ = 0, insertSumNum_ = 0;
             decimal totalQty = 0.0M, totalAmount = 0.0M;
+            totalSumNum = insertSumNum = 0;
             string[] newbilltype = billImportPara.BillType.Split(',');
             List<string> sourceBillItems = new List<string>(newbilltype);
             while (dtr.Read())
@@ -271,6 +272,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     billInfo.ExtendField12 = dtr["时间"].ToString();
                     BLLFactory<GarvoDex_Bill>.Instance.Insert(billInfo);
                     insertbillNum_++;
+                    totalSumNum += totalSumNum_; insertSumNum += insertSumNum_;
                 }
                 else
                 {
@@ -304,6 +306,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         billInfo.ExtendField12 = dtr["时间"].ToString();
                         BLLFactory<GarvoDex_Bill>.Instance.Update(billInfo, billInfo.ID);
                         modifybillNum_++;
+                        totalSumNum += totalSumNum_; insertSumNum += insertSumNum_;
                     }
                 }
                 // Progress percent per bill. With 4 bills, t = 25 and the reports are 25, 50, 75,
@@ -314,10 +317,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                 j++;
             }
+            totalbillNum = insertbillNum_ + modifybillNum_;
             insertbillNum = insertbillNum_;
             modifybillNum = modifybillNum_;
-            totalSumNum = totalSumNum_;
-            insertSumNum = insertSumNum_;
             #endregion
         }
         #endregion
@@ -325,7 +327,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         #region 单据明细数据同步 - SynchroBillRelation
         /// <summary>
         /// Loads the detail lines of one source bill and inserts them under billId. It returns the
-        /// row count, the line counter, and the summed quantity and tax-inclusive amount.
+        /// row count, the number of lines stored, and the summed quantity and tax-inclusive amount.
         /// </summary>
         public override void SynchroBillRelation(DataRow[] drs, string vchCode, string billId,
             out int totalNum, out int insertNum, out decimal totalQty, out decimal totalAmount)
@@ -484,7 +486,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 BLLFactory<GarvoDex_BillRelation>.Instance.Insert(billRelation);
                 j++;
             }
-            insertNum = j;
+            insertNum = j - 1;
         }
         #endregion
 

@@ -188,9 +188,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 ds.Tables[0].Columns.Add(commentDataColumn);
             }
 
-            DataView view = new DataView(ds.Tables[0]);
-            DataTable billDataTable = view.ToTable(true, new string[] { "单据编号" });
-            totalbillNum = billDataTable.Rows.Count;
+            totalSumNum = insertSumNum = 0;
             double pers = 1;
             DataTableReader reader = ds.CreateDataReader();
             GarvoDex_BillInfo item = null;
@@ -236,6 +234,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         //检索完毕，如果没有 那么添加
                         BLLFactory<GarvoDex_Bill>.Instance.Insert(item);
                         insbillnum++;
+                        totalSumNum += totalcolnum; insertSumNum += inscolnum;
                     }
                     else
                     {
@@ -269,6 +268,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             item.ExtendField12 = reader["时间"].ToString();
                             BLLFactory<GarvoDex_Bill>.Instance.Update(item, item.ID);
                             modbillnum++;
+                            totalSumNum += totalcolnum; insertSumNum += inscolnum;
                         }
 
                     }
@@ -280,10 +280,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
             }
 
+            totalbillNum = insbillnum + modbillnum;
             insertbillNum = insbillnum;
             modifybillNum = modbillnum;
-            totalSumNum = totalcolnum;
-            insertSumNum = inscolnum;
         }
 
         /// <summary>
@@ -373,7 +372,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                 columnnum++;
             }
-            insertNum = columnnum;
+            insertNum = columnnum - 1;
 
         }
         /// <summary>

@@ -235,11 +235,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             }
          
 
-            DataView dv = new DataView(ds.Tables[0]);
-            // This counts distinct values of the 单据编号 column in the source result, so the source
-            // query is expected to return a column with that name.
-            DataTable dt = dv.ToTable(true, new string[] { "单据编号" });
-            totalbillNum =dt.Rows.Count;
             double intervalV = 1;
 
 
@@ -308,6 +303,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         info.ExtendField12 = r["时间"].ToString();
                         BLLFactory<GarvoDex_Bill>.Instance.Insert(info);
                         insertbillsqlNum++;
+                        totalSumNum += totalSum; insertSumNum += insertSum;
                     }
                     else
                     {
@@ -343,6 +339,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         info.ExtendField12 = r["时间"].ToString();
                         BLLFactory<GarvoDex_Bill>.Instance.Update(info, info.ID);
                         modifybillsqlNum++;
+                        totalSumNum += totalSum; insertSumNum += insertSum;
                             }
                     }
 
@@ -361,13 +358,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 }
             }
 
+            totalbillNum = insertbillsqlNum + modifybillsqlNum;
             insertbillNum = insertbillsqlNum;
             modifybillNum = modifybillsqlNum;
-
-            // Only the line counts from the last bill processed are reported; they are overwritten
-            // for each bill and not summed.
-            totalSumNum =totalSum;
-            insertSumNum= insertSum;
 
 
         }
@@ -517,7 +510,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                     sortN++;
                 }
-            insertNum = sortN;            
+            insertNum = sortN - 1;
         }
         /// <summary>
         /// Pulls one customer from the source and creates or updates the local record matched by

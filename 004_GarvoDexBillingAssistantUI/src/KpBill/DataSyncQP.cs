@@ -205,12 +205,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 dc.DefaultValue = "";
                 ds.Tables[0].Columns.Add(dc);
             }
-            //先过滤重复的单号，用于得到单据总数
-            DataView dataView = new DataView(ds.Tables[0]);
-            // The source returns one row per detail line. Taking distinct 单据编号 values gives the
-            // number of bills, not lines.
-            DataTable tblData = dataView.ToTable(true, "单据编号");
-            totalbillNum = tblData.Rows.Count;
+            totalSumNum = insertSumNum = 0;
             double Precent = 1;
             DataTableReader dr = ds.CreateDataReader();
             GarvoDex_BillInfo ent = null;
@@ -261,6 +256,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         ent.ExtendField5 = dr["explain"].ToString();
                         BLLFactory<GarvoDex_Bill>.Instance.Insert(ent);
                         insertbillnum++;
+                        totalSumNum += totalsum; insertSumNum += insertsum;
                     }
                     else
                     {
@@ -294,6 +290,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             ent.ExtendField5 = dr["Explain"].ToString();
                             BLLFactory<GarvoDex_Bill>.Instance.Update(ent, ent.ID);
                             modifybillnum++;
+                            totalSumNum += totalsum; insertSumNum += insertsum;
                         }
                     }
                     // 提示进度
@@ -305,10 +302,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     a++;
                 }
             }
+            totalbillNum = insertbillnum + modifybillnum;
             insertbillNum = insertbillnum;
             modifybillNum = modifybillnum;
-            totalSumNum = totalsum;
-            insertSumNum = insertsum;
         }
 
         /// <summary>
@@ -472,7 +468,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     inserti++;
                 
             }
-            insertNum = inserti;
+            insertNum = inserti - 1;
         }
 
         /// <summary>
