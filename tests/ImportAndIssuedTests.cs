@@ -20,7 +20,7 @@ namespace GarvoDex.Tests
 {
     /// <summary>Bills, customers and products from the ERP (custom templates) and from Excel; write-back, void and restore on the exported and voided tabs.</summary>
     [Collection("SqlServer")]
-    public class ImportAndIssuedTests : IDisposable
+    public partial class ImportAndIssuedTests : IDisposable
     {
         static bool erpMade;
         readonly AccountBookManage book = Portal.gc.AccounBook;
@@ -152,7 +152,7 @@ namespace GarvoDex.Tests
         {
             var bill = new GarvoDex_BillInfo { ID = Guid.NewGuid().ToString("N"), SaleNo = saleNo, Status = status, Type = "专用发票", CustomerName = "甲公司", ExtendField4 = merged, ExtendField6 = "12345678", ExtendField7 = "044001", ExtendField8 = "2024-05-20", ExtendField12 = "2024-05-06", ExtendField14 = "admin" };
             BLLFactory<GarvoDex_Bill>.Instance.Insert(bill);
-            BLLFactory<GarvoDex_BillRelation>.Instance.Insert(new GarvoDex_BillRelationInfo { ID = Guid.NewGuid().ToString("N"), BillID = bill.ID, ProductCode = "ERPP01", ProductName = "螺丝", ProductNum = 1, PriceInDuty = 113, AmountInDuty = 113, DutyPercent = 13, DutyNum = 13, PriceNoDuty = 100, AmountNoDuty = 100, SortV = 1, ExtendField5 = "0" });
+            BLLFactory<GarvoDex_BillRelation>.Instance.Insert(new GarvoDex_BillRelationInfo { ID = Guid.NewGuid().ToString("N"), BillID = bill.ID, ProductCode = "ERPP01", ProductName = "螺丝", ProductUnit = "个", ProductNum = 1, PriceInDuty = 113, AmountInDuty = 113, DutyPercent = 13, DutyNum = 13, PriceNoDuty = 100, AmountNoDuty = 100, SortV = 1, ExtendField5 = "0" });
             return bill;
         }
 
