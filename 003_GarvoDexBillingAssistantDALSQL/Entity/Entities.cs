@@ -3,6 +3,8 @@ using WHC.Framework.ControlUtil;
 
 namespace GarvoDex.BillingAssistant.Entity
 {
+    // Text fields start as empty text, as the DAL reads NULL back, so that a new record and one read from its table agree
+    // (the import copies product fields into bill lines, and the report groups on them).
     /// <summary>A bill (table GarvoDex_Bill).</summary>
     public class GarvoDex_BillInfo : BaseEntity
     {
