@@ -1160,8 +1160,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             }
 
 
-            // The declared encoding is GBK, but the file is written with Encoding.Default (the
-            // system ANSI code page). The two match only on machines whose code page is GBK.
             StringBuilder jsonString = new StringBuilder("<?xml version=\"1.0\" encoding=\"GBK\"?>");
             jsonString.AppendLine();
             jsonString.AppendLine("<business id=\"FPKJ\" comment=\"发票开具\">");
@@ -1313,7 +1311,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             jsonString.AppendLine("</REQUEST_COMMON_FPKJ>");
             jsonString.AppendLine("</business>");
             jsonString = jsonString.Replace("$head_zfj$", "GBK");
-            System.IO.File.WriteAllText(path, jsonString.ToString(), Encoding.Default);
+            System.IO.File.WriteAllText(path, jsonString.ToString(), Encoding.GetEncoding("GBK"));
             return true;
         }
 
@@ -1470,7 +1468,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             jsonString.AppendLine("</Kp>");
             jsonString = jsonString.Replace("$head_zfj$", "GBK");
             //文件写入
-            System.IO.File.WriteAllText(path, jsonString.ToString(), Encoding.Default);
+            System.IO.File.WriteAllText(path, jsonString.ToString(), Encoding.GetEncoding("GBK"));
             return true;
         }
 
