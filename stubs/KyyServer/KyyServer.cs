@@ -1,10 +1,12 @@
 // Stand-in for the KYY cloud-invoicing open API (can't be had here): one POST endpoint taking
 // {"AppID","ReqData"} with ReqData the AES-encrypted (app key) request; it hands out a device key per tax
-// disk (DeviceAuth), takes invoices (NewInvoice with Data), and on the poll for that serial numbers the
-// invoice. Usage: mono KyyServer.exe <port> <appKeyBase64> [parentPid]
+// disk (DeviceAuth), takes invoices (NewInvoice with Data) that have a buyer and lines that add up (refusing
+// others with the reason), and on the poll for that serial numbers the invoice.
+// Usage: mono KyyServer.exe <port> <appKeyBase64> [parentPid]
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -71,6 +73,27 @@ class KyyServer
         }
     }
 
+    // Why an invoice (the program's JSON: BuyerName, Amount, Tax, Details with tax-inclusive amounts) can't be
+    // issued: no buyer; no lines; a line whose quantity x unit price isn't its amount, whose tax isn't the tax
+    // in its amount at its rate or whose amount less tax isn't its net amount; totals that aren't the lines'
+    // sums. Null when it can be issued.
+    static string Check(Dictionary<string, object> inv)
+    {
+        decimal N(Dictionary<string, object> d, string k) => d.TryGetValue(k, out var v) && v != null ? Convert.ToDecimal(v) : 0;
+        if (!inv.TryGetValue("BuyerName", out var buyer) || string.IsNullOrWhiteSpace(buyer as string)) return "购方名称为空";
+        var lines = ((inv.TryGetValue("Details", out var l) ? l : null) as System.Collections.IEnumerable)?.Cast<Dictionary<string, object>>().ToList();
+        if (lines == null || lines.Count == 0) return "没有商品行";
+        foreach (var d in lines)
+        {
+            decimal qty = N(d, "Quantity"), amount = N(d, "Amount"), tax = N(d, "Tax"), rate = N(d, "TaxRate");
+            string name = d.TryGetValue("ItemName", out var n) ? n as string : null;
+            if (qty != 0 && Math.Abs(qty * N(d, "UnitPrice") - amount) > 0.01m) return name + " 数量×单价≠金额";
+            if (rate < 0 || rate >= 1 || Math.Abs(amount - amount / (1 + rate) - tax) > 0.01m || Math.Abs(amount - tax - N(d, "AmountTaxExcluded")) > 0.01m) return name + " 税额不符";
+        }
+        if (Math.Abs(lines.Sum(d => N(d, "Amount")) - N(inv, "Amount")) > 0.01m || Math.Abs(lines.Sum(d => N(d, "Tax")) - N(inv, "Tax")) > 0.01m) return "合计金额或税额与明细不符";
+        return null;
+    }
+
     static object Handle(Dictionary<string, object> m)
     {
         string Get(string k) => m.TryGetValue(k, out var v) ? v as string : null;
@@ -83,7 +106,10 @@ class KyyServer
         {
             if (data != null)
             {
-                Aes(Convert.FromBase64String(data), DeviceKey(sn), false);   // the invoice must be sealed with the disk's key
+                // the invoice must be sealed with the disk's key
+                string refused = Check(Json.Deserialize<Dictionary<string, object>>(Encoding.UTF8.GetString(Aes(Convert.FromBase64String(data), DeviceKey(sn), false))));
+                if (refused != null)
+                    return new { ResultCode = "CMP002400", ResultMsg = refused };
                 Pending[serial] = sn;
                 return new { ResultCode = "CMP002001", ResultMsg = "开票申请已受理，正在开具" };
             }
