@@ -1235,9 +1235,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             // fraction: 13 becomes 0.13.
                             cell.SetCellValue((double)(item.DutyPercent * 0.01M));
 
-                            // These three increments skip template columns that this export leaves
-                            // empty. The tax-free mark therefore lands in the twelfth column
-                            // (index 11).
+                            // These three increments move past the rate and skip the two template
+                            // columns that this export leaves empty (I, J). The tax-free mark
+                            // therefore lands in the eleventh column, K (index 10).
                             Columns = Columns + 1;
 
 
