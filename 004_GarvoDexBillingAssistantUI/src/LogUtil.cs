@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace GarvoDex.KP
 {
     /// <summary>
-    /// Appends lines to the log files in the log folder beside the program.
+    /// Appends lines to the log files in the Log folder beside the program.
     /// </summary>
     public static class LogUtil
     {
@@ -21,7 +21,7 @@ namespace GarvoDex.KP
 
         public static void writefilenamelog(string fileName, string message)
         {
-            string dir = Path.Combine(Application.StartupPath, "log");
+            string dir = Path.Combine(Application.StartupPath, "Log");
             Directory.CreateDirectory(dir);
             File.AppendAllText(Path.Combine(dir, fileName), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + message + Environment.NewLine);
         }
