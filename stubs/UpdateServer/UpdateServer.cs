@@ -1,5 +1,6 @@
 // Stand-in for the online-update server (can't be had here): GET ?version=<client version> answers
-// "<update type>\n<message>": 1 when the published version is newer than the client's, else 0.
+// "<update type>\n<message>": 1 when the published version is newer than the client's, else 0;
+// GET /version answers the published version (the updater asks it).
 // Usage: mono UpdateServer.exe <port> <publishedVersion> [parentPid]
 using System;
 using System.IO;
@@ -24,7 +25,8 @@ class UpdateServer
         {
             var context = listener.GetContext();
             Version client;
-            string answer = !Version.TryParse(context.Request.QueryString["version"], out client) ? "0\n版本号无效"
+            string answer = context.Request.Url.AbsolutePath == "/version" ? published.ToString()
+                : !Version.TryParse(context.Request.QueryString["version"], out client) ? "0\n版本号无效"
                 : client < published ? "1\n发现新版本 " + published + "，是否更新？" : "0\n当前已是最新版本";
             byte[] body = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentType = "text/plain; charset=utf-8";
