@@ -3,10 +3,16 @@ using System.Configuration;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using GarvoDex.BillingAssistant.BLL;
+using GarvoDex.BillingAssistant.Entity;
 using GarvoDex.BillingAssistant.UI;
 using GarvoDex.BillingAssistant.UI.KpBill.DataSync;
 using GarvoDex.SqlHelper;
 using WHC.Framework.Commons;
+using WHC.Framework.ControlUtil;
 using Xunit;
 
 namespace GarvoDex.Tests
@@ -44,6 +50,42 @@ namespace GarvoDex.Tests
             Assert.True(Portal.gc.UpdateAccountBook("测试账套"));
             Assert.Equal(("测试账套", cs.InitialCatalog, true), (Portal.gc.AccounBook.BookName, Portal.gc.AccounBook.DataBase, Portal.gc.AccounBook.Flag));
             Assert.Equal(cs.InitialCatalog, new SqlConnectionStringBuilder(new AppConfig().GetConnectionString("sqlserver")).InitialCatalog);
+        }
+
+        [Fact]
+        public void The_book_chosen_at_login_is_written_and_its_bills_are_the_ones_read()
+        {
+            // 更换账套 restarts the program (Application.Restart, then it kills its own process: not in here) into the
+            // login, whose book list calls UpdateAccountBook with the chosen book.
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarvoDex_V2.mdb");
+            if (!File.Exists(file)) File.WriteAllBytes(file, new byte[0]);
+            if (!Portal.gc.GetTables()) Portal.gc.creatAccess();
+            Portal.gc.ALTERAccountBook();
+            var first = new SqlConnectionStringBuilder(Conn);
+            var second = new SqlConnectionStringBuilder(Conn) { InitialCatalog = first.InitialCatalog + "_B" };
+            Portal.gc.ExecuteScriptFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SqlScripts", "Schema.sql"), second.ConnectionString, out string msg);
+            Assert.Equal("", msg);
+            string a = "账套甲" + DateTime.Now.Ticks, b = "账套乙" + DateTime.Now.Ticks, saleNo = "XS-" + Guid.NewGuid().ToString("N");
+            foreach (var (name, db) in new[] { (a, first.InitialCatalog), (b, second.InitialCatalog) })
+                Portal.gc.Access().ExecuteNoQuery("insert into AccountBook (Version_ID,BookName,DataUser,DataPassword,Version_Name,DataServer,DataBaseType,Databases,Flag) values (1,?,?,?,?,?,'SQLSERVER',?,0)",
+                    name, first.UserID, first.Password, "自定义", first.DataSource, db);
+            try
+            {
+                Assert.True(Portal.gc.UpdateAccountBook(b));
+                Assert.True(BLLFactory<GarvoDex_Bill>.Instance.Insert(new GarvoDex_BillInfo { ID = Guid.NewGuid().ToString("N"), SaleNo = saleNo, Status = 0, Type = "0" }));
+                Assert.True(Portal.gc.UpdateAccountBook(a));
+                Assert.Equal((a, first.InitialCatalog), (Portal.gc.AccounBook.BookName, new SqlConnectionStringBuilder(new AppConfig().GetConnectionString("sqlserver")).InitialCatalog));
+                Assert.Null(BLLFactory<GarvoDex_Bill>.Instance.FindBySaleNo(saleNo));
+                Assert.True(Portal.gc.UpdateAccountBook(b));
+                Assert.Equal((b, second.InitialCatalog), (Portal.gc.AccounBook.BookName, new SqlConnectionStringBuilder(new AppConfig().GetConnectionString("sqlserver")).InitialCatalog));
+                Assert.Equal(saleNo, BLLFactory<GarvoDex_Bill>.Instance.FindBySaleNo(saleNo).SaleNo);
+            }
+            finally
+            {
+                Portal.gc.UpdateAccountBook(a);
+                new AppConfig().SetConnectionString("sqlserver", first.ConnectionString);
+                ConfigurationManager.RefreshSection("connectionStrings");
+            }
         }
 
         [Fact]
@@ -104,6 +146,46 @@ namespace GarvoDex.Tests
                     server.Kill();
                     server.WaitForExit();
                 }
+            }
+        }
+
+        [Fact]
+        public void Yes_on_the_offered_update_starts_the_updater()
+        {
+            // The program starts Updater.exe from Application.StartupPath, which here is the test host's folder: the updater is put there for this test.
+            string bin = AppDomain.CurrentDomain.BaseDirectory, updater = Path.Combine(Application.StartupPath, "Updater.exe");
+            bool placed = !File.Exists(updater);
+            if (placed) File.Copy(Path.Combine(bin, "Updater.exe"), updater);
+            var server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(bin, "UpdateServer.exe")}\" 14333 9.0.0.0 {Process.GetCurrentProcess().Id}") { UseShellExecute = false });
+            Process[] started = { };
+            try
+            {
+                Thread.Sleep(1000);
+                // 在线升级 on a message loop of its own, as on the main window's: Yes starts the updater and ends the loop (Application.Exit).
+                System.Collections.Generic.List<(string Caption, string Text)> shown = null;
+                var ui = new Thread(() =>
+                {
+                    var form = (NewMainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(NewMainForm));
+                    var host = new Form();
+                    host.Shown += (s, e) => typeof(NewMainForm).GetMethod("在线升级ToolStripMenuItem_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                    shown = Dialogs.Answering(() => Application.Run(host));
+                });
+                ui.IsBackground = true;
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                Assert.True(ui.Join(60000));
+                Assert.Equal(new[] { "发现新版本 9.0.0.0，是否更新？" }, shown.Select(d => d.Text));
+                for (int i = 0; i < 100 && started.Length == 0; i++, Thread.Sleep(100))
+                    started = Process.GetProcesses().Where(p => File.Exists($"/proc/{p.Id}/cmdline") && File.ReadAllText($"/proc/{p.Id}/cmdline").Replace('\0', ' ').Contains(updater + " 4.8.0.3046 1")).ToArray();
+                Assert.Single(started);
+                Assert.True(Portal.gc.Restart);
+            }
+            finally
+            {
+                Portal.gc.Restart = false;
+                if (placed) File.Delete(updater);
+                foreach (var p in started) { p.Kill(); p.WaitForExit(); }
+                if (!server.HasExited) server.Kill();
             }
         }
 

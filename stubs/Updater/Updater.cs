@@ -1,7 +1,7 @@
 // Stand-in for the program's updater, Updater.exe (an outside program, not served here). The program starts it
 // with "<current version> <update type>" when the user accepts an update. It asks the update server
 // (UpdateServerUrl in the program's config beside it) for the published version, says what it would install
-// (a message box, and a line in Log/Updater.log), installs nothing, and starts the program again.
+// (a message box), installs nothing, and starts the program again.
 using System;
 using System.Configuration;
 using System.Diagnostics;
@@ -26,8 +26,6 @@ static class Updater
         {
             message = "无法取得新版本：" + ex.Message;
         }
-        Directory.CreateDirectory(Path.Combine(dir, "Log"));
-        File.AppendAllText(Path.Combine(dir, "Log", "Updater.log"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + message + Environment.NewLine);
         MessageBox.Show(message + "\r\n（升级程序替身：不下载、不替换文件）", "在线升级");
         Process.Start(program);
     }
