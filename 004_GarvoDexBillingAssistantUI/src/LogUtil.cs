@@ -5,8 +5,7 @@ using System.Windows.Forms;
 namespace GarvoDex.KP
 {
     /// <summary>
-    /// Appends lines to the log files in the Log folder beside the program (the folder 全电明细 writes into; the
-    /// login makes it at the start).
+    /// Appends lines to the log files in the Log folder beside the program.
     /// </summary>
     public static class LogUtil
     {
