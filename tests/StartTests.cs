@@ -161,19 +161,28 @@ namespace GarvoDex.Tests
             try
             {
                 Thread.Sleep(1000);
-                // 在线升级 on a message loop of its own, as on the main window's: Yes starts the updater and ends the loop (Application.Exit).
-                System.Collections.Generic.List<(string Caption, string Text)> shown = null;
-                var ui = new Thread(() =>
+                // 在线升级 as on the main window. Yes starts the updater and asks every window to close (Application.Exit):
+                // the windows of this test run refuse, as a window may, so that the other tests keep theirs.
+                var form = (NewMainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(NewMainForm));
+                bool exitAsked = false;
+                FormClosingEventHandler refuse = (s, e) => { exitAsked |= e.CloseReason == CloseReason.ApplicationExitCall; e.Cancel = true; };
+                System.Collections.Generic.List<(string Caption, string Text)> shown;
+                using (var host = new Form())
                 {
-                    var form = (NewMainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(NewMainForm));
-                    var host = new Form();
-                    host.Shown += (s, e) => typeof(NewMainForm).GetMethod("在线升级ToolStripMenuItem_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-                    shown = Dialogs.Answering(() => Application.Run(host));
-                });
-                ui.IsBackground = true;
-                ui.SetApartmentState(ApartmentState.STA);
-                ui.Start();
-                Assert.True(ui.Join(60000));
+                    host.Show();
+                    var open = Application.OpenForms.Cast<Form>().ToList();
+                    open.ForEach(f => f.FormClosing += refuse);
+                    try
+                    {
+                        shown = Dialogs.Answering(() =>
+                        {
+                            typeof(NewMainForm).GetMethod("在线升级ToolStripMenuItem_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                            for (int i = 0; i < 1500 && !exitAsked; i++) { Application.DoEvents(); Thread.Sleep(20); }
+                        });
+                    }
+                    finally { open.ForEach(f => f.FormClosing -= refuse); }
+                }
+                Assert.True(exitAsked);
                 Assert.Equal(new[] { "发现新版本 9.0.0.0，是否更新？" }, shown.Select(d => d.Text));
                 for (int i = 0; i < 100 && started.Length == 0; i++, Thread.Sleep(100))
                     started = Process.GetProcesses().Where(p => File.Exists($"/proc/{p.Id}/cmdline") && File.ReadAllText($"/proc/{p.Id}/cmdline").Replace('\0', ' ').Contains(updater + " 4.8.0.3046 1")).ToArray();
