@@ -12,8 +12,9 @@ namespace GarvoDex.Tests
         public static string TextOf(Form f) =>
             f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f) as string ?? f.Text;
 
-        /// <summary>Runs work; each modal form that opens meanwhile is closed with what answer gives for it (Yes when no answer is given). Returns the captions and texts seen, in order.</summary>
-        public static List<(string Caption, string Text)> Answering(Action work, Func<Form, DialogResult> answer = null)
+        /// <summary>Runs work; each modal form that opens meanwhile is closed with what answer gives for it (Yes when no answer is given; None leaves it open).
+        /// With until, messages are then pumped until it holds for the texts seen (work done on another thread), at most a minute. Returns the captions and texts seen, in order.</summary>
+        public static List<(string Caption, string Text)> Answering(Action work, Func<Form, DialogResult> answer = null, Func<List<(string Caption, string Text)>, bool> until = null)
         {
             var shown = new List<(string, string)>();
             var answered = new HashSet<Form>();
@@ -27,7 +28,11 @@ namespace GarvoDex.Tests
                 }
             };
             timer.Start();
-            try { work(); }
+            try
+            {
+                work();
+                for (var end = DateTime.Now.AddMinutes(1); until != null && !until(shown) && DateTime.Now < end; System.Threading.Thread.Sleep(20)) Application.DoEvents();
+            }
             finally { timer.Dispose(); }
             return shown;
         }

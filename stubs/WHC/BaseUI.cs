@@ -1,6 +1,7 @@
 // Stand-in for WHC.Framework.BaseUI (not served here): base forms and message boxes on WinForms.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 
@@ -40,7 +41,14 @@ namespace WHC.Framework.BaseUI
 
     public static class MessageDxUtil
     {
-        static DialogResult Show(string m, string t, MessageBoxButtons b, MessageBoxIcon i) => MessageBox.Show(m, t, b, i);
+        /// <summary>Called from another thread (the program's worker threads), the box is shown on the UI thread through the open main form, as Mono cannot run it on a second thread.</summary>
+        static DialogResult Show(string m, string t, MessageBoxButtons b, MessageBoxIcon i)
+        {
+            Form main = null;
+            try { main = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated && !f.IsDisposed); } catch (InvalidOperationException) { }
+            if (main != null && main.InvokeRequired) return (DialogResult)main.Invoke((Func<DialogResult>)(() => MessageBox.Show(m, t, b, i)));
+            return MessageBox.Show(m, t, b, i);
+        }
         public static DialogResult ShowTips(string message) => Show(message, "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
         public static DialogResult ShowError(string message) => Show(message, "错误信息", MessageBoxButtons.OK, MessageBoxIcon.Error);
         public static DialogResult ShowWarning(string message) => Show(message, "警告信息", MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -141,7 +141,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         // shared amounts add up exactly to the difference.
                         if (billrelationscount > 1)
                         {
-                            decimal d = billRelation.ProductNum * invoiceAmountNewOne;
+                            decimal d = Math.Round(billRelation.ProductNum * invoiceAmountNewOne, 2, MidpointRounding.AwayFromZero);
                             billRelation.AmountInDuty += d;
                             total += d;
                         }
@@ -157,8 +157,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         // by the catch.
                         billRelation.PriceInDuty = billRelation.AmountInDuty / billRelation.ProductNum;//含税单价
                         // DutyPercent is a whole percentage. Example: 113.00 with DutyPercent 13
-                        // gives 113.00 / 1.13 = 100.00 without tax.
-                        billRelation.AmountNoDuty = billRelation.AmountInDuty / (1.00m + Convert.ToDecimal(0.01) * Convert.ToDecimal(billRelation.DutyPercent));
+                        // gives tax 13.00 (to the cent) and 100.00 without tax.
+                        billRelation.DutyNum = Math.Round(billRelation.AmountInDuty * billRelation.DutyPercent / (100 + billRelation.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                        billRelation.AmountNoDuty = billRelation.AmountInDuty - billRelation.DutyNum;
                         billRelation.PriceNoDuty = billRelation.AmountNoDuty / billRelation.ProductNum;//不含税单价
                         total1 += billRelation.ProductNum;
                         total2 += billRelation.AmountInDuty;
@@ -360,7 +361,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             billRelation.AmountInDuty += invoiceAmountNew - total;
                         }
                         billRelation.PriceInDuty = billRelation.AmountInDuty / billRelation.ProductNum;//含税单价
-                        billRelation.AmountNoDuty = billRelation.AmountInDuty / (1.00m + Convert.ToDecimal(0.01) * Convert.ToDecimal(billRelation.DutyPercent));
+                        billRelation.DutyNum = Math.Round(billRelation.AmountInDuty * billRelation.DutyPercent / (100 + billRelation.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                        billRelation.AmountNoDuty = billRelation.AmountInDuty - billRelation.DutyNum;
                         billRelation.PriceNoDuty = billRelation.AmountNoDuty / billRelation.ProductNum;//不含税单价
                         total1 += billRelation.ProductNum;
                         total2 += billRelation.AmountInDuty;

@@ -150,7 +150,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         //依据单据详情开票金额计算单价
                         billrelationinfo.PriceInDuty = billrelationinfo.AmountInDuty / billrelationinfo.ProductNum;
                         //依据单据详情开票金额计算不含税金额
-                        billrelationinfo.AmountNoDuty = billrelationinfo.AmountInDuty / (1 + Convert.ToDecimal(0.01) * billrelationinfo.DutyPercent);
+                        billrelationinfo.DutyNum = Math.Round(billrelationinfo.AmountInDuty * billrelationinfo.DutyPercent / (100 + billrelationinfo.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                        billrelationinfo.AmountNoDuty = billrelationinfo.AmountInDuty - billrelationinfo.DutyNum;
                         //依据单据详情开票金额计算不含税价格
                         billrelationinfo.PriceNoDuty = billrelationinfo.AmountNoDuty / billrelationinfo.ProductNum;
                         #endregion
@@ -347,22 +348,31 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 FuBill.CreateTime = System.DateTime.Now;
                 decimal amountnum = 0;
                 decimal amountinvoice = 0;
+                decimal keptamount = billrelationinfolist.Where(p => !deleteinfolist.Exists(d => d.ID == p.ID)).Sum(p => p.AmountInDuty);
+                decimal removedamount = deleteinfolist.Sum(p => p.AmountInDuty);
                 foreach (var billrelationinfo in billrelationinfolist)
                 {
                     // Lines are matched by ID, as in DeleteDirectly.
                     if (deleteinfolist.Exists(p => p.ID == billrelationinfo.ID)) continue;
+                    // The removed lines' amount is spread over the kept lines in proportion to
+                    // their amounts (the last kept line takes what rounding leaves), so the new
+                    // bill keeps the original invoice amount; prices, tax and net follow.
+                    decimal share = keptamount == 0 ? 0 : Math.Round(removedamount * billrelationinfo.AmountInDuty / keptamount, 2, MidpointRounding.AwayFromZero);
+                    keptamount -= billrelationinfo.AmountInDuty;
+                    removedamount -= share;
+                    billrelationinfo.AmountInDuty += share;
+                    billrelationinfo.PriceInDuty = billrelationinfo.AmountInDuty / billrelationinfo.ProductNum;
+                    billrelationinfo.DutyNum = Math.Round(billrelationinfo.AmountInDuty * billrelationinfo.DutyPercent / (100 + billrelationinfo.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                    billrelationinfo.AmountNoDuty = billrelationinfo.AmountInDuty - billrelationinfo.DutyNum;
+                    billrelationinfo.PriceNoDuty = billrelationinfo.AmountNoDuty / billrelationinfo.ProductNum;
                     amountnum += billrelationinfo.ProductNum;
                     amountinvoice += billrelationinfo.AmountInDuty;
                     billrelationinfo.BillID = FuBill.ID;
                     billrelationinfo.ID = GenerateId();
-                    // Remaining lines are inserted under the new bill before the user confirms;
-                    // answering No leaves them in place with no bill header.
-                    BLLFactory<GarvoDex_BillRelation>.Instance.Insert(billrelationinfo);
+                    // Remaining lines are saved under the new bill once the user confirms.
+                    list.Add(billrelationinfo);
                 }
                 FuBill.ExtendField2 = amountnum.ToString();
-                // The new bill's total is the sum of the kept lines only, although the prompt
-                // speaks of keeping the original invoice amount; the two handlers differ only in
-                // their wording and in how removed lines are matched.
                 FuBill.ExtendField3 = amountinvoice.ToString();
                 FuBill.ExtendField4 = "S," + ID;
                 FuBill.ExtendField5 = billinfo.ExtendField5;
@@ -372,6 +382,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 // the prompt decides whether the new bill is saved.
                 if (deleteinfolist != null && System.Windows.Forms.MessageBox.Show("是否删除商品并保留单据原始开票金额？", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
+                    list.ForEach(l => BLLFactory<GarvoDex_BillRelation>.Instance.Insert(l));
                     //修改主单
                     //主单数据           
                     string sqlmain = string.Format("Update GarvoDex_Bill set Status=100 where id='{0}'", EscapeSqlValue(ID));
@@ -467,7 +478,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     billrelationinfo.ID = GenerateId();
                     amountnum += billrelationinfo.ProductNum;
                     amountinvoice += billrelationinfo.AmountInDuty;
-                    BLLFactory<GarvoDex_BillRelation>.Instance.Insert(billrelationinfo);
+                    list.Add(billrelationinfo);
                 }
                 FuBill.ExtendField2 = amountnum.ToString();
                 FuBill.ExtendField3 = amountinvoice.ToString();
@@ -477,6 +488,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 FuBill.ExtendField10 = billinfo.ExtendField10;
                 if (deleteinfolist != null && System.Windows.Forms.MessageBox.Show("是否删除商品并更新单据开票金额？", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
+                    list.ForEach(l => BLLFactory<GarvoDex_BillRelation>.Instance.Insert(l));
                     //修改主单
                     string sqlmain = string.Format("Update GarvoDex_Bill set Status=100 where id='{0}'", EscapeSqlValue(ID));
 

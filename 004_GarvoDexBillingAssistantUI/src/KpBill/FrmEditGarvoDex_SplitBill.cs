@@ -444,10 +444,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                 decimal DutyPercentvalue = Convert.ToDecimal(modifyInfo.DutyPercent) / 100;
                 decimal TempRateValue = 1M + DutyPercentvalue;
-                // The untaxed amount is worked back from the taxed amount at 1 + rate/100. For
-                // example, 40 at DutyPercent 13 gives 40 / 1.13. It is kept to 15 places so the
-                // footer sums round only once.
-                modifyInfo.AmountNoDuty = Math.Round(modifyInfo.AmountInDuty / TempRateValue, 15);
+                // The tax is worked back from the taxed amount at the rate, to the cent, and the
+                // untaxed amount is the rest. For example, 67.8 at DutyPercent 13 gives tax 7.8
+                // and 60 without tax.
+                modifyInfo.DutyNum = Math.Round(modifyInfo.AmountInDuty * DutyPercentvalue / TempRateValue, 2, MidpointRounding.AwayFromZero);
+                modifyInfo.AmountNoDuty = modifyInfo.AmountInDuty - modifyInfo.DutyNum;
             }
             List<SplitBillRelationInfo> modifydh = OldDt.Where(o => o.ID == id).ToList();
             foreach (SplitBillRelationInfo modifyInfo in modifydh)
@@ -462,7 +463,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                 decimal DutyPercentvalue = Convert.ToDecimal(modifyInfo.DutyPercent) / 100;
                 decimal TempRateValue = 1M + DutyPercentvalue;
-                modifyInfo.AmountNoDuty = Math.Round(modifyInfo.AmountInDuty / TempRateValue, 15);
+                modifyInfo.DutyNum = Math.Round(modifyInfo.AmountInDuty * DutyPercentvalue / TempRateValue, 2, MidpointRounding.AwayFromZero);
+                modifyInfo.AmountNoDuty = modifyInfo.AmountInDuty - modifyInfo.DutyNum;
             }
 
 
