@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Windows.Forms;
 using GarvoDex.BillingAssistant.BLL;
 using GarvoDex.BillingAssistant.Entity;
 using GarvoDex.BillingAssistant.UI;
@@ -57,11 +57,13 @@ namespace GarvoDex.Tests
             var bills = new[] { Bill(no + "-1"), Bill(no + "-2") };
             var frm01 = new FrmBill01 { billtype = 0, Billlist = bills.Select(b => b.ID).ToList() };
             var frm06 = new FrmBill06(frm01, null);
-            _ = frm06.Handle;
-            // 保存打印, all bills in one run: btnNext_Click's CopyScreen(2, "SaveAndPrint").
-            var copyScreen = typeof(FrmBill06).GetMethod("CopyScreen", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.Equal(1, copyScreen.Invoke(frm06, new object[] { 2, "SaveAndPrint" }));
+            frm06.Show();
+            // 保存打印 and 下一张: all bills in one run on the window's task, which ends with 执行完毕.
+            frm06.Controls.Find("chkSaveAndPrint", true).OfType<CheckBox>().Single().Checked = true;
+            var shown = Dialogs.Answering(((Button)frm06.Controls.Find("btnNext", true).Single()).PerformClick, until: s => s.Any(m => m.Text == "执行完毕"));
+            frm06.Dispose();
 
+            Assert.Equal(new[] { "执行完毕" }, shown.Select(m => m.Text));
             Assert.Empty(frm06.billInfoList);
             var issued = bills.Select(b => BLLFactory<GarvoDex_Bill>.Instance.FindByID(b.ID)).ToList();
             Assert.All(issued, b => Assert.Equal((2, issued[0].ExtendField6, false, false), (b.Status, b.ExtendField6, string.IsNullOrEmpty(b.ExtendField6), string.IsNullOrEmpty(b.ExtendField8))));

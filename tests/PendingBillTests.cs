@@ -107,18 +107,20 @@ namespace GarvoDex.Tests
 
         protected T Member<T>(string name) => (T)typeof(FrmBill01).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
 
-        /// <summary>Clicks the form's menu item, toolbar button or bar item; message boxes are answered Yes (or by answer), the progress box is left to the program.
+        /// <summary>Clicks the form's menu item, toolbar button or bar item; message boxes are answered Yes (or by answer), the progress box is left to the program, and none may run on another thread.
         /// Messages are pumped until the message done appears (the merge and delete run on a worker thread) and no dialog is open; no error may be shown.</summary>
         protected List<(string Caption, string Text)> Click(string item, string done, Func<Form, DialogResult> answer = null)
         {
+            bool offUiThread = false;
             var shown = Dialogs.Answering(() =>
             {
                 object member = Member<object>(item);
                 if (member is ToolStripItem t) t.PerformClick(); else ((DevExpress.XtraBars.BarItem)member).PerformClick();
             },
-            f => f.GetType().Name == "ShowBar" ? DialogResult.None : answer?.Invoke(f) ?? DialogResult.Yes,
+            f => (offUiThread |= f.InvokeRequired) || f.GetType().Name == "ShowBar" ? DialogResult.None : answer?.Invoke(f) ?? DialogResult.Yes,
             s => (done == null || s.Any(x => x.Text == done || x.Caption == "错误信息")) && !Application.OpenForms.Cast<Form>().Any(f => f.Modal) && host.Enabled);
             for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            Assert.False(offUiThread, "a dialog was shown on another thread");
             Assert.DoesNotContain(shown, s => s.Caption == "错误信息");
             if (done != null) Assert.Contains(shown, s => s.Text == done);
             Assert.True(host.Enabled);

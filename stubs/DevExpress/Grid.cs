@@ -441,7 +441,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public ScrollStyleFlags ScrollStyle { get; set; }
         public int IndicatorWidth { get; set; } = -1;
         public object DataSource => dataSource;
-        public int RowCount => order.Count;
+        /// <summary>A list that tells of no changes is read again when its length has changed, as DevExpress reads an unsorted list's rows live.</summary>
+        public int RowCount { get { if (list != null && bindingList == null && list.Count != order.Count && !OnUiThread(Reload)) Reload(); return order.Count; } }
 
         public event EventHandler DataSourceChanged, Layout, Click, DoubleClick;
         public event MouseEventHandler MouseDown, MouseUp;
@@ -457,11 +458,20 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         // ---- data ----
         static object Key(object item) => item is DataRowView v ? v.Row : item;
-        object Item(int h) => h >= 0 && h < order.Count ? list[order[h]] : null;
+        object Item(int h) => h >= 0 && h < order.Count && order[h] < list.Count ? list[order[h]] : null;
         internal PropertyDescriptor Prop(string name) => props == null || name == null ? null : props.Find(name, false) ?? props.Find(name, true);
+
+        /// <summary>Called from another thread (a task of the program), the work is done on the grid's UI thread and true is returned.</summary>
+        bool OnUiThread(Action work)
+        {
+            if (grid == null || !grid.IsHandleCreated || !grid.InvokeRequired) return false;
+            grid.Invoke(work);
+            return true;
+        }
 
         internal void SetDataSource(object ds)
         {
+            if (OnUiThread(() => SetDataSource(ds))) return;
             if (bindingList != null) bindingList.ListChanged -= OnListChanged;
             dataSource = ds;
             list = ds == null ? null : ListBindingHelper.GetList(ds) as IList;
@@ -854,7 +864,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             // entering or leaving CheckBoxRowSelect: only ticked rows count there, the focused row elsewhere
             if (wasCheck != CheckMode) { wasCheck = CheckMode; selected.Clear(); if (!CheckMode && focusKey != null) selected.Add(focusKey); }
-            if (grid == null || updating > 0) return;
+            if (grid == null || updating > 0 || OnUiThread(LayoutChanged)) return;
             if (inGridEvent > 0 && grid.IsHandleCreated)
             {
                 if (!layoutPending) { layoutPending = true; grid.BeginInvoke((Action)(() => { layoutPending = false; LayoutChanged(); })); }

@@ -454,9 +454,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 {
                     if (this.winGridView1.GridView1.RowCount == 0)
                     {
-                        // ServiceNotification lets this message box be shown from the worker
-                        // thread without Invoke.
-                        MessageBox.Show("执行完毕", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
+                        // The message box is shown on the window's thread, through Invoke.
+                        this.Invoke(new Action(() => MessageBox.Show("执行完毕", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification)));
                         RunState = 0;
                     }
                     else
@@ -471,7 +470,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         }
                         else
                         {
-                            MessageBox.Show("终止执行，剩余待开发票" + this.winGridView1.GridView1.RowCount + "张", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
+                            this.Invoke(new Action(() => MessageBox.Show("终止执行，剩余待开发票" + this.winGridView1.GridView1.RowCount + "张", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification)));
                             RunState = 0;
                         }
                     }
