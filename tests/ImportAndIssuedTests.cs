@@ -27,7 +27,7 @@ namespace GarvoDex.Tests
         public void Dispose() => Portal.gc.AccounBook = book;
         static BackgroundWorker Worker => new BackgroundWorker { WorkerReportsProgress = true };
 
-        static object Scalar(string sql)
+        internal static object Scalar(string sql)
         {
             using (var c = new SqlConnection(ConfigurationManager.ConnectionStrings["sqlserver"].ConnectionString))
             {
@@ -161,7 +161,7 @@ namespace GarvoDex.Tests
             Assert.All(Dialogs.Answering(work), shown => Assert.Contains(shown.Caption, new[] { "提示信息", "警告信息" }));
 
         /// <summary>Checks the bills' rows in the tab's list and clicks the button (its handler).</summary>
-        static void Click(Form form, string handler, params GarvoDex_BillInfo[] bills)
+        internal static void Click(Form form, string handler, params GarvoDex_BillInfo[] bills)
         {
             const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             var view = ((WHC.Pager.WinControl.WinGridView)form.GetType().GetField("winGridView1", own).GetValue(form)).gridView1;

@@ -316,25 +316,33 @@ namespace GarvoDex.Tests
             Click("按行数和限额拆分ToolStripMenuItem", "发票拆分成功。");
             var parts = Derived(bill.ID);
             Assert.Equal(new[] { 500m, 500m, 230m, 100m }, AddUp(parts));
+            // The cut line and its remainder are priced anew: quantity × unit price is the amount, with and without tax.
+            Assert.All(parts.SelectMany(p => Lines(p.ID)), l => Assert.Equal((l.AmountInDuty, l.AmountNoDuty), (Math.Round(l.ProductNum * l.PriceInDuty, 2), Math.Round(l.ProductNum * l.PriceNoDuty, 2))));
             Assert.All(parts, p => Assert.InRange(Lines(p.ID).Count, 1, 2));
             Assert.Equal(100, Status(bill.ID));
         }
 
         [Fact]
-        public void Smart_split_through_the_bill_type_dialog_cuts_at_the_grossed_up_limit_with_the_plain_rate()
+        public void Smart_split_through_the_bill_type_dialog_cuts_at_the_grossed_up_limit_with_the_plain_rate_or_the_lines_own_rate()
         {
-            Settings(p => p.MaxVPlainInvoiceNoDut = "500");
-            var bill = Mixed();
-            Check(bill);
-            Click("按发票限额拆分ToolStripMenuItem", "发票拆分成功。", f =>
+            Settings(p => (p.MaxVPlainInvoiceNoDut, p.MaxVElectronicInvoiceNoDuty, p.ElectronicInvoiceDuty) = ("500", "500", "6"));
+            List<GarvoDex_BillInfo> Split(Func<FrmBillType, RadioButton> kind)
             {
-                if (!(f is FrmBillType type)) return DialogResult.Yes;
-                type.radioButton1.Checked = type.radioButton3.Checked = true;
-                return DialogResult.OK;
-            });
-            var parts = Derived(bill.ID);
+                var bill = Mixed();
+                Check(bill);
+                Click("按发票限额拆分ToolStripMenuItem", "发票拆分成功。", f =>
+                {
+                    if (!(f is FrmBillType type)) return DialogResult.Yes;
+                    kind(type).Checked = type.radioButton3.Checked = true;
+                    return DialogResult.OK;
+                });
+                return Derived(bill.ID);
+            }
+            var parts = Split(t => t.radioButton1);
             Assert.Equal(new[] { 515m, 515m, 300m }, AddUp(parts));
             Assert.All(parts.SelectMany(p => Lines(p.ID)), l => Assert.Equal(3, l.DutyPercent));
+            // 电子发票 keeps each line's rate: the cut line and its remainder get the tax and net of their own amounts.
+            Assert.Equal(new[] { 530m, 530m, 270m }, AddUp(Split(t => t.radioButton6)));
         }
 
         [Fact]
@@ -390,6 +398,7 @@ namespace GarvoDex.Tests
             });
             var parts = Derived(bill.ID);
             Assert.Equal(new[] { 45.2m, 167.8m }, AddUp(parts));
+            Assert.All(parts, p => Assert.Equal("admin", p.ExtendField14));
             Assert.Equal((6m, 7.8m, 60m), Lines(parts[1].ID).Where(l => l.ProductName == "扳手").Select(l => (l.ProductNum, l.DutyNum, l.AmountNoDuty)).Single());
         }
     }

@@ -197,12 +197,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     // Tax (to the cent) and net follow the cut amount at the line's rate.
                                     bill.DutyNum = Math.Round(bill.AmountInDuty * bill.DutyPercent / (100 + bill.DutyPercent), 2, MidpointRounding.AwayFromZero);
                                     bill.AmountNoDuty = bill.AmountInDuty - bill.DutyNum;
+                                    bill.PriceInDuty = bill.AmountInDuty / bill.ProductNum;
+                                    bill.PriceNoDuty = bill.AmountNoDuty / bill.ProductNum;
                                     BLLFactory<GarvoDex_BillRelation>.Instance.Insert(bill);
 
                                     listDetail[index].AmountInDuty = laseDamount;
                                     listDetail[index].ProductNum = lasenpro;
                                     listDetail[index].DutyNum = Math.Round(laseDamount * listDetail[index].DutyPercent / (100 + listDetail[index].DutyPercent), 2, MidpointRounding.AwayFromZero);
                                     listDetail[index].AmountNoDuty = laseDamount - listDetail[index].DutyNum;
+                                    if (lasenpro != 0) (listDetail[index].PriceInDuty, listDetail[index].PriceNoDuty) = (laseDamount / lasenpro, listDetail[index].AmountNoDuty / lasenpro);
                                     // Stepping index back makes the outer loop revisit the same
                                     // position, so the remainder is handled again in a following
                                     // sub-bill.

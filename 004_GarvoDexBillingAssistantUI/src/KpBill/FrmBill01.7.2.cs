@@ -272,8 +272,13 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                             make.AmountInDuty = jinEsum;
                                             make.ProductNum = keChengSum;
                                             make.PriceInDuty = jinEsum / keChengSum;
+                                            make.DutyNum = Math.Round(jinEsum * make.DutyPercent / (100 + make.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                                            make.AmountNoDuty = jinEsum - make.DutyNum;
+                                            make.PriceNoDuty = make.AmountNoDuty / keChengSum;
                                             BLLFactory<GarvoDex_BillRelation>.Instance.Insert(make);
                                             Relationinfo[i].AmountInDuty = tempAmountInDuty;
+                                            Relationinfo[i].DutyNum = Math.Round(tempAmountInDuty * Relationinfo[i].DutyPercent / (100 + Relationinfo[i].DutyPercent), 2, MidpointRounding.AwayFromZero);
+                                            Relationinfo[i].AmountNoDuty = tempAmountInDuty - Relationinfo[i].DutyNum;
                                             if (tempAmountInDuty > 0)
                                             {
                                                 // The remaining quantity is raised to at least 1
@@ -281,6 +286,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                                 // taken from 4 leaves 0, which becomes 1.
                                                 tempProductNum = (tempProductNum > 0) ? tempProductNum : 1;
                                                 Relationinfo[i].PriceInDuty = (tempAmountInDuty) / tempProductNum;
+                                                Relationinfo[i].PriceNoDuty = Relationinfo[i].AmountNoDuty / tempProductNum;
                                             }
                                             Relationinfo[i].ProductNum = tempProductNum;
                                             // This rewinds the outer index by the batch size taken

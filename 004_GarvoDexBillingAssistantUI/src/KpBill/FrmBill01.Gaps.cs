@@ -101,7 +101,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             return rows.Select(r => winGridView1.GridView1.GetRowCellDisplayText(r, "ID")).Where(id => !string.IsNullOrEmpty(id)).ToList();
         }
 
-        private static string BillTypeName(int btype) => btype == 0 ? "普通发票" : btype == 1 ? "专用发票" : "电子发票";
+        internal static string BillTypeName(int btype) => btype == 0 ? "普通发票" : btype == 1 ? "专用发票" : "电子发票";
 
         /// <summary>
         /// Checks the settings and the chosen bills before they are exported or issued as invoices of

@@ -660,6 +660,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 }
                                 // The local status is written after the write-back, so the
                                 // write-back runs before the bill is marked as issued.
+                                bill.Type = FrmBill01.BillTypeName(this.btype);
+                                BLLFactory<GarvoDex_Bill>.Instance.Update(bill, item);
                                 BLLFactory<GarvoDex_Bill>.Instance.Update(CommandType.Text, cmdText);
 
                             }
@@ -819,6 +821,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             }
                         }
 
+                        bill.Type = FrmBill01.BillTypeName(this.btype);
+                        BLLFactory<GarvoDex_Bill>.Instance.Update(bill, item);
                         BLLFactory<GarvoDex_Bill>.Instance.Update(CommandType.Text, cmdText);
 
                     }

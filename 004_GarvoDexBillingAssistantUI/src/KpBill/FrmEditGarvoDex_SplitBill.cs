@@ -838,6 +838,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     // came from.
                     m.ExtendField4 = "C," + this.headID;
                     m.ExtendField5 = o.ExtendField5; //导入开票方式
+                    m.ExtendField14 = Portal.gc.UserName;
                     BLLFactory<GarvoDex_Bill>.Instance.Insert(m);
                     list.Clear();
                 }
@@ -883,6 +884,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 old.ExtendField3 = amountinduty.ToString();
                 old.ExtendField4 = "C," + this.headID;
                 old.ExtendField5 = o.ExtendField5; //导入开票方式
+                old.ExtendField14 = Portal.gc.UserName;
                 BLLFactory<GarvoDex_Bill>.Instance.Insert(old);
                 #endregion
                 //将原单据状态修改为废弃状态
