@@ -158,7 +158,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         billRelation.PriceInDuty = billRelation.AmountInDuty / billRelation.ProductNum;//含税单价
                         // DutyPercent is a whole percentage. Example: 113.00 with DutyPercent 13
                         // gives tax 13.00 (to the cent) and 100.00 without tax.
-                        billRelation.DutyNum = Math.Round(billRelation.AmountInDuty * billRelation.DutyPercent / (100 + billRelation.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                        billRelation.DutyNum = TaxIn(billRelation.AmountInDuty, billRelation.DutyPercent);
                         billRelation.AmountNoDuty = billRelation.AmountInDuty - billRelation.DutyNum;
                         billRelation.PriceNoDuty = billRelation.AmountNoDuty / billRelation.ProductNum;//不含税单价
                         total1 += billRelation.ProductNum;
@@ -361,7 +361,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             billRelation.AmountInDuty += invoiceAmountNew - total;
                         }
                         billRelation.PriceInDuty = billRelation.AmountInDuty / billRelation.ProductNum;//含税单价
-                        billRelation.DutyNum = Math.Round(billRelation.AmountInDuty * billRelation.DutyPercent / (100 + billRelation.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                        billRelation.DutyNum = TaxIn(billRelation.AmountInDuty, billRelation.DutyPercent);
                         billRelation.AmountNoDuty = billRelation.AmountInDuty - billRelation.DutyNum;
                         billRelation.PriceNoDuty = billRelation.AmountNoDuty / billRelation.ProductNum;//不含税单价
                         total1 += billRelation.ProductNum;

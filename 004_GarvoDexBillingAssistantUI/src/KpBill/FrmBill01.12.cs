@@ -150,7 +150,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         //依据单据详情开票金额计算单价
                         billrelationinfo.PriceInDuty = billrelationinfo.AmountInDuty / billrelationinfo.ProductNum;
                         //依据单据详情开票金额计算不含税金额
-                        billrelationinfo.DutyNum = Math.Round(billrelationinfo.AmountInDuty * billrelationinfo.DutyPercent / (100 + billrelationinfo.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                        billrelationinfo.DutyNum = TaxIn(billrelationinfo.AmountInDuty, billrelationinfo.DutyPercent);
                         billrelationinfo.AmountNoDuty = billrelationinfo.AmountInDuty - billrelationinfo.DutyNum;
                         //依据单据详情开票金额计算不含税价格
                         billrelationinfo.PriceNoDuty = billrelationinfo.AmountNoDuty / billrelationinfo.ProductNum;
@@ -362,7 +362,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     removedamount -= share;
                     billrelationinfo.AmountInDuty += share;
                     billrelationinfo.PriceInDuty = billrelationinfo.AmountInDuty / billrelationinfo.ProductNum;
-                    billrelationinfo.DutyNum = Math.Round(billrelationinfo.AmountInDuty * billrelationinfo.DutyPercent / (100 + billrelationinfo.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                    billrelationinfo.DutyNum = TaxIn(billrelationinfo.AmountInDuty, billrelationinfo.DutyPercent);
                     billrelationinfo.AmountNoDuty = billrelationinfo.AmountInDuty - billrelationinfo.DutyNum;
                     billrelationinfo.PriceNoDuty = billrelationinfo.AmountNoDuty / billrelationinfo.ProductNum;
                     amountnum += billrelationinfo.ProductNum;

@@ -195,7 +195,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     bill.AmountInDuty = nAmount;
                                     bill.ProductNum = nproductNum;
                                     // Tax (to the cent) and net follow the cut amount at the line's rate.
-                                    bill.DutyNum = Math.Round(bill.AmountInDuty * bill.DutyPercent / (100 + bill.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                                    bill.DutyNum = TaxIn(bill.AmountInDuty, bill.DutyPercent);
                                     bill.AmountNoDuty = bill.AmountInDuty - bill.DutyNum;
                                     bill.PriceInDuty = bill.AmountInDuty / bill.ProductNum;
                                     bill.PriceNoDuty = bill.AmountNoDuty / bill.ProductNum;
@@ -203,7 +203,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                                     listDetail[index].AmountInDuty = laseDamount;
                                     listDetail[index].ProductNum = lasenpro;
-                                    listDetail[index].DutyNum = Math.Round(laseDamount * listDetail[index].DutyPercent / (100 + listDetail[index].DutyPercent), 2, MidpointRounding.AwayFromZero);
+                                    listDetail[index].DutyNum = TaxIn(laseDamount, listDetail[index].DutyPercent);
                                     listDetail[index].AmountNoDuty = laseDamount - listDetail[index].DutyNum;
                                     if (lasenpro != 0) (listDetail[index].PriceInDuty, listDetail[index].PriceNoDuty) = (laseDamount / lasenpro, listDetail[index].AmountNoDuty / lasenpro);
                                     // Stepping index back makes the outer loop revisit the same

@@ -272,12 +272,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                             make.AmountInDuty = jinEsum;
                                             make.ProductNum = keChengSum;
                                             make.PriceInDuty = jinEsum / keChengSum;
-                                            make.DutyNum = Math.Round(jinEsum * make.DutyPercent / (100 + make.DutyPercent), 2, MidpointRounding.AwayFromZero);
+                                            make.DutyNum = TaxIn(jinEsum, make.DutyPercent);
                                             make.AmountNoDuty = jinEsum - make.DutyNum;
                                             make.PriceNoDuty = make.AmountNoDuty / keChengSum;
                                             BLLFactory<GarvoDex_BillRelation>.Instance.Insert(make);
                                             Relationinfo[i].AmountInDuty = tempAmountInDuty;
-                                            Relationinfo[i].DutyNum = Math.Round(tempAmountInDuty * Relationinfo[i].DutyPercent / (100 + Relationinfo[i].DutyPercent), 2, MidpointRounding.AwayFromZero);
+                                            Relationinfo[i].DutyNum = TaxIn(tempAmountInDuty, Relationinfo[i].DutyPercent);
                                             Relationinfo[i].AmountNoDuty = tempAmountInDuty - Relationinfo[i].DutyNum;
                                             if (tempAmountInDuty > 0)
                                             {

@@ -103,6 +103,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
         internal static string BillTypeName(int btype) => btype == 0 ? "普通发票" : btype == 1 ? "专用发票" : "电子发票";
 
+        /// <summary>The tax in a tax-inclusive amount at a whole-percent rate, to the cent.</summary>
+        private static decimal TaxIn(decimal amount, int rate) => Math.Round(amount * rate / (100 + rate), 2, MidpointRounding.AwayFromZero);
+
         /// <summary>
         /// Checks the settings and the chosen bills before they are exported or issued as invoices of
         /// type btype (0 plain, 1 special, 2 electronic) and sets the import folders.
@@ -261,7 +264,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             foreach (var br in lines)
             {
                 br.DutyPercent = rate;
-                br.DutyNum = Math.Round(br.AmountInDuty * rate / (100 + rate), 2, MidpointRounding.AwayFromZero);
+                br.DutyNum = TaxIn(br.AmountInDuty, rate);
                 br.AmountNoDuty = br.AmountInDuty - br.DutyNum;
                 if (br.ProductNum != 0) br.PriceNoDuty = br.AmountNoDuty / br.ProductNum;
                 BLLFactory<GarvoDex_BillRelation>.Instance.Update(br, br.ID);
