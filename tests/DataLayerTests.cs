@@ -83,12 +83,12 @@ namespace GarvoDex.Tests
             var issued2 = Bill(2, "clerk");
             var pending = Bill(0);
             foreach (var bill in new[] { issued1, issued2, pending }) BLLFactory<GarvoDex_Bill>.Instance.Insert(bill);
-            foreach (var line in new[] { Line(issued1, a, 2, 10, 1), Line(issued1, b, 1, 4.5m, 2), Line(issued2, a, 3, 10, 1), Line(pending, a, 100, 10, 1) })
+            foreach (var line in new[] { Line(issued1, a, 2, 10, 1), Line(issued1, b, 1, 4.5m, 2), Line(issued2, a, 3, 20, 1), Line(pending, a, 100, 10, 1) })
                 BLLFactory<GarvoDex_BillRelation>.Instance.Insert(line);
 
             var totals = BLLFactory<GarvoDex_BillRelation>.Instance.GetBillRelationInfo(new GarvoDex_BillRelationInfo { ProductCode = p }, "").OrderBy(t => t.ProductCode).ToList();
             Assert.Equal(new[] { a, b }, totals.Select(t => t.ProductCode));
-            Assert.Equal((5m, 10m, 50m, 5.75m), (totals[0].SumProductNum, totals[0].AvgPriceInDuty, totals[0].SumAmountInDuty, totals[0].SumDutyNum));
+            Assert.Equal((5m, 15m, 80m, 9.20m), (totals[0].SumProductNum, totals[0].AvgPriceInDuty, totals[0].SumAmountInDuty, totals[0].SumDutyNum));
             Assert.Equal((1m, 4.5m), (totals[1].SumProductNum, totals[1].SumAmountInDuty));
 
             var clerks = BLLFactory<GarvoDex_BillRelation>.Instance.GetBillRelationInfo(new GarvoDex_BillRelationInfo { ProductCode = p, sqlcondition = " and {0}>='2024-05-01'" }, "clerk");

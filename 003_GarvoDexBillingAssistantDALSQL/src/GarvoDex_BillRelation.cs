@@ -95,7 +95,7 @@ namespace GarvoDex.BillingAssistant.DALSQL
         {
             List<BillRelationStatisticsInfo> list = new List<BillRelationStatisticsInfo>();
             Dictionary<string, string> parameters = new Dictionary<string, string>();
-            string cmdText = "SELECT  ProductCode,ProductName,ProductUnit,a.ExtendField1,ProductSku,a.ExtendField4,SUM(ProductNum) SumProductNum,AVG(PriceInDuty) AvgPriceInDuty,SUM(ProductNum) * AVG(PriceInDuty)  SumAmountInDuty ,sum(DutyNum) as SumDutyNum,a.ExtendField3,a.ExtendField5,a.ExtendField7,a.ExtendField8  FROM  dbo.GarvoDex_BillRelation a INNER JOIN dbo.GarvoDex_Bill b ON a.BillID = b.ID WHERE 1=1 and  b.Status = '2' ";
+            string cmdText = "SELECT  ProductCode,ProductName,ProductUnit,a.ExtendField1,ProductSku,a.ExtendField4,SUM(ProductNum) SumProductNum,AVG(PriceInDuty) AvgPriceInDuty,SUM(a.AmountInDuty)  SumAmountInDuty ,sum(DutyNum) as SumDutyNum,a.ExtendField3,a.ExtendField5,a.ExtendField7,a.ExtendField8  FROM  dbo.GarvoDex_BillRelation a INNER JOIN dbo.GarvoDex_Bill b ON a.BillID = b.ID WHERE 1=1 and  b.Status = '2' ";
             if (billRelationInfo != null)
             {
                 if (!string.IsNullOrEmpty(billRelationInfo.ProductCode))
