@@ -59,11 +59,11 @@ namespace GarvoDex.BillingAssistant.UI.AccountBook
             if (!string.IsNullOrEmpty(useBillType))
             {
                 string[] useType = useBillType.Split(',');
-                // Entries 0 to 8 are read without a length check, so a flag string with fewer than
-                // nine entries throws IndexOutOfRangeException. Only the exact text "1" enables a
+                // Every index is length-checked, so a missing entry counts as off. Only the exact
+                // text "1" enables a
                 // type. Split does not trim, so in "1, 1" the second entry is " 1" and counts as
                 // off.
-                if (useType[0] == "1")
+                if (useType.Length > 0 && useType[0] == "1")
                 {
                     this.checkEdit1.Checked = true;
                 }
@@ -73,47 +73,47 @@ namespace GarvoDex.BillingAssistant.UI.AccountBook
                     // checked type keeps whatever tab visibility it already had.
                     this.checkEdit1.Checked = false; this.xtraTabPage5.PageVisible = false;
                 }
-                if (useType[1] == "1")
+                if (useType.Length > 1 && useType[1] == "1")
                 {
                     this.checkEdit2.Checked = true;
                 }
                 else { this.checkEdit2.Checked = false; this.xtraTabPage6.PageVisible = false; }
-                if (useType[2] == "1")
+                if (useType.Length > 2 && useType[2] == "1")
                 {
                     this.checkEdit3.Checked = true;
                 }
                 else { this.checkEdit3.Checked = false; this.xtraTabPage7.PageVisible = false; }
-                if (useType[3] == "1")
+                if (useType.Length > 3 && useType[3] == "1")
                 {
                     this.checkEdit4.Checked = true;
                 }
                 else { this.checkEdit4.Checked = false; this.xtraTabPage8.PageVisible = false; }
-                if (useType[4] == "1")
+                if (useType.Length > 4 && useType[4] == "1")
                 {
                     this.checkEdit5.Checked = true;
                 }
                 else { this.checkEdit5.Checked = false; this.xtraTabPage10.PageVisible = false; }
-                if (useType[5] == "1")
+                if (useType.Length > 5 && useType[5] == "1")
                 {
                     this.checkEdit6.Checked = true;
                 }
                 else { this.checkEdit6.Checked = false; this.xtraTabPage11.PageVisible = false; }
-                if (useType[6] == "1")
+                if (useType.Length > 6 && useType[6] == "1")
                 {
                     this.checkEdit7.Checked = true;
                 }
                 else { this.checkEdit7.Checked = false; this.xtraTabPage9.PageVisible = false; }
-                if (useType[7] == "1")
+                if (useType.Length > 7 && useType[7] == "1")
                 {
                     this.checkEdit8.Checked = true;
                 }
                 else { this.checkEdit8.Checked = false; this.xtraTabPage12.PageVisible = false; }
-                if (useType[8] == "1")
+                if (useType.Length > 8 && useType[8] == "1")
                 {
                     this.checkEdit9.Checked = true;
                 }
                 else { this.checkEdit9.Checked = false; this.xtraTabPage13.PageVisible = false; }
-                // This is the only guarded index. A nine-entry flag string is accepted and leaves
+                // Like the others this index is guarded. A nine-entry flag string is accepted and leaves
                 // checkEdit10 unchecked with its tab hidden.
                 if (useType.Length > 9 && useType[9] == "1")
                 {
