@@ -218,10 +218,9 @@ namespace GarvoDex.BillingAssistant.UI.AccountBook
              }
              else
              {
-                 // This assumes at least one row matched and keeps that row's current Flag, so
-                 // saving never changes which book is active. If both names match, the first
-                 // returned row decides.
-                 int flag = (bool)StRating.Tables[0].Rows[0]["Flag"] ? 1 : 0;
+                 // This keeps the selected book's current Flag, so saving never changes which
+                 // book is active. The row is picked by the selected node's ID.
+                 int flag = (bool)StRating.Tables[0].Rows.Cast<DataRow>().First(r => Convert.ToString(r["ID"]) == treeView1.SelectedNode.Name)["Flag"] ? 1 : 0;
                  SelectedString = string.Format("update AccountBook set Version_ID='{0}',BookName='{1}',DataUser='{2}',DataPassword='{3}',Version_Name='{4}',DataServer='{5}',DataBaseType='SQLSERVER',Databases='{6}',Flag={7}"
               , VYear, SqlText(this.txtName.Text.Trim()), SqlText(comboBoxEdit4.Text.Trim()), SqlText(comboBoxEdit5.Text.Trim()), SqlText(comboBoxEdit2.SelectedItem), SqlText(comboBoxEdit3.Text.Trim()), SqlText(comboBoxEdit1.SelectedItem), flag);
 
@@ -391,6 +390,7 @@ namespace GarvoDex.BillingAssistant.UI.AccountBook
             memoEdit19.Text = "";
             memoEdit18.Text = "";
             memoEdit21.Text = "";
+            memoEdit20.Text = "";
             memoEdit24.Text = "";
             memoEdit25.Text = "";
             memoEdit26.Text = "";
@@ -450,9 +450,8 @@ namespace GarvoDex.BillingAssistant.UI.AccountBook
                 throw new Exception("没有找到初始化数据表文件-" + sqlfilename);
             }
             Portal.gc.ExecuteScriptFile(sqlfile, conn, out msg);
-            // Script errors are only shown and not thrown, so the caller goes on to save the book
-            // anyway.
-            if (!string.IsNullOrWhiteSpace(msg)) MessageDxUtil.ShowError(msg);
+            // Script errors are thrown, so the caller stops before saving the book.
+            if (!string.IsNullOrWhiteSpace(msg)) throw new Exception(msg);
 
         }
 
