@@ -294,13 +294,19 @@ namespace GarvoDex.BillingAssistant.UI.DORVOTIX_TaxDishManager.KPapi
 
                     dynamic Data1 = DataAesDecrypt(DataStr1, ZipType);
 
-                    // Both branches return code 2, so this method never reports code 0 itself. A
-                    // successful invoice with its code and number is only returned through the
-                    // polling path.
-                    if (string.Equals(Data1.Code, "0"))
+                    // A successful reply returns code 0 with the first invoice's code, number and
+                    // time, as the polling path does.
+                    if (string.Equals(Data1.Code.ToString(), "0"))
                     {
-                        R.code = 2;
+                        dynamic Invoice = Data1.InvoiceList[0];
+                        string Fpdm = Invoice.InvoiceCode;
+                        string Fphm = Invoice.InvoiceNum;
+                        DateTime InvoiceTime = DateTime.ParseExact(Invoice.InvoiceTime.ToString(), "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
+                        R.code = 0;
                         R.Msg = Data1.Msg.ToString();
+                        R.Fpdm = Fpdm;
+                        R.Fphm = Fphm;
+                        R.InvoiceTime = InvoiceTime.ToString("yyyy-MM-ddTHH:mm:ss");
                         return R;
                     }
                     else
