@@ -56,7 +56,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.DataSync
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
             finally
             {
@@ -76,7 +76,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.DataSync
             }
             catch
             {
-                return null;
+                throw;
             }
             finally
             {
@@ -164,7 +164,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.DataSync
             {
                 ex.ToString();
 
-                return iresult;
+                throw;
             }
             finally
             {
