@@ -256,6 +256,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             out int totalbillNum,out int insertbillNum,out int modifybillNum,out int totalSumNum,out int insertSumNum)
         {
             string sql = BuilderSql(billImportPara);
+            if (string.IsNullOrWhiteSpace(sql))
+            {
+                totalbillNum = 0;
+                insertbillNum = 0;
+                modifybillNum = 0;
+                totalSumNum = 0;
+                insertSumNum = 0;
+                return;
+            }
             string[] T_types = new string[] { };
 
             //按单据种类,查询符合的单据集合
@@ -657,6 +666,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             else
                                 entityLocalRelation.ProductNum = Convert.ToDecimal(dr2["商品数量"]);
 
+                            //数量为0的商品行不导入
+                            if (entityLocalRelation.ProductNum == 0)
+                            {
+                                continue;
+                            }
+
                             entityLocalRelation.PriceInDuty = Decimal.Parse(Convert.ToDecimal(dr2["含税单价"]).ToString("N15"));
                             if (billtype.Equals(BillType[3]))
                                 entityLocalRelation.AmountInDuty = -Decimal.Parse(Convert.ToDecimal(dr2["含税金额"]).ToString("N2"));
@@ -809,6 +824,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     entityLocal.ProductNum = -Convert.ToDecimal(dr2["商品数量"]);
                 else
                     entityLocal.ProductNum = Convert.ToDecimal(dr2["商品数量"]);
+
+                //数量为0的商品行不导入
+                if (entityLocal.ProductNum == 0)
+                {
+                    continue;
+                }
 
                 entityLocal.PriceInDuty = Decimal.Parse(Convert.ToDecimal(dr2["含税单价"]).ToString("N15"));
                 if (billtype.Equals(BillType[3]))
@@ -1010,7 +1031,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         T_BaseProduct.Unit = dr["基本单位"].ToString();
                         T_BaseProduct.ExtendField1 = ExtendField1;
                         T_BaseProduct.CreateTime = DateTime.Now;
-                        T_BaseProduct.ExtendField4 = dr["型号"].ToString();
+                        T_BaseProduct.ExtendField4 = System.Text.Encoding.Default.GetByteCount(ExtendField4) > 40 ? TextUnit.CutByteString(ExtendField4, 40) : ExtendField4;
                         T_BaseProduct.ExtendField6 = dr["分类编号"].ToString();
                         BLLFactory<GarvoDex_Product>.Instance.Insert(T_BaseProduct);
                     }
@@ -1064,7 +1085,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         T_BaseProduct.Unit = dr["基本单位"].ToString();
                         T_BaseProduct.ExtendField1 = ExtendField1;
                         T_BaseProduct.CreateTime = DateTime.Now;
-                        T_BaseProduct.ExtendField4 = dr["型号"].ToString();
+                        T_BaseProduct.ExtendField4 = System.Text.Encoding.Default.GetByteCount(ExtendField4) > 40 ? TextUnit.CutByteString(ExtendField4, 40) : ExtendField4;
                         T_BaseProduct.ExtendField6 = dr["分类编号"].ToString();
                         BLLFactory<GarvoDex_Product>.Instance.Insert(T_BaseProduct);
                     }
@@ -1243,7 +1264,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             entityLocalRelation.ExtendField8 = productInfo.ExtendField9;
                             entityLocalRelation.SortV = i + 1;
                             if (entityLocalRelation.PriceInDuty == 0)
-                                entityLocalSaleBillsInfo.ExtendField5 = "1";//1=赠送行
+                                entityLocalRelation.ExtendField5 = "1";//1=赠送行
                             T_Qty = T_Qty + entityLocalRelation.ProductNum;
                             T_Amt = T_Amt + entityLocalRelation.AmountInDuty;
 
@@ -1286,7 +1307,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     {
                         T_failbillNum++;
                         Qty = Qty + drlist.Length;
-                        BLLFactory<GarvoDex_BillRelation>.Instance.Delete(entityLocalSaleBillsInfo.ID);
+                        BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID = '{0}' ", entityLocalSaleBillsInfo.ID));
                     }
                     else//导入成功，修改本次导入的记录数和销售额
                     {
@@ -1368,8 +1389,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             if (entityLocalRelation.AmountInDuty != 0 && entityLocalRelation.ProductNum != 0 && entityLocalRelation.PriceInDuty == 0)
                                 entityLocalRelation.PriceInDuty = entityLocalRelation.AmountInDuty / entityLocalRelation.ProductNum;
                             entityLocalSaleBillsInfo.CreateTime = DateTime.Now;
-                            entityLocalSaleBillsInfo.ExtendField7 = productInfo.ExtendField7;
-                            entityLocalSaleBillsInfo.ExtendField8 = productInfo.ExtendField9;
+                            entityLocalRelation.ExtendField7 = productInfo.ExtendField7;
+                            entityLocalRelation.ExtendField8 = productInfo.ExtendField9;
                             entityLocalRelation.SortV = processCount;
                             if (entityLocalRelation.PriceInDuty == 0)
                                 entityLocalRelation.ExtendField5 = "1";//1=赠送行
@@ -1395,7 +1416,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 entityLocalRelation.PriceNoDuty = Math.Round(entityLocalRelation.AmountNoDuty / entityLocalRelation.ProductNum, 15);
                                 entityLocalRelation.AmountInDuty = Math.Round(entityLocalRelation.AmountInDuty, 2, MidpointRounding.AwayFromZero);
                             }
-                            BLLFactory<GarvoDex_BillRelation>.Instance.Update(entityLocalRelation, entityLocalSaleBillsInfo.ID);
+                            BLLFactory<GarvoDex_BillRelation>.Instance.Update(entityLocalRelation, entityLocalRelation.ID);
                             processCount++;
                             //更新进度条
                             int ProcessPercent = Convert.ToInt32(step * processCount);
