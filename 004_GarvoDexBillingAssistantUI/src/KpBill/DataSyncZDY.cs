@@ -166,7 +166,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 // From the second appended template onward each piece is prefixed with union all.
                 // Types A and B therefore give "<A> union all <B>", and the column lists of all
                 // templates must line up for the union to run.
-                UnionALLString = " union all ";
+                if (sqlresult.Length > 0)
+                    UnionALLString = " union all ";
             }
 
             // A null return tells GetBillData and SynchroBill that nothing was selected. The error
@@ -218,7 +219,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             var newOrders = DataTableHelper.CreateTable("ID"+","+fieldListZdy);
 
             //开票标记==0，未开票 
-            string whereSqlZdy = "摘要 like '%" + billImportPara.Comment + "%' AND 备注 like '%" + billImportPara.Explain + "%'";
+            string whereSqlZdy = "摘要 like '%" + EscapeSqlLiteral(billImportPara.Comment) + "%' AND 备注 like '%" + EscapeSqlLiteral(billImportPara.Explain) + "%'";
             // The filter is a DataTable expression evaluated in memory, not SQL. LIKE with % on
             // both sides keeps rows whose 摘要 and 备注 contain the given text, and an empty Comment
             // or Explain gives '%%', which places no limit on that text. The 开票标记 test is added
@@ -244,7 +245,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             // Sale numbers already stored locally are quoted into a list for NOT IN, so bills
             // imported before are hidden. The clause is appended only when at least one local bill
             // exists.
-            string saleNoStr = string.Join(",", billInfoList.Select(o => "'" + o.SaleNo + "'"));
+            string saleNoStr = string.Join(",", billInfoList.Select(o => "'" + EscapeSqlLiteral(o.SaleNo) + "'"));
             if (billInfoList.Count > 0)
             {
                 orderbyAndWhereSqlZdy = orderbyAndWhereSqlZdy + " AND 单据编号 NOT IN (" + saleNoStr + ")";
@@ -316,6 +317,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             // and already-imported filters. Every returned header is therefore synced, and
             // existing bills are matched by sale number below.
             string sql = BuilderSql(billImportPara);
+            if (string.IsNullOrWhiteSpace(sql))
+            {
+                totalbillNum = 0;
+                insertbillNum = 0;
+                modifybillNum = 0;
+                totalSumNum = 0;
+                insertSumNum = 0;
+                return;
+            }
 
             string[] strSplitArray = new string[0];
 
@@ -478,6 +488,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             if (sqlresult.EndsWith("union all "))
             {
                 sqlresult = sqlresult.Substring(0, sqlresult.Length - 11);
+            }
+            if (string.IsNullOrWhiteSpace(sqlresult))
+            {
+                totalbillNum = 0;
+                insertbillNum = 0;
+                modifybillNum = 0;
+                totalSumNum = 0;
+                insertSumNum = 0;
+                return;
             }
             // Only the first table of the detail result is used. Each detail row must carry 单据ID,
             // because lines are matched to their header by that value below.
@@ -804,8 +823,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
 
                         // Uses the same line mapping as new bills, except that the
-                        // customer-specific product setting is not applied and zero-quantity lines
-                        // are not dropped first.
+                        // customer-specific product setting is not applied.
                         foreach (DataRow dr in newTable.Rows)
                         {
                             GarvoDex_ProductInfo productInfo = SynchroProductWithBill(dr["商品系统编码"].ToString());
@@ -850,6 +868,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 relationInfo.ProductNum = -Convert.ToDecimal(dr["商品数量"]);
                             else
                                 relationInfo.ProductNum = Convert.ToDecimal(dr["商品数量"]);
+                            if (relationInfo.ProductNum == 0)
+                            {
+                                continue;
+                            }
 
                             relationInfo.PriceInDuty = decimal.Parse(Convert.ToDecimal(dr["含税单价"]).ToString("N15"));
                             if (billtype.Equals(BillType[3]))
@@ -1024,6 +1046,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     relationInfo.ProductNum = -Convert.ToDecimal(dr["商品数量"]);
                 else
                     relationInfo.ProductNum = Convert.ToDecimal(dr["商品数量"]);
+                if (relationInfo.ProductNum == 0)
+                {
+                    continue;
+                }
 
                 relationInfo.PriceInDuty = decimal.Parse(Convert.ToDecimal(dr["含税单价"]).ToString("N15"));
                 if (billtype.Equals(BillType[3]))
@@ -1050,9 +1076,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 totalAmount += relationInfo.AmountInDuty;
                 // Here the split uses the amount without a second rounding and leaves PriceInDuty
                 // as read from the source. For example, A=226 at r=13 gives AmountNoDuty 200 and
-                // DutyNum 26, and with quantity 2, PriceNoDuty is 100. A zero quantity makes the
-                // PriceNoDuty division throw, since zero-quantity rows are not filtered in this
-                // method.
+                // DutyNum 26, and with quantity 2, PriceNoDuty is 100. Zero-quantity rows were
+                // skipped above.
                 if (relationInfo.DutyPercent > 0)
                 {
                     decimal taxRatio = Convert.ToDecimal(relationInfo.DutyPercent) / 100;
@@ -1315,7 +1340,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                         info.CreateTime = System.DateTime.Now;
 
-                        info.ExtendField4 = rdr["型号"].ToString();
+                        info.ExtendField4 = System.Text.Encoding.Default.GetByteCount(proXh) > 40 ? proXh.CutByteString(40) : proXh;
 
                         // 分类编号 is kept in ExtendField6. DutyCode and ExtendField5 come through the
                         // alias map and keep their defaults when no mapped column is returned.
@@ -1396,7 +1421,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         info.Unit = rdr["基本单位"].ToString();
                         info.ExtendField1 = proFullName;
                         info.CreateTime = System.DateTime.Now;
-                        info.ExtendField4 = rdr["型号"].ToString();
+                        info.ExtendField4 = System.Text.Encoding.Default.GetByteCount(proXh) > 40 ? proXh.CutByteString(40) : proXh;
                         info.ExtendField6 = rdr["分类编号"].ToString();
                         SetValue("DutyCode", ref info, rdr, ColumnNameAlias);
                         SetValue("ExtendField5", ref info, rdr, ColumnNameAlias);
@@ -1504,7 +1529,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 string failureLog = "";
                 // All sheet rows with this number are handled together as one bill, and their
                 // order in the sheet gives the line order.
-                DataRow[] rowsSaleBill = dt.Select("单据编号 ='" + dtNewTableBillNum.Rows[lineNum]["单据编号"]?.ToString() + "'");
+                DataRow[] rowsSaleBill = dt.Select("单据编号 ='" + dtNewTableBillNum.Rows[lineNum]["单据编号"]?.ToString().Replace("'", "''") + "'");
 
                 string DNo = dtNewTableBillNum.Rows[lineNum]["单据编号"].ToString();
 
@@ -1646,10 +1671,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 // SortV numbers the lines of this bill from 1 in sheet order,
                                 // counting the rows that failed validation as well.
                                 relationInfo.SortV = lineNo + 1;
-                                // In this branch a zero price flags ExtendField5 on the bill
-                                // header, not on the line.
+                                // A zero price flags ExtendField5 on the line.
                                 if (relationInfo.PriceInDuty == 0)
-                                    info.ExtendField5 = "1";
+                                    relationInfo.ExtendField5 = "1";
                                 newBillQty += relationInfo.ProductNum;
                                 newBillSaleAmount += relationInfo.AmountInDuty;
                                 // Same split as SynchroBill. Amount 56.5, quantity 5 and rate 13
@@ -1749,14 +1773,14 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                     }
 
-                    // A failed new bill is never inserted, and Delete is called with its ID to
-                    // remove the lines already saved. All its rows count as failed lines,
+                    // A failed new bill is never inserted, and the lines already saved are
+                    // deleted by its bill ID. All its rows count as failed lines,
                     // including those that succeeded.
                     if (!string.IsNullOrEmpty(failureLog))
                     {
                         failbillNumTemp++;
                         failNumTemp += rowsSaleBill.Length;
-                        BLLFactory<BLL.GarvoDex_BillRelation>.Instance.Delete(info.ID);
+                        BLLFactory<BLL.GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID = '{0}' ", info.ID));
                     }
                     else
                     {
@@ -1862,7 +1886,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 // the whole import, not the line's position within the bill.
                                 relationInfo.SortV = insertNumTemp;
                                 if (relationInfo.PriceInDuty == 0)
-                                    info.ExtendField5 = "1";
+                                    relationInfo.ExtendField5 = "1";
                                 newBillQty += relationInfo.ProductNum;
                                 newBillSaleAmount += relationInfo.AmountInDuty;
                                 if (relationInfo.DutyPercent > 0)
@@ -1911,11 +1935,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 if (relationInfo.AmountInDuty != 0 && relationInfo.ProductNum != 0 && relationInfo.PriceInDuty == 0)
                                     relationInfo.PriceInDuty = relationInfo.AmountInDuty / relationInfo.ProductNum;
                                 // Here CreateTime goes to the header, and the product's
-                                // ExtendField7 and ExtendField9 go to the header's ExtendField7
-                                // and ExtendField8 rather than to the line.
+                                // ExtendField7 and ExtendField9 go to the line's ExtendField7
+                                // and ExtendField8.
                                 info.CreateTime = DateTime.Now;
-                                info.ExtendField7 = productInfo.ExtendField7;
-                                info.ExtendField8 = productInfo.ExtendField9;
+                                relationInfo.ExtendField7 = productInfo.ExtendField7;
+                                relationInfo.ExtendField8 = productInfo.ExtendField9;
                                 relationInfo.SortV = insertNumTemp;
                                 if (relationInfo.PriceInDuty == 0)
                                     relationInfo.ExtendField5 = "1";
@@ -1944,7 +1968,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     relationInfo.PriceNoDuty = Math.Round(relationInfo.AmountNoDuty / relationInfo.ProductNum, 15);
                                     relationInfo.AmountInDuty = Math.Round(relationInfo.AmountInDuty, 2, MidpointRounding.AwayFromZero);
                                 }
-                                BLLFactory<BLL.GarvoDex_BillRelation>.Instance.Update(relationInfo, info.ID);
+                                BLLFactory<BLL.GarvoDex_BillRelation>.Instance.Update(relationInfo, relationInfo.ID);
                             }
                             insertNumTemp++;
                             #region 进度条
