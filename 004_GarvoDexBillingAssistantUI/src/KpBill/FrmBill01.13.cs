@@ -465,6 +465,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             toolStripButton15.Visible = true;
             toolStripButton16.Visible = true;
             toolStripButton17.Visible = true;
+            toolStripButton18.Visible = true;
+            toolStripButton19.Visible = true;
+            toolStripButton20.Visible = true;
+            toolStripButton21.Visible = true;
             if (dic.ExportMode.Equals("0"))
             {
                 toolStripButton2.Visible = false;
