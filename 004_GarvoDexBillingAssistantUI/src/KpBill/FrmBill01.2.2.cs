@@ -107,9 +107,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
             // Both positions are read before the dialog opens, because BindDetail rebinds the line
             // grid and would lose them.
-            var selectedIndex2 = winGridView2.gridView1.GetFocusedDataSourceRowIndex(); 
+            var selectedIndex2 = winGridView2.gridView1.FocusedRowHandle; 
             string selectedId = winGridView2.gridView1.GetFocusedRowCellDisplayText("ID");
-            int selectedIndexHead= winGridView1.gridView1.GetFocusedDataSourceRowIndex();
+            int selectedIndexHead= winGridView1.gridView1.FocusedRowHandle;
             if (!string.IsNullOrEmpty(selectedId))
             {
                 var dlg = new FrmEditGarvoDex_BillRelation();
@@ -273,7 +273,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             if (e.Column.FieldName == "CustomerDutyNo")
             {
                 var cv = this.winGridView1.gridView1.GetRowCellValue(e.RowHandle, "CustomerDutyNo");
-                string realvalue = cv.ToString();
+                string realvalue = Convert.ToString(cv);
                 if (string.IsNullOrEmpty(realvalue))
                 {
                     e.Appearance.BackColor = Color.LightPink;
