@@ -300,11 +300,13 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
         private void ShowProcessBar()
         {
-            // A new dialog is created on each call. The field always refers to the one opened most
-            // recently.
+            // A new dialog is created only when none is open. The field refers to the open one.
+            if (myProcessBar != null && !myProcessBar.IsDisposed)
+                return;
             myProcessBar = new ShowBar();
             myProcessBar.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            myProcessBar.ShowDialog();
+            using (var bar = myProcessBar)
+                bar.ShowDialog();
         }
 
         private void closeProcessBar()
