@@ -214,7 +214,7 @@ namespace  GarvoDex.BillingAssistant.UI.KpBill
                             // giftpros holds names already found to sum to zero, and proNos holds
                             // names already checked. Together they make sure each product name is
                             // summed at most once.
-                            if (giftpros.Contains(c.ProductName))//赠品中存在该商品则跳出
+                            if (giftpros.Split(',').Contains(c.ProductName))//赠品中存在该商品则跳出
                             {
                                 continue;
                             }
@@ -233,7 +233,7 @@ namespace  GarvoDex.BillingAssistant.UI.KpBill
                             // being added twice.
                             if (giftamt < 0)
                             {
-                                if (!error.Contains(c.ProductName))
+                                if (!error.Split(new[] { "\r\n" }, StringSplitOptions.None).Contains("商品" + c.ProductName + "金额为负，"))
                                     error += "商品" + c.ProductName + "金额为负，\r\n";
                             }
 
@@ -243,7 +243,7 @@ namespace  GarvoDex.BillingAssistant.UI.KpBill
                             if (giftamt == 0 && giftnum == 0)
                             {
 
-                                giftpros += c.ProductName;
+                                giftpros += c.ProductName + ",";
                                 continue;
                             }
                             else
@@ -767,9 +767,14 @@ namespace  GarvoDex.BillingAssistant.UI.KpBill
                                 newmlists.Add(c);
                                 continue;
                             }
-                            // Unit prices are worked back from the merged totals. A zero quantity
-                            // with a non-zero amount gets price 0 here.
-                            if (c.ProductNum != 0)
+                            // Unit prices are worked back from the merged totals unless the price
+                            // switch is on, in which case the shared unit price is kept. Otherwise
+                            // a zero quantity with a non-zero amount gets price 0 here.
+                            if (mergePara.Length > 2 && mergePara[2] == "1")
+                            {
+                                // 单价相同的明细保持原单价
+                            }
+                            else if (c.ProductNum != 0)
                             {
                                 c.PriceInDuty = c.AmountInDuty / c.ProductNum;
                                 c.PriceNoDuty = c.AmountNoDuty / c.ProductNum;
@@ -1061,8 +1066,11 @@ namespace  GarvoDex.BillingAssistant.UI.KpBill
                     m.BillID = merage.ID;
                     // Unit prices are recomputed from the stored amounts and quantity. This also
                     // fixes the price sign on a line whose quantity was forced to 1 above.
-                    m.PriceInDuty = m.AmountInDuty / m.ProductNum;
-                    m.PriceNoDuty = m.AmountNoDuty / m.ProductNum;
+                    if (m.ProductNum != 0)
+                    {
+                        m.PriceInDuty = m.AmountInDuty / m.ProductNum;
+                        m.PriceNoDuty = m.AmountNoDuty / m.ProductNum;
+                    }
                     m.SortV = sortIndex;
                     BLLFactory<GarvoDex_BillRelation>.Instance.Insert(m);
 
