@@ -140,7 +140,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 								// strName collects names whose group nets to zero and strName1
 								// collects the rest. Either list stops the same name from being
 								// summed twice.
-								if(strName.Contains(aa2.ProductName)) { continue; } 
+								if(strName.Split(',').Contains(aa2.ProductName)) { continue; } 
 								if(strName1.Split(',').Contains(aa2.ProductName)) { continue; } 
 								var infoGroup = huis.Where(a=>a.ProductName==aa2.ProductName); 
 								ProductNum1 = infoGroup.Sum(x=>x.ProductNum); 
@@ -148,9 +148,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 							// A negative net amount for a name adds one warning for that name. Any
 							// warning left in ptps later aborts the whole merge.
 							if(AmountInDuty1<0) {
-						    if(!ptps.Contains(aa2.ProductName))ptps+="商品"+aa2.ProductName+"金额为负，\r\n";} 
+						    if(!ptps.Split(new[] { "\r\n" }, StringSplitOptions.None).Contains("商品"+aa2.ProductName+"金额为负，"))ptps+="商品"+aa2.ProductName+"金额为负，\r\n";} 
 								if(AmountInDuty1==0&&ProductNum1==0) { 
-									strName+=aa2.ProductName; 
+									strName+=aa2.ProductName+","; 
 								} else strName1+=aa2.ProductName+","; 
 							} 
 						} 
@@ -197,6 +197,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 						string strNamePriceDuty = ""; 
 						string strNamePriceGift = ""; 
 						string strNamePriceModel = ""; 
+						string strNamePriceGiftModel = ""; 
 						string strNameDutyGift = ""; 
 						string strNameDutyModel = ""; 
 						string strNameGiftModel = ""; 
@@ -254,7 +255,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 								if(strNameGift.Split(',').Contains(item.ProductName+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+(item.ProductNum>0? "+" : "-"))) { continue; }
 							}
 							if(parameter.MProductPara.Equals("1,0,0,0,0,1")) { 
-								if(strNameModel.Split(',').Contains(item.ProductName+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField5)+(item.ProductNum>0? "+" : "-"))) { continue; }
+								if(strNameModel.Split(',').Contains(item.ProductName+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4)+(item.ProductNum>0? "+" : "-"))) { continue; }
 							}
 							if(parameter.MProductPara.Equals("1,0,0,0,1,1")) { 
 								if(strNameGiftModel.Split(',').Contains(item.ProductName+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4)+(item.ProductNum>0? "+" : "-"))) { continue; }
@@ -269,7 +270,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 								if(strNamePriceModel.Split(',').Contains(item.ProductName+"-"+item.PriceInDuty.ToString()+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4))) { continue; } 
 							}
 							if(parameter.MProductPara.Equals("1,0,1,0,1,1")) {  
-								if(strNamePriceModel.Split(',').Contains(item.ProductName+"-"+item.PriceInDuty.ToString()+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4))) { continue; } 
+								if(strNamePriceGiftModel.Split(',').Contains(item.ProductName+"-"+item.PriceInDuty.ToString()+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4))) { continue; } 
 							}
 							if(parameter.MProductPara.Equals("1,0,0,1,0,0")) { 
 								if(strNameDuty.Split(',').Contains(item.ProductName+"-"+ item.DutyPercent.ToString()+(item.ProductNum>0? "+" : "-"))) { continue; } 
@@ -283,7 +284,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 							if(parameter.MProductPara.Equals("1,0,0,1,1,1")) { 
 								if(strNameDutyGiftModel.Split(',').Contains(item.ProductName+"-"+ item.DutyPercent.ToString()+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4)+(item.ProductNum>0? "+" : "-"))) { continue; } 
 							}
-							if(parameter.MProductPara.Equals("1,0,1,1,0,0,")) {
+							if(parameter.MProductPara.Equals("1,0,1,1,0,0")) {
 								if(strNamePriceDuty.Split(',').Contains(item.ProductName + "-" + item.PriceInDuty.ToString()+"-"+item.DutyPercent.ToString())) { continue; } 
 							}
 							if(parameter.MProductPara.Equals("1,0,1,1,1,0")) {
@@ -293,7 +294,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 								if(strNamePriceDutyModel.Split(',').Contains(item.ProductName + "-" + item.PriceInDuty.ToString()+"-"+ item.DutyPercent.ToString()+"-"+ (string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4))) { continue; } 
 							}
 							if(parameter.MProductPara.Equals("1,0,1,1,1,1")) {
-								if(strNamePriceDutyGiftModel.Split(',').Contains(item.ProductName + "-" + item.PriceInDuty.ToString()+"-"+ (string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+"-"+ (string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4))) { continue; } 
+								if(strNamePriceDutyGiftModel.Split(',').Contains(item.ProductName + "-" + item.PriceInDuty.ToString()+"-"+ item.DutyPercent.ToString()+"-"+ (string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+"-"+ (string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4))) { continue; } 
 							} 
 							if(parameter.MProductPara.Equals("1,1,0,0,0,0")) { 
 								if(strNameSku.Split(',').Contains(item.ProductName + "-" + item.ProductSku+(item.ProductNum>0? "+" : "-"))) { continue; } 
@@ -417,7 +418,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 							if(item.AmountInDuty == 0 && item.ProductNum == 0) { 
 								infoH.Add(item); 
 							} else { 
-								if(item.ProductNum !=0) {
+								if(check.Length > 2&&check[2]=="1") {
+									// 单价相同的明细保持原单价: price is part of the merge key, so the shared
+									// price is kept and later lines of the group still match it.
+								} else if(item.ProductNum !=0) {
 									// The unit price is recomputed from the rounded totals, for
 									// example 20.00 / 3 = 6.6666…. It is not rounded here.
 									item.PriceInDuty =item.AmountInDuty/ item.ProductNum;
@@ -427,6 +431,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 									item.PriceNoDuty = 0; 
 								} 
 								item.DutyNum = item.AmountInDuty - item.AmountNoDuty; 
+								if(item.ExtendField5!="1"&&item.AmountInDuty<0&&!ptps.Contains(item.ProductName))ptps+="商品"+item.ProductName+"金额为负，\r\n";
 							// When this product already carries a negative-amount warning, the
 							// blocks below reword it to name the criteria that kept its lines
 							// apart, for example spec and price. The merge is still refused.
@@ -549,6 +554,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 							strNamePriceDuty+=item.ProductName+"-"+item.PriceInDuty.ToString()+"-"+item.DutyPercent.ToString()+",";
 							strNamePriceGift+=item.ProductName+"-"+item.PriceInDuty.ToString()+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item
 							.ExtendField5)+",";
+							strNamePriceGiftModel+=item.ProductName+"-"+item.PriceInDuty.ToString()+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item.ExtendField5)+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item.ExtendField4)+",";
 							strNamePriceModel+=item.ProductName+"-"+item.PriceInDuty.ToString()+"-"+(string.IsNullOrEmpty(item.ExtendField4)? "0" : item
 							.ExtendField4)+",";
 							strNameGiftModel+=item.ProductName+"-"+(string.IsNullOrEmpty(item.ExtendField5)? "0" : item
@@ -651,10 +657,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill {
 					// source lines are not overwritten by these inserts.
 					ij.ID = GenerateId();
 					ij.BillID = billInfo.ID; 
-					// The unit price is always recomputed as amount divided by quantity, so it
-					// matches the saved totals.
-					ij.PriceInDuty = ij.AmountInDuty/ij.ProductNum; 
-					ij.PriceNoDuty = ij.AmountNoDuty/ij.ProductNum; 
+					// The unit price is recomputed as amount divided by quantity when the quantity
+					// is non-zero, so it matches the saved totals.
+					if(ij.ProductNum != 0) { ij.PriceInDuty = ij.AmountInDuty/ij.ProductNum; 
+					ij.PriceNoDuty = ij.AmountNoDuty/ij.ProductNum; } 
 					ij.SortV = sortV; 
 					BLLFactory<GarvoDex_BillRelation>.Instance.Insert(ij); 
 				} 
