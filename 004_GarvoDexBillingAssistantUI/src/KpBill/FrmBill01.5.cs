@@ -148,10 +148,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         AmountInDuty += RelationsModelList[i].AmountInDuty;
                     }
 
-                    // With a zero limit, a bill is rejected when it has no more than maxDetailNum
-                    // rows. With a nonzero limit, only the total counts. For example, limit 100000
-                    // and 20 rows totalling 50000 are rejected even when maxDetailNum is 8.
-                    if ((RelationsModelList.Count <= maxDetailNum && MaxVPlainInvoiceNoDutu == 0) || (AmountInDuty < MaxVPlainInvoiceNoDutu && MaxVPlainInvoiceNoDutu != 0))
+                    // A bill is rejected when it has no more than maxDetailNum rows and, with a
+                    // nonzero limit, its total is also below that limit. For example, limit 100000
+                    // and 20 rows totalling 50000 are split when maxDetailNum is 8.
+                    if (RelationsModelList.Count <= maxDetailNum && (MaxVPlainInvoiceNoDutu == 0 || AmountInDuty < MaxVPlainInvoiceNoDutu))
                     {
                         MessageDxUtil.ShowError(String.Format("当前单据无需拆分，单据商品明细大于{0}行的才可以拆分或者单据金额大于最大限额{1}。", maxDetailNum, MaxVPlainInvoiceNoDutu));
                         return;
@@ -267,17 +267,16 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     else
                                     {
                                         //数量 = 发票限额 / 单价
-                                        if (Convert.ToInt32(MaxVPlainInvoiceNoDutu / modelR.PriceInDuty) <= 1)
+                                        if (Convert.ToInt32(Math.Floor(MaxVPlainInvoiceNoDutu / modelR.PriceInDuty)) <= 1)
                                         {
                                             ProductNumA = 1;
                                         }
                                         else
                                         {
-                                            // Convert.ToInt32 on a decimal rounds to the nearest
-                                            // integer, with halves going to the even number. For
+                                            // The ratio is rounded down to a whole number. For
                                             // example, limit 100000 and price 30000 give 3.33,
                                             // which becomes 3.
-                                            ProductNumA = Convert.ToDecimal(Convert.ToInt32(MaxVPlainInvoiceNoDutu / modelR.PriceInDuty));
+                                            ProductNumA = Convert.ToDecimal(Convert.ToInt32(Math.Floor(MaxVPlainInvoiceNoDutu / modelR.PriceInDuty)));
 
                                         }
                                     }
