@@ -119,7 +119,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         nTotalAmount = nTotalAmount + listDetail[index].AmountInDuty;
                     }
                     //不足最大可拆分数
-                    if ((listDetail.Count <= logSet && DMaxVPlainInvoiceNoDut == decimal.Zero) || (nTotalAmount < DMaxVPlainInvoiceNoDut && DMaxVPlainInvoiceNoDut != decimal.Zero))
+                    if (listDetail.Count <= logSet && (DMaxVPlainInvoiceNoDut == decimal.Zero || nTotalAmount < DMaxVPlainInvoiceNoDut))
                     {
                         MessageDxUtil.ShowError(string.Format("当前单据无需拆分，单据商品明细大于{0}行的才可以拆分或者单据金额大于最大限额{1}。", logSet, DMaxVPlainInvoiceNoDut));
                         return;
@@ -181,9 +181,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     //分断金额
                                     nAmount = DMaxVPlainInvoiceNoDut;
                                     // The quantity is the cap divided by the unit price, rounded
-                                    // by Convert.ToInt32 (to even at .5), and never below 1. A
+                                    // down to a whole number, and never below 1. A
                                     // quantity of 1 stays 1, because one unit cannot be divided.
-                                    nproductNum = bill.ProductNum == 1 ? 1 : (Convert.ToInt32(DMaxVPlainInvoiceNoDut / bill.PriceInDuty) > 1 ? Convert.ToInt32(DMaxVPlainInvoiceNoDut / bill.PriceInDuty) : 1);
+                                    nproductNum = bill.ProductNum == 1 ? 1 : (Convert.ToInt32(Math.Floor(DMaxVPlainInvoiceNoDut / bill.PriceInDuty)) > 1 ? Convert.ToInt32(Math.Floor(DMaxVPlainInvoiceNoDut / bill.PriceInDuty)) : 1);
                                     bill.ID = GenerateId();
                                     bill.BillID = modBillOne.ID;
 
