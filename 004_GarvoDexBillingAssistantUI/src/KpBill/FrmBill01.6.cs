@@ -42,7 +42,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
        void ToolStripMenuItem2_Click(object sender, EventArgs e)
         {
             //智能拆分
-            FrmBillType f = new FrmBillType();
+            using (FrmBillType f = new FrmBillType())
 
             // Cancelling the dialog does nothing: no parameters are saved and no bill is touched.
             if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -101,6 +101,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         #region 按照单行金额拆分
                         decimal MaxInvoiceNoDuty = 0;
                         decimal ChangNo = 0;//变动的总金额
+                        int dutyRate = 0;
                         if (f.radioButton1.Checked)
                         {
                             //最大限额转换
@@ -108,11 +109,13 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             // In this method ChangNo is the cap including tax. Example: a cap of
                             // 100000 at a rate of 13 gives 100000 × 1.13 = 113000.
                             ChangNo = MaxInvoiceNoDuty * (1 + Convert.ToDecimal(model.PlainInvoiceDuty) / (decimal)100);
+                            dutyRate = int.Parse(model.PlainInvoiceDuty);
                         }
                         else if (f.radioButton2.Checked)
                         {
                             MaxInvoiceNoDuty = Convert.ToDecimal(model.MaxVTaxInvoiceNoDuty);
                             ChangNo = MaxInvoiceNoDuty * (1 + Convert.ToDecimal(model.TaxInvoiceDuty) / (decimal)100);
+                            dutyRate = int.Parse(model.TaxInvoiceDuty);
                         }
                         else if (f.radioButton6.Checked)
                         {
@@ -369,13 +372,13 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     {
                                         // This runs after the bill and its rows exist, using the
                                         // new bill's ID and the invoice type's rate as a whole
-                                        // number. int.Parse throws on a rate such as 13.5, and the
-                                        // catch reports it.
-                                        UpdateBillRelationInfoRate(model3.ID, int.Parse(model.PlainInvoiceDuty));
+                                        // number. That rate was parsed before any insert, so a rate
+                                        // such as 13.5 is reported by the catch before anything is written.
+                                        UpdateBillRelationInfoRate(model3.ID, dutyRate);
                                     }
                                     else if (f.radioButton2.Checked)
                                     {
-                                        UpdateBillRelationInfoRate(model3.ID, int.Parse(model.TaxInvoiceDuty));
+                                        UpdateBillRelationInfoRate(model3.ID, dutyRate);
                                     }
 
                                     // Resets the group state so the next group starts empty.
@@ -478,9 +481,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                         decimal total = 0;
                         for (int i = 0; i < modelsBillRelation.Count; i++)
-                            total += modelsBillRelation[i].AmountInDuty;
+                            total += modelsBillRelation[i].AmountNoDuty;
 
-                        // The tax-inclusive row total is compared with the tax-exclusive cap. A
+                        // The tax-exclusive row total is compared with the tax-exclusive cap. A
                         // bill under it is refused, and nothing is written.
                         if (total < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
                         {
@@ -491,15 +494,16 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         //根据订单中的折扣比例反算折扣金额
                         if (f.radioButton1.Checked)
                         {
-                            // This is applied to the original bill's rows after modelsBillRelation
-                            // was read, so the objects split below keep the values loaded before
-                            // this call.
+                            // This is applied to the original bill's rows, which are then read
+                            // again so the objects split below carry the recomputed values.
                             UpdateBillRelationInfoRate(BillID, int.Parse(model.PlainInvoiceDuty));
                         }
                         else if (f.radioButton2.Checked)
                         {
                             UpdateBillRelationInfoRate(BillID, int.Parse(model.TaxInvoiceDuty));
                         }
+                        modelsBillRelation = ((GarvoDex_BillRelation)BLLFactory<GarvoDex_BillRelation>.Instance).Find(strWhere);
+                        modelsBillRelation = modelsBillRelation.OrderBy(a => a.AmountNoDuty).ToList<GarvoDex_BillRelationInfo>();
 
                         //循环1：订单可以分拆成几个订单              
                         int SplitNo = 0;
@@ -865,6 +869,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             UpdateBillRelationInfoRate(BillID, int.Parse(model.TaxInvoiceDuty));
                         }
 
+                        modelsBillRelation = ((GarvoDex_BillRelation)BLLFactory<GarvoDex_BillRelation>.Instance).Find(strWhere);
+                        modelsBillRelation = modelsBillRelation.OrderBy(a => a.AmountNoDuty).ToList<GarvoDex_BillRelationInfo>();
                         List<GarvoDex_BillRelationInfo> SelectModelList = new List<GarvoDex_BillRelationInfo>();
                         // SplitNo is not declared in this block, so it is member state. It is
                         // reset before this bill's pieces are numbered, and the catch block resets
@@ -983,6 +989,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             UpdateBillRelationInfoRate(BillID, int.Parse(model.TaxInvoiceDuty));
                         }
 
+                        modelsBillRelation = ((GarvoDex_BillRelation)BLLFactory<GarvoDex_BillRelation>.Instance).Find(strWhere);
+                        modelsBillRelation = modelsBillRelation.OrderBy(a => a.AmountNoDuty).ToList<GarvoDex_BillRelationInfo>();
                         List<GarvoDex_BillRelationInfo> SelectModelList = new List<GarvoDex_BillRelationInfo>();
                         // The member counter restarts here, so this bill's suffixes begin at 01 as
                         // far as this block numbers them.
@@ -1097,6 +1105,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             UpdateBillRelationInfoRate(BillID, int.Parse(model.TaxInvoiceDuty));
                         }
 
+                        modelsBillRelation = ((GarvoDex_BillRelation)BLLFactory<GarvoDex_BillRelation>.Instance).Find(strWhere);
+                        modelsBillRelation = modelsBillRelation.OrderBy(a => a.AmountNoDuty).ToList<GarvoDex_BillRelationInfo>();
                         List<GarvoDex_BillRelationInfo> SelectModelList = new List<GarvoDex_BillRelationInfo>();
                         SplitNo = 0;
                         for (int i = 0; i < modelsBillRelation.Count; i++)
@@ -1211,6 +1221,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             UpdateBillRelationInfoRate(BillID, int.Parse(model.TaxInvoiceDuty));
                         }
 
+                        modelsBillRelation = ((GarvoDex_BillRelation)BLLFactory<GarvoDex_BillRelation>.Instance).Find(strWhere);
+                        modelsBillRelation = modelsBillRelation.OrderBy(a => a.AmountNoDuty).ToList<GarvoDex_BillRelationInfo>();
                         List<GarvoDex_BillRelationInfo> SelectModelList = new List<GarvoDex_BillRelationInfo>();
                         SplitNo = 0;
                         for (int i = 0; i < modelsBillRelation.Count; i++)
