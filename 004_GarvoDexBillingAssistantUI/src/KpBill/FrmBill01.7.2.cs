@@ -21,7 +21,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
     {
         private void ToolStripMenuItem2_Click(object sender, EventArgs e)
         {
-            FrmBillType f = new FrmBillType();
+            using (FrmBillType f = new FrmBillType())
             if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)   //弹出“填写单据类型”窗口
             {
                 GlobalParameter g = new PageGlobal().GetGlobalParameter();
@@ -88,17 +88,20 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         #region
                         decimal MaxInvoiceAmount = 0;
                         decimal FactorAmountInDuty = 0;
+                        int dutyRate = 0;
                         if (f.radioButton1.Checked)
                         {
                             MaxInvoiceAmount = System.Convert.ToDecimal(g.MaxVPlainInvoiceNoDut);
                             // This is the limit grossed up by the tax rate. Example: 100000 at 13
                             // gives 100000 × 1.13 = 113000.
                             FactorAmountInDuty = MaxInvoiceAmount * (1 + (System.Convert.ToDecimal(g.PlainInvoiceDuty) / 100));
+                            dutyRate = Int32.Parse(g.PlainInvoiceDuty);
                         }
                         else if (f.radioButton2.Checked)
                         {
                             MaxInvoiceAmount = System.Convert.ToDecimal(g.MaxVTaxInvoiceNoDuty);
                             FactorAmountInDuty = MaxInvoiceAmount * (1 + (System.Convert.ToDecimal(g.TaxInvoiceDuty) / 100));
+                            dutyRate = Int32.Parse(g.TaxInvoiceDuty);
                         }
                         else if (f.radioButton6.Checked)
                         {
@@ -249,9 +252,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                         // line of exactly FactorAmountInDuty is inserted, and the
                                         // rest goes back into Relationinfo[i]. Example: limit
                                         // 1130, and a line of 3000 with quantity 10 at 300.
-                                        // Convert.ToInt32(1130 / 300 = 3.77) gives 4, so the
-                                        // inserted line is 1130 for 4 units at 282.5. The
-                                        // remainder is 1870 for 6 units at 311.67.
+                                        // Math.Floor(1130 / 300 = 3.77) gives 3, so the
+                                        // inserted line is 1130 for 3 units at 376.67. The
+                                        // remainder is 1870 for 7 units at 267.14.
                                         if (make.AmountInDuty > FactorAmountInDuty)
                                         {
                                             int listCount = MakeList.Count;
@@ -259,10 +262,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                             MakeList.Add(Relationinfo[i]);
                                             jinEsum = FactorAmountInDuty;
                                             // A quantity of 1 stays 1. Otherwise the limit divided
-                                            // by the unit price is rounded to the nearest whole
+                                            // by the unit price is rounded down to a whole
                                             // number and floored at 1, so keChengSum is never 0
                                             // and the division below cannot divide by zero.
-                                            keChengSum = (make.ProductNum == 1) ? 1 : Convert.ToInt32(FactorAmountInDuty / make.PriceInDuty) > 1 ? (Convert.ToInt32(Convert.ToDecimal(FactorAmountInDuty / make.PriceInDuty))) : 1;
+                                            keChengSum = (make.ProductNum == 1) ? 1 : Convert.ToInt32(Math.Floor(FactorAmountInDuty / make.PriceInDuty)) > 1 ? Convert.ToInt32(Math.Floor(FactorAmountInDuty / make.PriceInDuty)) : 1;
                                             make.ID = GenerateId();
                                             make.BillID = model.ID;
                                             decimal tempAmountInDuty = Relationinfo[i].AmountInDuty - jinEsum;
@@ -339,11 +342,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                     // here. The electronic type leaves them as stored.
                                     if (f.radioButton1.Checked)
                                     {
-                                        UpdateBillRelationInfoRate(model.ID, Int32.Parse(g.PlainInvoiceDuty));
+                                        UpdateBillRelationInfoRate(model.ID, dutyRate);
                                     }
                                     else if (f.radioButton2.Checked)
                                     {
-                                        UpdateBillRelationInfoRate(model.ID, Int32.Parse(g.TaxInvoiceDuty));
+                                        UpdateBillRelationInfoRate(model.ID, dutyRate);
                                     }
 
                                     SplitOrderNo = 0;
@@ -436,10 +439,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
 
                         decimal AmountNoDutySum = 0;
-                        //计算当前单据含税金额
+                        //计算当前单据不含税金额
                         for (int j = 0; j < Relationinfo.Count; j++)
                         {
-                            AmountNoDutySum = AmountNoDutySum + Relationinfo[j].AmountInDuty;
+                            AmountNoDutySum = AmountNoDutySum + Relationinfo[j].AmountNoDuty;
                         }
                         //如果当前发票就小于拆分后的最大不含税的发票额度，则无需拆分，可直接开
                         if (AmountNoDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
@@ -456,6 +459,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         {
                             UpdateBillRelationInfoRate(tempId, Int32.Parse(g.TaxInvoiceDuty));
                         }
+                        // The lines are read again so the split below carries the rate just written.
+                        Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
+                        Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
 
                         int SplitOrderNo = 0;
                         string millESNo = "";
@@ -783,15 +789,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         string filter = string.Format(" BillID='{0}'", (tempId ?? "").Replace("'", "''"));
                         var Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
                         Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
-                        decimal AmountInDutySum = 0;
-                        //计算当前单据含税金额
+                        decimal AmountNoDutySum = 0;
+                        //计算当前单据不含税金额
                         for (int j = 0; j < Relationinfo.Count; j++)
                         {
-                            AmountInDutySum = AmountInDutySum + Relationinfo[j].AmountInDuty;
+                            AmountNoDutySum = AmountNoDutySum + Relationinfo[j].AmountNoDuty;
                         }
 
                         //如果当前发票就小于拆分后的最大不含税的发票额度，则无需拆分，可直接开
-                        if (AmountInDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
+                        if (AmountNoDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
                         {
                             MessageDxUtil.ShowError($"当前发票无需拆分，发票不含税金额小于最大不含税限额！");
                             return;
@@ -805,6 +811,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         {
                             UpdateBillRelationInfoRate(tempId, Int32.Parse(g.TaxInvoiceDuty));
                         }
+                        // The lines are read again so the split below carries the rate just written.
+                        Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
+                        Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
 
 
                         List<GarvoDex_BillRelationInfo> MakeList = new List<GarvoDex_BillRelationInfo>();
@@ -901,15 +910,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         string filter = string.Format(" BillID='{0}'", (tempId ?? "").Replace("'", "''"));
                         var Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
                         Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
-                        decimal AmountInDutySum = 0;
-                        //计算当前单据含税金额
+                        decimal AmountNoDutySum = 0;
+                        //计算当前单据不含税金额
                         for (int j = 0; j < Relationinfo.Count; j++)
                         {
-                            AmountInDutySum = AmountInDutySum + Relationinfo[j].AmountInDuty;
+                            AmountNoDutySum = AmountNoDutySum + Relationinfo[j].AmountNoDuty;
                         }
 
                         //如果当前发票就小于拆分后的最大不含税的发票额度，则无需拆分，可直接开
-                        if (AmountInDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
+                        if (AmountNoDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
                         {
                             MessageDxUtil.ShowError($"当前发票无需拆分，发票不含税金额小于最大不含税限额！");
                             return;
@@ -923,6 +932,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         {
                             UpdateBillRelationInfoRate(tempId, Int32.Parse(g.TaxInvoiceDuty));
                         }
+                        // The lines are read again so the split below carries the rate just written.
+                        Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
+                        Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
 
 
                         List<GarvoDex_BillRelationInfo> MakeList = new List<GarvoDex_BillRelationInfo>();
@@ -1011,15 +1023,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         string filter = string.Format(" BillID='{0}'", (tempId ?? "").Replace("'", "''"));
                         var Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
                         Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
-                        decimal AmountInDutySum = 0;
-                        //计算当前单据含税金额
+                        decimal AmountNoDutySum = 0;
+                        //计算当前单据不含税金额
                         for (int j = 0; j < Relationinfo.Count; j++)
                         {
-                            AmountInDutySum = AmountInDutySum + Relationinfo[j].AmountInDuty;
+                            AmountNoDutySum = AmountNoDutySum + Relationinfo[j].AmountNoDuty;
                         }
 
                         //如果当前发票就小于拆分后的最大不含税的发票额度，则无需拆分，可直接开
-                        if (AmountInDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
+                        if (AmountNoDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
                         {
                             MessageDxUtil.ShowError($"当前发票无需拆分，发票不含税金额小于最大不含税限额！");
                             return;
@@ -1033,6 +1045,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         {
                             UpdateBillRelationInfoRate(tempId, Int32.Parse(g.TaxInvoiceDuty));
                         }
+                        // The lines are read again so the split below carries the rate just written.
+                        Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
+                        Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
 
 
                         List<GarvoDex_BillRelationInfo> MakeList = new List<GarvoDex_BillRelationInfo>();
@@ -1121,15 +1136,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         string filter = string.Format(" BillID='{0}'", (tempId ?? "").Replace("'", "''"));
                         var Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
                         Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
-                        decimal AmountInDutySum = 0;
-                        //计算当前单据含税金额
+                        decimal AmountNoDutySum = 0;
+                        //计算当前单据不含税金额
                         for (int j = 0; j < Relationinfo.Count; j++)
                         {
-                            AmountInDutySum = AmountInDutySum + Relationinfo[j].AmountInDuty;
+                            AmountNoDutySum = AmountNoDutySum + Relationinfo[j].AmountNoDuty;
                         }
 
                         //如果当前发票就小于拆分后的最大不含税的发票额度，则无需拆分，可直接开
-                        if (AmountInDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
+                        if (AmountNoDutySum < MaxInvoiceNoDuty && MaxInvoiceNoDuty != 0)
                         {
                             MessageDxUtil.ShowError($"当前发票无需拆分，发票不含税金额小于最大不含税限额！");
                             return;
@@ -1143,6 +1158,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         {
                             UpdateBillRelationInfoRate(tempId, Int32.Parse(g.TaxInvoiceDuty));
                         }
+                        // The lines are read again so the split below carries the rate just written.
+                        Relationinfo = BLLFactory<GarvoDex_BillRelation>.Instance.Find(filter);
+                        Relationinfo = Relationinfo.OrderBy(a => a.AmountNoDuty).ToList();
 
 
                         List<GarvoDex_BillRelationInfo> MakeList = new List<GarvoDex_BillRelationInfo>();
