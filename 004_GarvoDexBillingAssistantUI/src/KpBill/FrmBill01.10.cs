@@ -269,11 +269,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     // The tax is rounded to 2 places with halves away from zero, and AmountNoDuty
                     // absorbs the difference, so tax plus net always equals AmountInDuty. For
                     // example, 113.00 tax-inclusive with tax 13.005 gives tax 13.01, net 99.99
-                    // and, for 3 units, a net price of 33.33. A ProductNum of 0 makes the decimal
-                    // division throw.
+                    // and, for 3 units, a net price of 33.33. A ProductNum of 0 keeps the stored
+                    // net price.
                     br.DutyNum = Math.Round(br.DutyNum, 2, MidpointRounding.AwayFromZero);
                     br.AmountNoDuty = amount - br.DutyNum;
-                    br.PriceNoDuty = br.AmountNoDuty / br.ProductNum;
+                    if (br.ProductNum != 0) br.PriceNoDuty = br.AmountNoDuty / br.ProductNum;
                     BLLFactory<GarvoDex_BillRelation>.Instance.Update(br, br.ID);
                 }
                 #endregion
@@ -354,8 +354,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         GarvoDex_BillInfo info1 = new GarvoDex_BillInfo();
                         info1.ID = GenerateId();
                         // Unlike the split by rate, this bill does not copy ExtendField9 and
-                        // ExtendField10 after the totals. It sets them here instead, but only on
-                        // the oil bill; the non-oil bill below never receives them.
+                        // ExtendField10 after the totals. It sets them here instead, and so does
+                        // the non-oil bill below.
                         info1.SaleNo = "C-" + oldBill.SaleNo + "-M01";
                         info1.Status = oldBill.Status;
                         info1.Type = oldBill.Type;
@@ -410,6 +410,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         info2.Reviewer = oldBill.Reviewer;
                         info2.ExtendField1 = oldBill.ExtendField1;
                         info2.CreateTime = DateTime.Now;
+                        info2.ExtendField9 = oldBill.ExtendField9;
+                        info2.ExtendField10 = oldBill.ExtendField10;
                         decimal productNum = 0;
                         decimal amountInDuty = 0;
                         foreach (var oldbillrelat in temp2)

@@ -445,6 +445,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         model2.Reviewer = mobel.Reviewer;
                         model2.ExtendField1 = mobel.ExtendField1;
                         model2.CreateTime = DateTime.Now;
+                        model2.ExtendField9 = mobel.ExtendField9;
+                        model2.ExtendField10 = mobel.ExtendField10;
 
                         decimal num1 = 0;
                         decimal sum1 = 0;
@@ -616,7 +618,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             //不含税金额 = 含税总价 - 税额
                             item.AmountNoDuty = amountDuty - item.DutyNum;
                             //不含税单价 = 不含税金额 / 数量
-                            item.PriceNoDuty = item.AmountNoDuty / item.ProductNum;
+                            if (item.ProductNum != 0)
+                                item.PriceNoDuty = item.AmountNoDuty / item.ProductNum;
 
                             // Each detail row is written back under its own ID, so nothing is
                             // re-inserted.
