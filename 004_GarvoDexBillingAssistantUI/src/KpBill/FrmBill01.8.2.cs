@@ -148,15 +148,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             // treated as success and returns whatever the ref outputs hold.
                             if (checkResult == 100)
                             {
-                                // Printing is only driven when the caller asked for it and the
-                                // check reported that printing is under way (bPrinting). Otherwise
-                                // only the temp data is cleared.
-                                if (isPrint && bPrinting)
+                                // The print window is handled whenever the check reported that
+                                // printing is under way (bPrinting). Otherwise only the temp data
+                                // is cleared.
+                                if (bPrinting)
                                 {
                                     if (kp.PrintFp())//等待打印窗口
                                     {
-                                        // Inside this branch isPrint is always true, so
-                                        // ClosePrintWindow is never reached from here.
+                                        // When the caller did not ask for printing, the print
+                                        // window is closed instead of printed.
                                         if (!isPrint)
                                         {
                                             kp.ClosePrintWindow();
@@ -343,10 +343,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         // and account. The remark is only passed when FlagExportRemark is "1".
                         kp.WriteCustomerInfoWait(item.CustomerName, item.CustomerDutyNo, item.CustomerInfo + item.CustomerTelephone, item.CustomerBankName + item.CustomerBank, globalParameter.FlagExportRemark == "1" ? item.ExtendField5 : string.Empty, item.Payee, item.Reviewer);
 
-                        // If the Excel file cannot be created, the import steps are skipped but
-                        // result stays true, so the code and number are still read from the window
-                        // below.
+                        // If the Excel file cannot be created, the method returns false without
+                        // reading the code and number from the window.
                         isCreate = CreateFpCopyDataToExcel(category, item, sub_data, excelName, out dataFile);
+                        if (!isCreate)
+                        {
+                            MessageDxUtil.ShowTips("生成发票清单文件失败。");
+                            result = false;
+                            return false;
+                        }
                         if (isCreate)
                         {
                             LogUtil.Log(true, "打开发票清单");
@@ -542,8 +547,14 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         isCreate = exportDZFP(xmlFile, item, globalParameter, item.ID);
                     }
 
-                    // If XML creation fails, the load steps are skipped but the window's code and
-                    // number are still read and returned as success.
+                    // If XML creation fails, the method returns false without reading the
+                    // window's code and number.
+                    if (!isCreate)
+                    {
+                        MessageDxUtil.ShowTips("生成xml文件失败。");
+                        result = false;
+                        return false;
+                    }
                     if (isCreate)
                     {
                         if (!kp.OpenLoadXml(globalParameter.flagJSKP))
