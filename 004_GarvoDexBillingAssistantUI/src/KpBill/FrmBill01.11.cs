@@ -72,9 +72,14 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 GarvoDex_BillInfo bill = BLLFactory<GarvoDex_Bill>.Instance.FindByID(id);//根据单据id查询单据
                 string condition = string.Format(" BillID='{0}'", id.Replace("'", "''"));
                 List<GarvoDex_BillRelationInfo> billrelations = BLLFactory<GarvoDex.BillingAssistant.BLL.GarvoDex_BillRelation>.Instance.Find(condition);//根据单据id查询单据详情
-                // Convert.ToDecimal uses the current culture and throws on text that is not a
-                // number. This line is outside the try, so that exception is not caught here.
-                decimal amount = Convert.ToDecimal(txtInvoiceAmount.Text);//分摊金额
+                // The amount is read in the current culture; text that is not a number is
+                // refused here with a message.
+                decimal amount;//分摊金额
+                if (!decimal.TryParse(txtInvoiceAmount.Text, out amount))
+                {
+                    MessageDxUtil.ShowError("分摊金额格式不正确！");
+                    return;
+                }
                 // If the target already equals the bill's invoice amount stored in ExtendField3,
                 // nothing is created. Convert.ToDecimal throws here if ExtendField3 is not
                 // numeric, and this happens outside the try.
@@ -153,8 +158,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             billRelation.AmountInDuty += invoiceAmountNew - total;
                         }
                         // Both unit prices divide by ProductNum, so a line with zero quantity
-                        // throws here. Lines already inserted before the failure are not removed
-                        // by the catch.
+                        // throws here. Lines already inserted before the failure are removed by
+                        // the catch.
                         billRelation.PriceInDuty = billRelation.AmountInDuty / billRelation.ProductNum;//含税单价
                         // DutyPercent is a whole percentage. Example: 113.00 with DutyPercent 13
                         // gives tax 13.00 (to the cent) and 100.00 without tax.
@@ -179,7 +184,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     bt.ExtendField10 = bill.ExtendField10;
                     // Any remainder that is not carried, or any rounding in the decimal sums,
                     // makes total2 differ from the target. The user then decides whether to go on.
-                    // Choosing No leaves the inserted lines in place without a bill record.
+                    // Choosing No removes the inserted lines.
                     if (total2 != Convert.ToDecimal(amount))
                     {
                         if (MessageBox.Show("按数量进行分摊：分摊后开票金额与分摊金额有误差，是否继续？", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -190,7 +195,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             {
                                 // The original bill is marked with Status 100 before the new bill
                                 // is inserted. If the insert then fails, the original is still
-                                // marked and no message is shown.
+                                // marked; the new lines are removed and 分摊失败 is shown.
                                 string updateSql = string.Format("Update GarvoDex_Bill set Status=100 where id='{0}'", id.Replace("'", "''"));//更改单据状态
                                 bool BillStatus = BLLFactory<GarvoDex_Bill>.Instance.Update(CommandType.Text, updateSql);
                                 if (BillStatus)
@@ -240,10 +245,14 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             return;
                         }
                     }
+                    BLLFactory<GarvoDex.BillingAssistant.BLL.GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", bt.ID));//删除货品与单据的关系
+                    System.Windows.Forms.MessageBox.Show("分摊失败");
+                    BindData();
                 }
                 catch (Exception ex)
                 {
                     LogTextHelper.Error(ex);
+                    BLLFactory<GarvoDex.BillingAssistant.BLL.GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", bt.ID));
                     MessageDxUtil.ShowError(ex.Message);
                 }
             }
@@ -292,7 +301,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 GarvoDex_BillInfo bill = BLLFactory<GarvoDex_Bill>.Instance.FindByID(id);//根据单据id查询单据
                 string condition = string.Format(" BillID='{0}'", id.Replace("'", "''"));
                 List<GarvoDex_BillRelationInfo> billrelations = BLLFactory<GarvoDex.BillingAssistant.BLL.GarvoDex_BillRelation>.Instance.Find(condition);//根据单据id查询单据详情
-                decimal amount = Convert.ToDecimal(txtInvoiceAmount.Text);//分摊金额
+                decimal amount;//分摊金额
+                if (!decimal.TryParse(txtInvoiceAmount.Text, out amount))
+                {
+                    MessageDxUtil.ShowError("分摊金额格式不正确！");
+                    return;
+                }
                 if (amount == Convert.ToDecimal(bill.ExtendField3))
                 {
                     System.Windows.Forms.MessageBox.Show("分摊金额与单据" + bill.SaleNo + "开票金额一致，无需分摊！");
@@ -387,7 +401,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             {
                                 // The source bill is set to Status 100 before the derived bill is
                                 // inserted. A failed insert therefore leaves the source marked
-                                // with no new bill and no message.
+                                // with no new bill; its lines are removed and 分摊失败 is shown.
                                 string updateSql = string.Format("Update GarvoDex_Bill set Status=100 where id='{0}'", id.Replace("'", "''"));//更改单据状态
                                 bool BillStatus = BLLFactory<GarvoDex_Bill>.Instance.Update(CommandType.Text, updateSql);
                                 if (BillStatus)
@@ -437,10 +451,14 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             return;
                         }
                     }
+                    BLLFactory<GarvoDex.BillingAssistant.BLL.GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", bt.ID));//删除货品与单据的关系
+                    System.Windows.Forms.MessageBox.Show("分摊失败");
+                    BindData();
                 }
                 catch (Exception ex)
                 {
                     LogTextHelper.Error(ex);
+                    BLLFactory<GarvoDex.BillingAssistant.BLL.GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", bt.ID));
                     MessageDxUtil.ShowError(ex.Message);
                 }
             }

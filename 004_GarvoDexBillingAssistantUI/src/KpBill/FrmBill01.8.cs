@@ -125,8 +125,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
         /// </summary>
         private void QuantitySharing_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            // Only an empty box is rejected here; a non-numeric entry fails later, when
-            // Convert.ToDecimal reads it.
+            // Only an empty box is rejected here; a non-numeric entry is rejected later, when
+            // the amount is parsed.
             if (string.IsNullOrEmpty(this.txtInvoiceAmount.Text))
             {
                 MessageDxUtil.ShowError("分摊金额不可为空！");
@@ -175,7 +175,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 // The target is compared with the header's ExtendField3, the bill's current
                 // invoice amount. When the two are equal, no rows are written and the grid is
                 // simply reloaded.
-                decimal invoiceamount = Convert.ToDecimal(this.txtInvoiceAmount.Text);
+                decimal invoiceamount;
+                if (!decimal.TryParse(this.txtInvoiceAmount.Text, out invoiceamount))
+                {
+                    MessageDxUtil.ShowError("分摊金额格式不正确！");
+                    return;
+                }
                 //判断分摊金额与开票金额是否一致
                 if (invoiceamount == Convert.ToDecimal(entity.ExtendField3))
                 {
@@ -328,6 +333,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 return;
                             }
                         }
+                        else
+                        {
+                            BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", addEntity.ID));
+                        }
                     }
                     else
                     {
@@ -360,8 +369,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 catch (Exception ex)
                 {
                     // Exceptions thrown after the try begins, such as division by zero, are logged
-                    // and shown. Lines inserted before the failure are not removed here.
+                    // and shown. Lines inserted before the failure are removed here.
                     LogTextHelper.Error(ex);
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", addEntity.ID));
                     MessageDxUtil.ShowError(ex.Message);
                 }
             }
@@ -421,7 +431,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                 // Here zeroquantitysum, declared below, is a count of flagged rows rather than a
                 // quantity sum.
-                decimal invoiceamount = Convert.ToDecimal(this.txtInvoiceAmount.Text);
+                decimal invoiceamount;
+                if (!decimal.TryParse(this.txtInvoiceAmount.Text, out invoiceamount))
+                {
+                    MessageDxUtil.ShowError("分摊金额格式不正确！");
+                    return;
+                }
                 //判断分摊金额与开票金额是否一致
                 if (invoiceamount == Convert.ToDecimal(entity.ExtendField3))
                 {
@@ -560,6 +575,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 return;
                             }
                         }
+                        else
+                        {
+                            BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", addEntity.ID));
+                        }
                     }
                     else
                     {
@@ -591,8 +610,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 catch (Exception ex)
                 {
                     // Errors raised inside the try, such as division by zero or OverflowException,
-                    // are logged and shown without rebinding the grid.
+                    // are logged and shown without rebinding the grid; the lines inserted so far
+                    // are removed.
                     LogTextHelper.Error(ex);
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", addEntity.ID));
                     MessageDxUtil.ShowError(ex.Message);
                 }
             }
