@@ -170,8 +170,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     totalRoundTax += Math.Round(spjesje, 2);
 
                     // When this flag is "0", lines whose ExtendField7 is not "1" are written as
-                    // tax-exempt. Their net amount is added to hjje a second time on top of the
-                    // amount already added above.
+                    // tax-exempt. Their net amount is counted in hjje only once, above.
                     if (param.FlagExportIsTaxFree.Equals("0") == true)
                     {
                         if (det.ExtendField7 != "1") //1免税 0非免税 ,发票免税
@@ -181,7 +180,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             baiWangInvoiceData_Info.sl = "0.00";
                             baiWangInvoiceData_Info.yhzcbz = "1";
                             baiWangInvoiceData_Info.yhzc = "免税";
-                            hjje += Math.Round(det.AmountNoDuty, 2);
                         }
                     }
 
@@ -460,10 +458,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     // with a space in this program.
                     info.ggxh = dprintStr.InsusSubstring(globalSetting.ProductGGXHlenth); //把数据库预留的值全部开出去
                     info.jldw = SecurityElement.Escape(det.ProductUnit.Trim().Replace("\r", "").Replace("\n", ""));
-                    // TrimEnd is applied even without a decimal point, so a quantity of 100
-                    // becomes "1". When all digits are zeros the result is empty and becomes
-                    // "0.00".
-                    info.sl = det.ProductNum.ToString().TrimEnd('0').TrimEnd('.');
+                    // Trailing zeros are trimmed only when a decimal point is present, so a whole
+                    // number such as "100" keeps its zeros.
+                    info.sl = det.ProductNum.ToString().Contains('.') == true ? det.ProductNum.ToString().TrimEnd('0').TrimEnd('.') : det.ProductNum.ToString();
                     info.sl = string.IsNullOrEmpty(info.sl) ? "0.00" : info.sl;
                     info.spbh = det.ProductCode;
                     info.spmc = det.ProductName.InsusSubstring(globalSetting.ProductNamelenth); //把数据库预留的值全部开出去
