@@ -57,9 +57,13 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 var billinfo = BLLFactory<GarvoDex_Bill>.Instance.FindByID(id);
                 string strWhere = string.Format(" BillID='{0}'", EscapeSqlValue(id));
                 var billrelationinfolist = BLLFactory<GarvoDex_BillRelation>.Instance.Find(strWhere);
-                // Convert.ToDecimal throws FormatException on non-numeric text; this runs outside
-                // the try, so it is not caught by the handler below.
-                decimal decinputinvoiceamount = Convert.ToDecimal(txtInvoiceAmount.Text);//获取收入填写的开票金额
+                // Non-numeric text is refused here with a message.
+                decimal decinputinvoiceamount;//获取收入填写的开票金额
+                if (!decimal.TryParse(txtInvoiceAmount.Text, out decinputinvoiceamount))
+                {
+                    MessageDxUtil.ShowError("分摊金额格式不正确！");
+                    return;
+                }
                 // An entered amount equal to the bill's stored invoice total needs no spreading,
                 // so nothing is written; ExtendField3 is parsed as a decimal and throws if it is
                 // not numeric.
@@ -193,7 +197,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                                 // The source bill is marked Status 100 before the new bill header
                                 // is inserted; if that insert returns false, the source stays
-                                // marked and the copied detail rows remain.
+                                // marked and the copied detail rows are removed below.
                                 var result = BLLFactory<GarvoDex_Bill>.Instance.Update(CommandType.Text, sqlmain, null);
 
                                 //保存至数据库                
@@ -259,10 +263,14 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             return;
                         }
                     }
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", FuBill.ID));
+                    System.Windows.Forms.MessageBox.Show("分摊失败");
+                    BindData();//清空
                 }
                 catch (Exception ex)
                 {
                     LogTextHelper.Error(ex);
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", FuBill.ID));
                     MessageDxUtil.ShowError(ex.Message);
                 }
             }
@@ -408,6 +416,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             BindDetail();
                         }
                     }
+                    else
+                    {
+                        BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", FuBill.ID));
+                        System.Windows.Forms.MessageBox.Show("删除失败");
+                    }
                 }
             }
             catch (Exception ex)
@@ -513,6 +526,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             BindDetail();
                         }
                     }
+                    else
+                    {
+                        BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", FuBill.ID));
+                        System.Windows.Forms.MessageBox.Show("删除失败");
+                    }
                 }
             }
             catch (Exception ex)
@@ -537,19 +555,19 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             bool flag = false;
             try
             {
-                // flag keeps only the result of the last delete, so an earlier failure followed by
-                // a success still counts as success.
+                // flag becomes true once any delete succeeds, so the total is refreshed whenever
+                // rows were removed.
                 foreach (var item in infolist)
                 {
-                    flag = BLLFactory<GarvoDex_BillRelation>.Instance.Delete(item.ID);
+                    flag = BLLFactory<GarvoDex_BillRelation>.Instance.Delete(item.ID) || flag;
                 }
                 if (flag)
                 {
                     #region 更新主表总金额
                     if (isdeleteamount)
                     {
-                        // The total is recalculated only when requested, and only when the last
-                        // delete succeeded.
+                        // The total is recalculated only when requested, and only when a delete
+                        // succeeded.
                         string strsql = "update GarvoDex_Bill set ExtendField3=(select sum(AmountInDuty) from GarvoDex_BillRelation where BillID='" + EscapeSqlValue(billid) + "') where ID='" + EscapeSqlValue(billid) + "';";
                         BLLFactory<GarvoDex_Bill>.Instance.Update(CommandType.Text, strsql);
                     }

@@ -96,7 +96,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 GarvoDex_BillInfo Biinfo = BLLFactory<GarvoDex_Bill>.Instance.FindByID(id);
                 string condition = string.Format(" BillID='{0}'", EscapeSql(id));
                 List<GarvoDex_BillRelationInfo> Biinfolist = BLLFactory<GarvoDex_BillRelation>.Instance.Find(condition);
-                decimal InvoiceAmount = Convert.ToDecimal(txtInvoiceAmount.Text);
+                decimal InvoiceAmount;
+                if (!decimal.TryParse(txtInvoiceAmount.Text, out InvoiceAmount))
+                {
+                    MessageDxUtil.ShowError("分摊金额格式不正确！");
+                    return;
+                }
                 // ExtendField3 holds the bill's invoice amount (it is filled from the line total
                 // below), so an equal target means there is nothing to split.
                 if (InvoiceAmount == Convert.ToDecimal(Biinfo.ExtendField3))
@@ -261,11 +266,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             }
                         }
                     }
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", infonew.ID));
+                    System.Windows.Forms.MessageBox.Show("分摊失败");
+                    BindData();
                 }
                 catch (System.Exception ex)
                 {
                     // Any failure in the split (division, conversion or data access) is logged and
-                    // shown. The line rows written so far are not removed here.
+                    // shown. The line rows written so far under the new ID are removed here.
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", infonew.ID));
                     LogTextHelper.Error(ex);
                     MessageDxUtil.ShowError(ex.Message);
                 }
@@ -373,14 +382,25 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
 
                 decimal TotalSales = 0;
                 decimal STotal = 0;
+                decimal keptamount = Biinfolist.Where(p => !Bbrlist.Exists(d => d.ID == p.ID)).Sum(p => p.AmountInDuty);
+                decimal removedamount = Bbrlist.Sum(p => p.AmountInDuty);
                 foreach (GarvoDex_BillRelationInfo billrelationinfo in Biinfolist)
                 {
-                    // Exclusion uses List.Contains, which compares with the entity's Equals,
-                    // against the freshly loaded objects in Bbrlist.
-                    if (Bbrlist.Contains(billrelationinfo))
+                    // Lines are matched by ID.
+                    if (Bbrlist.Exists(p => p.ID == billrelationinfo.ID))
                     {
                         continue;
                     }
+                    // The removed lines' amount is spread over the kept lines in proportion to
+                    // their amounts, so the new bill keeps the original invoice amount.
+                    decimal share = keptamount == 0 ? 0 : Math.Round(removedamount * billrelationinfo.AmountInDuty / keptamount, 2, MidpointRounding.AwayFromZero);
+                    keptamount -= billrelationinfo.AmountInDuty;
+                    removedamount -= share;
+                    billrelationinfo.AmountInDuty += share;
+                    billrelationinfo.PriceInDuty = billrelationinfo.AmountInDuty / billrelationinfo.ProductNum;
+                    billrelationinfo.DutyNum = TaxIn(billrelationinfo.AmountInDuty, billrelationinfo.DutyPercent);
+                    billrelationinfo.AmountNoDuty = billrelationinfo.AmountInDuty - billrelationinfo.DutyNum;
+                    billrelationinfo.PriceNoDuty = billrelationinfo.AmountNoDuty / billrelationinfo.ProductNum;
                     // As in the split, each kept line is reused as a new row with a fresh ID under
                     // the new bill.
                     billrelationinfo.BillID = infonew.ID;
@@ -390,8 +410,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     BLLFactory<GarvoDex_BillRelation>.Instance.Insert(billrelationinfo);
                 }
 
-                // The totals cover only the kept lines, so the new bill's amount is lower by the
-                // removed lines.
+                // The totals cover the kept lines, which now carry the source bill's original amount.
                 infonew.ExtendField2 = TotalSales.ToString();
                 infonew.ExtendField3 = STotal.ToString();
                 infonew.ExtendField4 = "S," + billid;
@@ -428,6 +447,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             BindDetail();
                         }
                     }
+                    else
+                    {
+                        BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", infonew.ID));
+                        System.Windows.Forms.MessageBox.Show("删除失败");
+                    }
+                }
+                else
+                {
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", infonew.ID));
                 }
             }
             catch (Exception exp)
@@ -559,6 +587,15 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             BindDetail(); ;
                         }
                     }
+                    else
+                    {
+                        BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", infonew.ID));
+                        System.Windows.Forms.MessageBox.Show("删除失败");
+                    }
+                }
+                else
+                {
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(string.Format(" BillID='{0}'", infonew.ID));
                 }
             }
             catch (Exception exp)
@@ -579,9 +616,9 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             {
                 foreach (GarvoDex_BillRelationInfo info in infolist)
                 {
-                    // flag holds only the result of the last Delete, so earlier results do not
-                    // decide whether the total is refreshed.
-                    flag = BLLFactory<GarvoDex_BillRelation>.Instance.Delete(info.ID);
+                    // flag becomes true once any Delete succeeds, so the total is refreshed
+                    // whenever rows were removed.
+                    flag = BLLFactory<GarvoDex_BillRelation>.Instance.Delete(info.ID) || flag;
                 }
 
                 // An empty list leaves flag false, so nothing is updated and false is returned.
