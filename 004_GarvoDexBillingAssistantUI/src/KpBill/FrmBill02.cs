@@ -619,6 +619,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             {
                 // Remove summaries.
                 view.GroupSummary.Clear();
+                foreach (GridColumn c in view.Columns) c.Summary.Clear();
 
                 decimal sum = 0.00m;
                 // Each row's DutyNum is rounded to 2 places before it is added. For example, 0.125
@@ -635,8 +636,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 view.OptionsView.ShowGroupedColumns = true;
                 view.OptionsView.ShowGroupPanel = false;
                 GridColumn col1 = view.Columns["Status"];
-                 // A new summary item is added to these columns each time this runs, in addition
-                 // to any added before.
+                 // A new summary item is added to these columns each time this runs, after the
+                 // earlier ones were cleared above.
                  col1.Summary.AddRange(new DevExpress.XtraGrid.GridSummaryItem[] { 
                         new DevExpress.XtraGrid.GridColumnSummaryItem(DevExpress.Data.SummaryItemType.Count, "Status", "记录数：{0}")
                     });
@@ -668,6 +669,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             {
                 // Remove summaries.
                 view.GroupSummary.Clear();
+                foreach (GridColumn c in view.Columns) c.Summary.Clear();
                // Disable column auto-width.
                 view.OptionsView.ColumnAutoWidth = false;
                 // Show the Total Summary.
@@ -857,7 +859,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     // Every line of the surviving bill is deleted and the merged set is
                     // re-inserted. The delete has to come after the list was loaded and collapsed,
                     // because that list is the only copy left of those rows.
-                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(where);
                     listBR.ForEach(c =>
                     {
                         // Unit prices are recomputed from the merged totals, for example 30.00 / 3
@@ -865,6 +866,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         // DivideByZeroException.
                         c.PriceInDuty = c.AmountInDuty / c.ProductNum;
                         c.PriceNoDuty = c.AmountNoDuty / c.ProductNum;
+                    });
+                    BLLFactory<GarvoDex_BillRelation>.Instance.DeleteByCondition(where);
+                    listBR.ForEach(c =>
+                    {
                         BLLFactory<GarvoDex_BillRelation>.Instance.Insert(c);
                     });
 
@@ -963,8 +968,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             newBillInfo.Payee = mainInfo.Payee;
                             newBillInfo.Reviewer = mainInfo.Reviewer;
                             newBillInfo.ExtendField1 = mainInfo.ExtendField1;
-                            // The new bills do not copy the original bill's quantity and amount
-                            // fields (ExtendField2 and ExtendField3).
+                            newBillInfo.ExtendField5 = mainInfo.ExtendField5;
+                            // The quantity and amount fields (ExtendField2 and ExtendField3) are
+                            // totalled from this batch's lines.
+                            newBillInfo.ExtendField2 = newBatchList.Sum(x => x.ProductNum).ToString();
+                            newBillInfo.ExtendField3 = newBatchList.Sum(x => x.AmountInDuty).ToString();
                             newBillInfo.CreateTime = DateTime.Now;
                             BLLFactory<GarvoDex_Bill>.Instance.Insert(newBillInfo);
 
@@ -1029,11 +1037,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     return;
                 }
                 List<int> ct = this.winGridView1.GetCheckedRows();
-                // The first selected row is read before the checked rows are looked at. With
-                // nothing selected, this indexing throws, and the catch below reports it as an
+                // The first selected row is read only when nothing is checked. With nothing
+                // selected either, this indexing throws, and the catch below reports it as an
                 // error.
-                int i = this.winGridView1.gridView1.GetSelectedRows()[0];
-                if (ct.Count == 0) ct.Add(i);
+                if (ct.Count == 0) ct.Add(this.winGridView1.gridView1.GetSelectedRows()[0]);
 
                 foreach (int index in ct)
                 {
@@ -1124,11 +1131,12 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             decimal sumNoduty = 0m;
             decimal sumAmount = 0m;
 
-            // rowNumber counts every loaded line and becomes the size attribute of the item list
-            // below.
+            // rowNumber counts every line that is written and becomes the size attribute of the
+            // item list below.
             int rowNumber = 0;
             foreach (GarvoDex_BillRelationInfo item in list)
             {
+                if (item.ExtendField5 == "1") continue;
                 string PriceInDuty = "";//含税单价
                 string PriceNoDuty = "";//不含税单价
 
@@ -1205,8 +1213,8 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             int size = 1;
             foreach (var detail in list)
             {
-                // Lines with ExtendField5 == "1" are left out of the item list, but the header
-                // totals above still include them.
+                // Lines with ExtendField5 == "1" are left out of the item list, and out of the
+                // header totals above as well.
                 if (detail.ExtendField5 == "1") continue;
                 string PriceInDuty = "";//含税单价
                 string PriceNoDuty = "";//不含税单价

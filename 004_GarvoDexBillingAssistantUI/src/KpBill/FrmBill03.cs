@@ -619,6 +619,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             if (gridView1 != null && gridView1.Columns.Count > 0)
             {
                 gridView1.GroupSummary.Clear();
+                foreach (GridColumn c in gridView1.Columns) c.Summary.Clear();
                 gridView1.OptionsView.ColumnAutoWidth = false;
                 gridView1.OptionsView.GroupFooterShowMode = DevExpress.XtraGrid.Views.Grid.GroupFooterShowMode.VisibleAlways;
                 gridView1.OptionsView.ShowFooter = true;
@@ -661,6 +662,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             if (gridView1 != null && gridView1.Columns.Count > 0)
             {
                 gridView1.GroupSummary.Clear();
+                foreach (GridColumn c in gridView1.Columns) c.Summary.Clear();
 
                 decimal totalmoneny = 0.00M;
                 for (int i = 0; i < gridView1.RowCount; i++)

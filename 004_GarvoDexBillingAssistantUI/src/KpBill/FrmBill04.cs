@@ -531,6 +531,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             {
 
                 gridView.GroupSummary.Clear();
+                foreach (GridColumn c in gridView.Columns) c.Summary.Clear();
                 gridView.OptionsView.ColumnAutoWidth = false;
                 gridView.OptionsView.GroupFooterShowMode = DevExpress.XtraGrid.Views.Grid.GroupFooterShowMode.VisibleAlways;
                 gridView.OptionsView.ShowFooter = true;
@@ -571,6 +572,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             if (gridView != null && gridView.Columns.Count > 0)
             {
                 gridView.GroupSummary.Clear();
+                foreach (GridColumn c in gridView.Columns) c.Summary.Clear();
                 decimal totalNum = 0.00m;
                 for (int i = 0; i < gridView.RowCount; i++)
                 {

@@ -679,6 +679,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             {
                 // Clears earlier group summaries before the footer is set up again.
                 view.GroupSummary.Clear();
+                foreach (GridColumn c in view.Columns) c.Summary.Clear();
                 decimal n = 0.00M;
                 //逐行税额四舍五入保留两位小数后求和
                 for (int i = 0; i < view.RowCount; i++)
@@ -727,6 +728,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
             if (view != null && view.Columns.Count > 0)
             {
                 view.GroupSummary.Clear();
+                foreach (GridColumn c in view.Columns) c.Summary.Clear();
                 decimal n = 0.00M;
                 //逐行税额四舍五入保留两位小数后求和
                 for (int i = 0; i < view.RowCount; i++)
