@@ -1181,35 +1181,33 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             // result entirely.
                             sProductsku = sProductsku.InsusSubstring(Settings.globalSetting.ProductGGXHlenth);
                             int Columns = 0;
-                            // CreateRow replaces any existing row at this index, and the GetCell
-                            // calls below then read style and type from the new row, which holds
-                            // only the cell just created. They do not read from the template's
-                            // original row.
-                            IRow currentRow = sheet.CreateRow(i);
-                            ICell cell = currentRow.CreateCell(Columns);
+                            // An existing template row and its cells are reused, so their style
+                            // and type are kept; missing rows or cells are created.
+                            IRow currentRow = sheet.GetRow(i) ?? sheet.CreateRow(i);
+                            ICell cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);
                             cell.SetCellValue(ExtensionHelper.ExtensionClass.InsusSubstring(item.ProductName, Settings.globalSetting.ProductNamelenth));
 
                             Columns = Columns + 1;
-                            cell = currentRow.CreateCell(Columns);
+                            cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);
                             cell.SetCellValue(item.ProductDutyCode);
                             Columns = Columns + 1;
-                            cell = currentRow.CreateCell(Columns);
+                            cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);
                             cell.SetCellValue(sProductsku);
 
                             Columns = Columns + 1;
-                            cell = currentRow.CreateCell(Columns);
+                            cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);
                             cell.SetCellValue(item.ProductUnit);
 
                             Columns = Columns + 1;
-                            cell = currentRow.CreateCell(Columns);
+                            cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);//"数量",
                             // Quantity and unit price are rounded to 13 places after conversion to
@@ -1218,19 +1216,19 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             cell.SetCellValue(Math.Round((double)item.ProductNum,13));
 
                             Columns = Columns + 1;
-                            cell = currentRow.CreateCell(Columns);
+                            cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);
                             cell.SetCellValue(Math.Round((double)item.PriceInDuty, 13));//"单价",
 
                             Columns = Columns + 1;
-                            cell = currentRow.CreateCell(Columns);
+                            cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);//"金额",
                             cell.SetCellValue(Math.Round((double)item.AmountInDuty, 2));
 
                             Columns = Columns + 1;
-                            cell = currentRow.CreateCell(Columns);
+                            cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                             cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                             cell.SetCellType(currentRow.GetCell(Columns).CellType);//"税率",
                             // DutyPercent is stored as a whole percentage, and the sheet takes a
@@ -1255,7 +1253,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                                 {
                                     if (item.DutyPercent == 0)
                                     {
-                                        cell = currentRow.CreateCell(Columns);
+                                        cell = currentRow.GetCell(Columns) ?? currentRow.CreateCell(Columns);
                                         cell.CellStyle = currentRow.GetCell(Columns).CellStyle;
                                         cell.SetCellType(currentRow.GetCell(Columns).CellType);
                                         cell.SetCellValue("免税");
@@ -1266,7 +1264,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                             i = i + 1;
                         }
                         // If i is still at fisrtRow, the list was empty and nothing is saved. An
-                        // error box is shown, but the method still returns the success message.
+                        // error box is shown, and the method returns the failure message.
                         if (i > fisrtRow)
                         {
                             sheet.ForceFormulaRecalculation = true;
@@ -1289,10 +1287,10 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 }
 
 
-                // This success text is assigned even when no rows were written and no file was
-                // created, because isCreateSuccessful is never read; the caller shows whatever
-                // string comes back.
-                result = "数电票(全电票)明细" + fileName + "导出成功。\r\n";
+                // This success text is assigned only when the file was written; the caller shows
+                // whatever string comes back.
+                if (isCreateSuccessful)
+                    result = "数电票(全电票)明细" + fileName + "导出成功。\r\n";
             }
             catch (System.Exception exception)
             {
