@@ -199,7 +199,7 @@ namespace GarvoDex.Tests
             Answering(voidedTab.BindData);
             Click(voidedTab, "toolStripButton2_Click", voided, merged);
             Assert.Equal(0, BLLFactory<GarvoDex_Bill>.Instance.FindByID(voided.ID).Status);
-            Assert.Equal((0m, 0), BLLFactory<GarvoDex_BillRelation>.Instance.Find($" BillID='{voided.ID}'").Select(l => (l.AmountNoDuty, l.DutyPercent)).Single());
+            Assert.Equal((113m, 0), BLLFactory<GarvoDex_BillRelation>.Instance.Find($" BillID='{voided.ID}'").Select(l => (l.AmountNoDuty, l.DutyPercent)).Single());
             Assert.Null(BLLFactory<GarvoDex_Bill>.Instance.FindByID(merged.ID));
             Assert.Empty(BLLFactory<GarvoDex_BillRelation>.Instance.Find($" BillID='{merged.ID}'"));
             Assert.Equal((0, "-"), (BLLFactory<GarvoDex_Bill>.Instance.FindByID(source.ID).Status, BLLFactory<GarvoDex_Bill>.Instance.FindByID(source.ID).Type));

@@ -740,11 +740,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         else
                         {
                             // A bill with no ExtendField4 is restored in place. Its lines get tax
-                            // and both tax-free fields set to 0, unlike the branches above, which
-                            // copy the tax-inclusive values over.
+                            // set to 0 and, as in the branches above, take the tax-inclusive
+                            // figures as the tax-free ones.
                             string sql = "Update GarvoDex_Bill set Status=0,Type='-' where id='" + SqlSafe(BillId) + "'";
                             BLLFactory<GarvoDex_Bill>.Instance.Update(System.Data.CommandType.Text, sql);
-                            sql = "Update GarvoDex_BillRelation set DutyPercent=0,DutyNum=0,PriceNoDuty=0,AmountNoDuty=0 where BillID='" + SqlSafe(BillId) + "'";
+                            sql = "Update GarvoDex_BillRelation set DutyPercent=0,DutyNum=0,PriceNoDuty=PriceInDuty,AmountNoDuty=AmountInDuty where BillID='" + SqlSafe(BillId) + "'";
                             BLLFactory<GarvoDex_BillRelation>.Instance.Update(System.Data.CommandType.Text, sql);
                         }
                     }
