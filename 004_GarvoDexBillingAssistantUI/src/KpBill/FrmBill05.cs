@@ -487,21 +487,26 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                 gridview.OptionsView.ShowGroupPanel = false;
 
                 DevExpress.XtraGrid.Columns.GridColumn gridColumn1 = gridview.Columns["ProductCode"];
-                // This adds to the column's existing summaries without clearing them first.
+                // Each column's summaries are cleared before adding, so repeated calls do not
+                // stack footer items.
+                gridColumn1.Summary.Clear();
                 gridColumn1.Summary.AddRange(new DevExpress.XtraGrid.GridSummaryItem[] {
                     new DevExpress.XtraGrid.GridColumnSummaryItem(DevExpress.Data.SummaryItemType.Count, "ProductCode", "合计：") });
 
                 DevExpress.XtraGrid.Columns.GridColumn gridColumn2 = gridview.Columns["SumProductNum"];
+                gridColumn2.Summary.Clear();
                 gridColumn2.Summary.AddRange(new DevExpress.XtraGrid.GridSummaryItem[] {
                     new DevExpress.XtraGrid.GridColumnSummaryItem(DevExpress.Data.SummaryItemType.Sum, "SumProductNum", "{0:N4}") });
                  gridColumn2.GetBestWidth();
 
                 DevExpress.XtraGrid.Columns.GridColumn gridColumn3 = gridview.Columns["SumAmountInDuty"];
+                gridColumn3.Summary.Clear();
                 gridColumn3.Summary.AddRange(new DevExpress.XtraGrid.GridSummaryItem[] {
                     new DevExpress.XtraGrid.GridColumnSummaryItem(DevExpress.Data.SummaryItemType.Sum, "SumAmountInDuty", "{0:C2}") });
                 gridColumn3.GetBestWidth();
 
                 DevExpress.XtraGrid.Columns.GridColumn gridColumn4 = gridview.Columns["SumDutyNum"];
+                gridColumn4.Summary.Clear();
                 gridColumn4.Summary.AddRange(new DevExpress.XtraGrid.GridSummaryItem[] {
                     new DevExpress.XtraGrid.GridColumnSummaryItem(DevExpress.Data.SummaryItemType.Sum, "SumDutyNum", "{0:N2}") });
                 gridColumn4.GetBestWidth();
@@ -676,12 +681,11 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         }
                         else
                         {
-                            // A plain invoice is reset in place. Unlike the cases above, its
-                            // no-tax price and amount are set to 0 instead of being copied from
-                            // the tax-inclusive values.
+                            // A plain invoice is reset in place. As in the cases above, its
+                            // no-tax price and amount are copied from the tax-inclusive values.
                             string cmdText = string.Format("Update GarvoDex_Bill set Status=0,Type='-' where id='{0}'", id.Replace("'", "''"));
                             BLLFactory<GarvoDex_Bill>.Instance.Update(CommandType.Text, cmdText);
-                            cmdText = string.Format("Update GarvoDex_BillRelation set DutyPercent=0,DutyNum=0,PriceNoDuty=0,AmountNoDuty=0 where BillID='{0}'", id.Replace("'", "''"));
+                            cmdText = string.Format("Update GarvoDex_BillRelation set DutyPercent=0,DutyNum=0,PriceNoDuty=PriceInDuty,AmountNoDuty=AmountInDuty where BillID='{0}'", id.Replace("'", "''"));
                             BLLFactory<GarvoDex_BillRelation>.Instance.Update(CommandType.Text, cmdText);
                         }
 
