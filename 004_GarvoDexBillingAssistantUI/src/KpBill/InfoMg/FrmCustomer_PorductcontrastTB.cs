@@ -94,11 +94,25 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.InfoMg
                 string columns = "商品编码,商品全名,商品开票名称,税收编码,税收编码名称,规格,型号,基本单位,税率,商品拼音码";
                 this.gridControl1.DisplayColumns = columns;
               
-                dw.DefaultView.RowFilter = string.IsNullOrWhiteSpace(txtProduct.Text) ? "" : string.Format("商品编码 like '%{0}%' or 商品全名 like '%{0}%' or 商品开票名称 like '%{0}%' or 税收编码 like '%{0}%' or 税收编码名称 like '%{0}%' or 规格 like '%{0}%' or 型号 like '%{0}%' or 基本单位 like '%{0}%' or  税率 = '{0}' or  商品拼音码 like '%{0}%'", txtProduct.Text.Trim().Replace("'", "''"));
+                dw.DefaultView.RowFilter = string.IsNullOrWhiteSpace(txtProduct.Text) ? "" : string.Format("商品编码 like '%{0}%' or 商品全名 like '%{0}%' or 商品开票名称 like '%{0}%' or 税收编码 like '%{0}%' or 税收编码名称 like '%{0}%' or 规格 like '%{0}%' or 型号 like '%{0}%' or 基本单位 like '%{0}%' or  税率 = '{1}' or  商品拼音码 like '%{0}%'", EscapeLikeValue(txtProduct.Text.Trim()), txtProduct.Text.Trim().Replace("'", "''"));
                 
                 this.gridControl1.DataSource = dw;
                
             }
+        }
+        private static string EscapeLikeValue(string value)
+        {
+            var sb = new System.Text.StringBuilder();
+            foreach (char c in value)
+            {
+                if (c == '*' || c == '%' || c == '[' || c == ']')
+                    sb.Append('[').Append(c).Append(']');
+                else if (c == '\'')
+                    sb.Append("''");
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
         #region 查询过滤下拉框相关
         #region 客户控件相关
@@ -217,7 +231,7 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.InfoMg
                 }
                 else
                 {
-                    view.RowFilter = string.Format("商品编码 like '%{0}%' or 商品全名 like '%{0}%' or 商品开票名称 like '%{0}%' or 税收编码 like '%{0}%' or 税收编码名称 like '%{0}%' or 规格 like '%{0}%' or 型号 like '%{0}%' or 基本单位 like '%{0}%' or  税率 = '{0}' or  商品拼音码 like '%{0}%'", text.Trim().Replace("'", "''"));
+                    view.RowFilter = string.Format("商品编码 like '%{0}%' or 商品全名 like '%{0}%' or 商品开票名称 like '%{0}%' or 税收编码 like '%{0}%' or 税收编码名称 like '%{0}%' or 规格 like '%{0}%' or 型号 like '%{0}%' or 基本单位 like '%{0}%' or  税率 = '{1}' or  商品拼音码 like '%{0}%'", EscapeLikeValue(text.Trim()), text.Trim().Replace("'", "''"));
                 }
 
             }
