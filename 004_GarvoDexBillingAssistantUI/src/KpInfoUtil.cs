@@ -106,7 +106,7 @@ namespace GarvoDex.BillingAssistant.UI
                         HttpResult result = http.GetHtml(item);
                         string cookie = result.Cookie;
 
-                        item.URL = string.Format(url2, cName);
+                        item.URL = string.Format(url2, Uri.EscapeDataString(cName));
                         item.Referer = url1;
                         item.Cookie = cookie;
                         result = http.GetHtml(item);
@@ -404,10 +404,13 @@ namespace GarvoDex.BillingAssistant.UI
                 Encoding encoding = Encoding.GetEncoding("utf-8");
                 IDictionary<String, string> parames = new Dictionary<String, string>();
                 parames.Add("spmc", cName);
-                HttpWebResponse resp = HttpPostUnit.CreatePostHttpResponse(httpUrl, parames, encoding);
-                System.IO.Stream stream = resp.GetResponseStream();
-                System.IO.StreamReader reader = new System.IO.StreamReader(stream);
-                string content = reader.ReadToEnd();
+                string content;
+                using (HttpWebResponse resp = HttpPostUnit.CreatePostHttpResponse(httpUrl, parames, encoding))
+                using (System.IO.Stream stream = resp.GetResponseStream())
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(stream))
+                {
+                    content = reader.ReadToEnd();
+                }
                 ProductCode pcode = JsonConvert.DeserializeObject<ProductCode>(content);
                 // If the body deserializes to null, ci already exists here, so an empty product
                 // info is returned instead of null.
