@@ -108,6 +108,8 @@ namespace GarvoDex.BillingAssistant.UI
             {
                 var frm = new AccountBook.FrmAccountBookManage();
                 frm.ShowDialog();
+                config = new AppConfig();
+                connstr = config.GetConnectionString("sqlserver");
                 if (!Portal.gc.userParaFinished)
                 {
                     if (MessageDxUtil.ShowYesNoAndTips("请先配置数据库连接 ，是否继续？") == DialogResult.Yes)
@@ -115,6 +117,7 @@ namespace GarvoDex.BillingAssistant.UI
                         // The method calls itself so the dialog is offered again until the setup
                         // finishes or the user declines. Declining ends the process outright.
                         InitUserRelated();
+                        return;
                     }
                     else
                     {
