@@ -28,7 +28,7 @@ namespace GarvoDex.BillingAssistant.UI.Other
                 int byteCount = Encoding.Default.GetByteCount(str);
                 int length = str.Length;
                 int num = 0;
-                int num2 = 0;
+                int num2 = length;
                 // When the whole string already fits under Encoding.Default, it is returned
                 // unchanged and no per-char counting runs.
                 bool flag2 = byteCount > len;
