@@ -38,6 +38,7 @@ namespace GarvoDex.BillingAssistant.UI
                 p.StartInfo.RedirectStandardError = true;   //重定向标准错误输出
                 p.StartInfo.CreateNoWindow = false;         //显示程序窗口
                 p.Start();//启动程序
+                p.BeginErrorReadLine();
                 //向cmd窗口发送输入信息
                 p.StandardInput.WriteLine(cmd);
                 //向标准输入写入要执行的命令。这里使用&是批处理命令的符号，表示前面一个命令不管是否执行成功都执行后面(exit)命令，如果不执行exit命令，后面调用ReadToEnd()方法会假死
