@@ -19,6 +19,7 @@ namespace GarvoDex.BillingAssistant.UI.Settings
     public partial class FrmSettings : BaseForm
     {
         protected int mozitem = 0;
+        private bool mozitemGiven = false;
         public FrmSettings()
         {
             InitializeComponent();
@@ -26,6 +27,7 @@ namespace GarvoDex.BillingAssistant.UI.Settings
         public FrmSettings(int item)
         {
             mozitem = item;
+            mozitemGiven = true;
             InitializeComponent();
         }
 
@@ -62,9 +64,11 @@ namespace GarvoDex.BillingAssistant.UI.Settings
             // set.
             LimitRun();
             this.firefoxDialog1.Init();
-            // Index of the last page: two pages give 1 and select "mozItem11", one page gives 0
+            // Unless a starting index was passed and exists, use the index of the last page: two
+            // pages give 1 and select "mozItem11", one page gives 0
             // and selects "mozItem01", and a user with no rights gives -1, so nothing is selected.
-            mozitem = firefoxDialog1.Pages.Keys.Count-1;
+            if (!mozitemGiven || mozitem > firefoxDialog1.Pages.Keys.Count - 1)
+                mozitem = firefoxDialog1.Pages.Keys.Count-1;
             if (mozitem >= 0)
             {
                 switch (mozitem)
