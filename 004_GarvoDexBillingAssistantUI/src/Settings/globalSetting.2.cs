@@ -67,7 +67,7 @@ namespace GarvoDex.BillingAssistant.UI.Settings
 
         /// <summary>
         /// Filter keeps only properties whose names start with it. A null or blank Filter keeps all
-        /// of them. A null property value throws, and the whole save is then dropped silently.
+        /// of them. A null property value throws, and the whole save is then dropped with a message box.
         /// </summary>
         public static void SaveSettings<T>(T par, string Filter = null)
         {
@@ -167,7 +167,10 @@ namespace GarvoDex.BillingAssistant.UI.Settings
                     doc.Save(FileName);
                 }
             }
-            catch { }
+            catch
+            {
+                MessageBox.Show("坐标文件保存失败，请检查");
+            }
         }
 
         /// <summary>
