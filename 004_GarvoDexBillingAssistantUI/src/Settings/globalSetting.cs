@@ -84,12 +84,14 @@ namespace GarvoDex.BillingAssistant.UI.Settings
                 if (ServerType.Equals("163"))
                 {
                     //实例化发送邮箱的smtp服务器，"smtp.163.com"是163的服务器，25为端口
-                    SmtpClient client = new SmtpClient("smtp.163.com", 25);
+                    using (SmtpClient client = new SmtpClient("smtp.163.com", 25))
+                    {
                     client.EnableSsl = true;
                     //构造发送邮箱的用户名和密码，这个密码是让服务器验证用户的名字和密码
                     client.Credentials = new NetworkCredential(sendUser, sendPwd);
                     //构造一个邮件对象 ，这是一个邮件对象，有发送方，接收方，邮件内容
-                    MailMessage Message = new MailMessage();
+                    using (MailMessage Message = new MailMessage())
+                    {
                     // 这是发送方邮箱地址，必须跟上面的验证用户保持一致，服务器也会效验
                     Message.From = (new MailAddress(sendUser));
                     //收件人地址
@@ -107,14 +109,18 @@ namespace GarvoDex.BillingAssistant.UI.Settings
                     client.Timeout = 30000000;
                     //发送邮件,这个地方可能得不到正确的响应，服务端返回的信息为空
                     client.Send(Message);
+                    }
+                    }
 
                 }
                 else if (ServerType.Equals("qq"))
                 {
-                    SmtpClient client = new SmtpClient("smtp.qq.com", 587);
+                    using (SmtpClient client = new SmtpClient("smtp.qq.com", 587))
+                    {
                     client.EnableSsl = true;
                     client.Credentials = new NetworkCredential(sendUser, sendPwd);
-                    MailMessage Message = new MailMessage();
+                    using (MailMessage Message = new MailMessage())
+                    {
                     // EMbody is sent as HTML, so markup in it is rendered by the mail client; the
                     // timeout set below is in milliseconds, 3000000 being 50 minutes, and Send
                     // blocks the calling thread until it finishes or times out.
@@ -134,6 +140,8 @@ namespace GarvoDex.BillingAssistant.UI.Settings
                     client.Timeout = 3000000;
                     //发送邮件,这个地方可能得不到正确的响应，服务端返回的信息为空
                     client.Send(Message);
+                    }
+                    }
                 }
 
             }
@@ -280,7 +288,7 @@ namespace GarvoDex.BillingAssistant.UI.Settings
         /// top element called root. If there is no file, a new one is created. If the file's top
         /// element is not root, the file is rebuilt holding only this element, and anything else in
         /// it is dropped. Otherwise this type's element is replaced or appended. Every exception is
-        /// swallowed, so a failed save is silent.
+        /// caught and reported to the user with a message.
         /// </summary>
         public static void SaveSettings<T>(T par,string Filter=null)
         {
@@ -395,7 +403,7 @@ namespace GarvoDex.BillingAssistant.UI.Settings
             }
             catch
             {
-
+                MessageBox.Show("坐标文件保存失败，请检查");
             }
         }
 
