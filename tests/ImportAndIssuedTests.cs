@@ -12,6 +12,7 @@ using GarvoDex.BillingAssistant.Entity;
 using GarvoDex.BillingAssistant.UI;
 using GarvoDex.BillingAssistant.UI.AccountBook;
 using GarvoDex.BillingAssistant.UI.KpBill;
+using GarvoDex.BillingAssistant.UI.Other;
 using NPOI.XSSF.UserModel;
 using WHC.Framework.ControlUtil;
 using Xunit;
@@ -112,6 +113,8 @@ namespace GarvoDex.Tests
             Assert.Equal((2, 2), (total, insert + modify));
             var p = BLLFactory<GarvoDex_Product>.Instance.FindByCode("ERPP02");
             Assert.Equal(("P2", "垫片", "片", "1040102", "9"), (p.TypeId, p.Name, p.Unit, p.DutyCode, p.ExtendField5));
+            // a spec of 17 wide characters is within the 40 bytes that the sync keeps, counted two a character
+            Assert.Equal("不锈钢平垫片外径十二毫米内径六毫米", TextUnit.CutByteString("不锈钢平垫片外径十二毫米内径六毫米", 40));
         }
 
         [Fact]
@@ -121,30 +124,45 @@ namespace GarvoDex.Tests
             string[][] data = {
                 new[] { "EX-1", "XC01", "丙公司", "91310000Z", "上海", "021-3", "农业银行", "6228", "XP01", "扳手", "10寸", "", "把", "4", "28.25", "113", "13", "1040103", "工具", "" },
                 new[] { "EX-1", "XC01", "丙公司", "91310000Z", "上海", "021-3", "农业银行", "6228", "XP02", "钳子", "", "", "把", "1", "10", "10", "0", "", "", "" },
+                new[] { "EX-1", "XC01", "丙公司", "91310000Z", "上海", "021-3", "农业银行", "6228", "XP04", "卷尺", "", "", "个", "1", "0", "0", "13", "", "", "" },
+                new[] { "EX-2", "XC01", "丙公司", "", "", "", "", "", "XP03", "锉刀", "", "", "把", "1", "5", "5", "13", "", "", "" },
                 new[] { "EX-2", "XC01", "丙公司", "", "", "", "", "", "", "锤子", "", "", "把", "1", "5", "5", "13", "", "", "" } };
-            var wb = new XSSFWorkbook();
-            var sheet = wb.CreateSheet("单据");
-            for (int r = 0; r <= data.Length; r++)
+            DataTable Import()
             {
-                var row = sheet.CreateRow(r);
-                string[] values = r == 0 ? head : data[r - 1];
-                for (int i = 0; i < values.Length; i++) row.CreateCell(i).SetCellValue(values[i]);
+                var wb = new XSSFWorkbook();
+                var sheet = wb.CreateSheet("单据");
+                for (int r = 0; r <= data.Length; r++)
+                {
+                    var row = sheet.CreateRow(r);
+                    string[] values = r == 0 ? head : data[r - 1];
+                    for (int i = 0; i < values.Length; i++) row.CreateCell(i).SetCellValue(values[i]);
+                }
+                string file = Path.Combine(Path.GetTempPath(), "bills_" + Guid.NewGuid().ToString("N") + ".xlsx");
+                using (var fs = File.Create(file)) wb.Write(fs);
+                DataTable t = FormWork.ReadExcel(file);
+                File.Delete(file);
+                new DBUtil().SynExcelBill(t, file, Worker, out int bills, out int insertBills, out int failBills, out int lines, out int insertLines, out int failLines, out DataTable imported);
+                Assert.Equal((2, 1, 5), (bills, failBills, lines));
+                return imported;
             }
-            string file = Path.Combine(Path.GetTempPath(), "bills_" + Guid.NewGuid().ToString("N") + ".xlsx");
-            using (var fs = File.Create(file)) wb.Write(fs);
-            DataTable t = FormWork.ReadExcel(file);
-            File.Delete(file);
-            new DBUtil().SynExcelBill(t, file, Worker, out int bills, out int insertBills, out int failBills, out int lines, out int insertLines, out int failLines, out DataTable result);
-            Assert.Equal((2, 1, 1, 3), (bills, insertBills, failBills, lines));
+            DataTable result = Import();
             Assert.Equal("导入成功", result.Rows[0]["导入结果信息"]);
-            Assert.StartsWith("导入失败", (string)result.Rows[2]["导入结果信息"]);
+            Assert.StartsWith("导入失败", (string)result.Rows[4]["导入结果信息"]);
 
             var bill = BLLFactory<GarvoDex_Bill>.Instance.FindBySaleNo("EX-1");
             Assert.Equal((0, "丙公司", "91310000Z"), (bill.Status, bill.CustomerName, bill.CustomerDutyNo));
             var rows = BLLFactory<GarvoDex_BillRelation>.Instance.Find($" BillID='{bill.ID}'", "order by SortV asc");
-            Assert.Equal(new[] { "XP01", "XP02" }, rows.Select(r => r.ProductCode));
+            Assert.Equal(new[] { "XP01", "XP02", "XP04" }, rows.Select(r => r.ProductCode));
             Assert.Equal((113m, 13, 100m, 25m), (rows[0].AmountInDuty, rows[0].DutyPercent, rows[0].AmountNoDuty, rows[0].PriceNoDuty));
+            // the zero-price line is the gift line, not the bill
+            Assert.Equal(("1", false), (rows[2].ExtendField5, bill.ExtendField5 == "1"));
             Assert.Null(BLLFactory<GarvoDex_Bill>.Instance.FindBySaleNo("EX-2"));
+            Assert.Empty(BLLFactory<GarvoDex_BillRelation>.Instance.Find(" ProductCode='XP03'"));
+
+            // imported again with a new amount, the stored line takes it
+            data[0][14] = "56.5"; data[0][15] = "226"; data[0][13] = "4";
+            Import();
+            Assert.Equal(226m, BLLFactory<GarvoDex_BillRelation>.Instance.Find($" BillID='{bill.ID}' and ProductCode='XP01'").Single().AmountInDuty);
             Assert.Equal("丙公司", BLLFactory<GarvoDex_Customer>.Instance.FindByCode("XC01").Name);
         }
 

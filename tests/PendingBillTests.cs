@@ -175,6 +175,15 @@ namespace GarvoDex.Tests
             var folded = Derived(c.ID).Single();
             Assert.Equal(new[] { ("扳手", 3m, 30m), ("钳子", 1m, 5m) }, Lines(folded.ID).Select(l => (l.ProductName, l.ProductNum, l.AmountInDuty)).OrderBy(x => x.ProductName));
             Assert.Equal(35m, AddUp(new[] { folded }).Single());
+
+            // folded by name and price: lines of one price stay one line although the merged price rounds otherwise
+            Settings(p => p.MProductPara = "1,0,1,0,0,0");
+            var e = Bill("庚公司");
+            var f = Bill("庚公司");
+            Line(e, 3, 3.333m, 13, name: "扳手"); Line(f, 3, 3.333m, 9, name: "扳手");
+            Check(e, f);
+            Click("toolStripButton7", "发票合并完成。");
+            Assert.Equal(new[] { (6m, 20m) }, Lines(Derived(e.ID).Single().ID).Select(l => (l.ProductNum, l.AmountInDuty)));
         }
 
         [Fact]
@@ -203,6 +212,15 @@ namespace GarvoDex.Tests
             Member<TextBox>("txtInvoiceAmount").Text = "310.5";
             Click("NumberSharing", "操作成功");
             Assert.Equal(310.5m, AddUp(Derived(byLines.ID)).Single());
+
+            // shares that miss the target ask first; No leaves no lines behind
+            var declined = Bill();
+            Line(declined, 1, 10, 13); Line(declined, 1, 10, 13); Line(declined, 1, 10, 13); Line(declined, 1, 8, 13, gift: "1");
+            int before = BLLFactory<GarvoDex_BillRelation>.Instance.Find(" 1=1").Count;
+            Check(declined);
+            Member<TextBox>("txtInvoiceAmount").Text = "138";
+            Click("NumberSharing", null, f => DialogResult.No);
+            Assert.Equal((0, before), (Status(declined.ID), BLLFactory<GarvoDex_BillRelation>.Instance.Find(" 1=1").Count));
         }
 
         [Fact]
@@ -265,6 +283,14 @@ namespace GarvoDex.Tests
             var lines = Lines(bill.ID);
             Assert.Equal(new[] { (3, 3.29m, 109.71m), (3, 0.90m, 30m) }, lines.Select(l => (l.DutyPercent, l.DutyNum, l.AmountNoDuty)));
             Assert.Equal(10m, lines[1].PriceNoDuty);
+
+            // a line without quantity (a fee) takes the rate too
+            var fee = Bill();
+            Line(fee, 1, 113, 13);
+            BLLFactory<GarvoDex_BillRelation>.Instance.Insert(new GarvoDex_BillRelationInfo { ID = NewId(), BillID = fee.ID, ProductCode = "FEE", ProductName = "运费", ProductUnit = "", ProductNum = 0, AmountInDuty = 10.3m, DutyPercent = 9, DutyNum = 0.85m, AmountNoDuty = 9.45m, SortV = 2, ExtendField5 = "0" });
+            Check(fee);
+            Click("普票调整ToolStripMenuItem", null);
+            Assert.Equal(new[] { (3, 3.29m), (3, 0.30m) }, Lines(fee.ID).Select(l => (l.DutyPercent, l.DutyNum)));
         }
 
         [Fact]
@@ -320,6 +346,13 @@ namespace GarvoDex.Tests
             Assert.All(parts.SelectMany(p => Lines(p.ID)), l => Assert.Equal((l.AmountInDuty, l.AmountNoDuty), (Math.Round(l.ProductNum * l.PriceInDuty, 2), Math.Round(l.ProductNum * l.PriceNoDuty, 2))));
             Assert.All(parts, p => Assert.InRange(Lines(p.ID).Count, 1, 2));
             Assert.Equal(100, Status(bill.ID));
+
+            // 4 × 140 against 500: 3 units go to the cut line, 1 stays
+            var four = Bill();
+            Line(four, 4, 140, 13);
+            Check(four);
+            Click("按行数和限额拆分ToolStripMenuItem", "发票拆分成功。");
+            Assert.Equal(new[] { (3m, 500m), (1m, 60m) }, Derived(four.ID).Select(p => Lines(p.ID).Single()).Select(l => (l.ProductNum, l.AmountInDuty)).OrderBy(x => -x.Item2));
         }
 
         [Fact]
