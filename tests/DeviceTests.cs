@@ -13,7 +13,7 @@ using Xunit;
 
 namespace GarvoDex.Tests
 {
-    /// <summary>Job 25: pending bills issued through the tax-control device (KpDevice.dll beside the program), the way 批量开票 sends them.</summary>
+    /// <summary>Pending bills issued through the tax-control device (KpDevice.dll beside the program), the way 批量开票 sends them.</summary>
     [Collection("SqlServer")]
     public class DeviceTests : IDisposable
     {

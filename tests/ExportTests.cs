@@ -18,7 +18,7 @@ using Xunit;
 
 namespace GarvoDex.Tests
 {
-    /// <summary>Job 23 (发票导出: invoice files for the invoicing software) and job 30 (全电明细: the lines in the e-invoice template).</summary>
+    /// <summary>发票导出 (invoice files for the invoicing software) and 全电明细 (the lines in the e-invoice template).</summary>
     [Collection("SqlServer")]
     public class ExportTests : IDisposable
     {

@@ -128,7 +128,7 @@ namespace GarvoDex.Tests
         }
     }
 
-    /// <summary>Jobs 15, 17 and 19-24 of the pending tab.</summary>
+    /// <summary>Refresh, merge, apportion, line removal, delete, rate reset and export on the pending tab.</summary>
     [Collection("SqlServer")]
     public class PendingBillTests : PendingTab
     {
@@ -322,7 +322,7 @@ namespace GarvoDex.Tests
         static IEnumerable<Control> Controls(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
     }
 
-    /// <summary>Job 18: every kind of split on the pending tab; the parts keep the bill's total and each line's tax follows its amount.</summary>
+    /// <summary>Every kind of split on the pending tab; the parts keep the bill's total and each line's tax follows its amount.</summary>
     [Collection("SqlServer")]
     public class PendingBillSplitTests : PendingTab
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GarvoDex.Tests
 {
-    /// <summary>Job 33 坐标查找工具 (FrmPositionTool), what runs here: the points and areas named in PosParm.mdb are saved to Positionconfig.xml and read back.</summary>
+    /// <summary>坐标查找工具 (FrmPositionTool), what runs here: the points and areas named in PosParm.mdb are saved to Positionconfig.xml and read back.</summary>
     [Collection("SqlServer")]
     public class PositionToolTests : IDisposable
     {

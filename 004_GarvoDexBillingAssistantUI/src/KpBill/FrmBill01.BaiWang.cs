@@ -9,7 +9,7 @@ using GarvoDex.BillingAssistant.UI.Settings;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill
 {
-    // BaiWangKp, moved here from the left-out FrmBill01.__.cs.
+    // BaiWangKp: issuing through the BaiWang invoicing software.
     public partial class FrmBill01
     {
         /// <summary>

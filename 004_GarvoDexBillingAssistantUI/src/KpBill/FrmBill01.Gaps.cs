@@ -18,7 +18,7 @@ using WHC.Framework.ControlUtil;
 
 namespace GarvoDex.BillingAssistant.UI.KpBill
 {
-    // FrmBill01 members that the kept pieces call and no file declares; exportDZFP/exportNormalFP joined from FrmBill02.
+    // FrmBill01: column layout, Excel and XML export and their checks, split helpers, device and batch issuing.
     public partial class FrmBill01
     {
         private static decimal AssemblyVersion = Convert.ToDecimal(Assembly.GetExecutingAssembly().GetName().Version.ToString().Replace(".", ""));
