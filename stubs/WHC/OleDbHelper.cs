@@ -1,4 +1,4 @@
-// Stand-in for WHC.Framework.Commons.OleDbHelper (MS Access/Jet is not served here): runs the same SQL on a SQLite file (System.Data.SQLite, as parts 001/002 use) at the path the Access connection string names.
+// Stand-in for WHC.Framework.Commons.OleDbHelper (MS Access/Jet is not served here): runs the same SQL on a SQLite file (System.Data.SQLite, as GarvoDex.SqlHelper and GarvoDex.SqlHelperDecode use) at the path the Access connection string names.
 using System;
 using System.Data;
 using System.IO;
