@@ -15,10 +15,10 @@ class TsqlCollation : SqliteFunction
     public override int Compare(string a, string b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase);
 }
 
-class T
+class Token
 {
-    public string s; public char k; public bool sp; // k: w word, p @variable, s 'string', i [ident], n number, o symbol
-    public T(string s, char k, bool sp) { this.s = s; this.k = k; this.sp = sp; }
+    public string Text; public char Kind; public bool SpaceBefore; // Kind: w word, p @variable, s 'string', i [ident], n number, o symbol
+    public Token(string text, char kind, bool spaceBefore) { Text = text; Kind = kind; SpaceBefore = spaceBefore; }
 }
 
 class Engine
@@ -81,7 +81,7 @@ class Engine
         s.Done(rpc ? (byte)0xFE : (byte)0xFD, status, 0, 0);
     }
 
-    void Stmt(List<T> t, ref int i, bool run)
+    void Stmt(List<Token> t, ref int i, bool run)
     {
         string u = U(t, i);
         if (u == ";") { i++; return; }
@@ -107,7 +107,7 @@ class Engine
     }
 
     // Index of the token that ends the statement starting at i (T-SQL needs no semicolons).
-    static int End(List<T> t, int i)
+    static int End(List<Token> t, int i)
     {
         string first = U(t, i);
         int d = 0, cs = 0;
@@ -118,7 +118,7 @@ class Engine
             if (u == "(") d++;
             else if (u == ")") d--;
             if (u == ";" && d == 0) return j;
-            if (d > 0 || t[j].k != 'w') continue;
+            if (d > 0 || t[j].Kind != 'w') continue;
             if (u == "CASE") cs++;
             else if (u == "END" && cs > 0) cs--;
             else if (u == "VALUES") sel = true;
@@ -129,7 +129,7 @@ class Engine
         return t.Count;
     }
 
-    void Run(List<T> t)
+    void Run(List<Token> t)
     {
         string a = U(t, 0), b = U(t, 1);
         if (a == "SET" || a == "PRINT" || a == "GO" || a == "SAVE") return;
@@ -141,7 +141,7 @@ class Engine
         else if (a == "CREATE" && t.Any(x => U(x) == "INDEX"))
         {
             t = Unprefix(t).Where(x => U(x) != "CLUSTERED" && U(x) != "NONCLUSTERED").ToList();
-            Sql(Join(t.Take(Match(t, t.FindIndex(x => x.s == "(")) + 1)), false);
+            Sql(Join(t.Take(Match(t, t.FindIndex(x => x.Text == "(")) + 1)), false);
         }
         else if (a == "ALTER" && b == "TABLE") AlterTable(Unprefix(t));
         else Sql(Join(Tr(t)), a == "INSERT" || a == "UPDATE" || a == "DELETE");
@@ -231,9 +231,9 @@ class Engine
 
     // ---- T-SQL -> SQLite rewriting on tokens ----
 
-    static List<T> Lex(string q)
+    static List<Token> Lex(string q)
     {
-        var r = new List<T>();
+        var r = new List<Token>();
         bool sp = false;
         for (int i = 0; i < q.Length;)
         {
@@ -258,82 +258,82 @@ class Engine
                 for (i++; i < q.Length && (char.IsLetterOrDigit(q[i]) || "_#@$".IndexOf(q[i]) >= 0);) i++;
             }
             else i += i + 1 < q.Length && new[] { "<>", "!=", ">=", "<=", "||" }.Contains(q.Substring(i, 2)) ? 2 : 1;
-            r.Add(new T(q.Substring(st, i - st), k, sp));
+            r.Add(new Token(q.Substring(st, i - st), k, sp));
             sp = false;
         }
         return r;
     }
 
-    static string U(T x) => x.k == 'w' || x.k == 'p' ? x.s.ToUpperInvariant() : x.s;
-    static string U(List<T> t, int i) => i >= 0 && i < t.Count ? U(t[i]) : "";
-    static string Unq(T x) => x.k == 'i' ? x.s.Substring(1, x.s.Length - 2) : x.s;
+    static string U(Token x) => x.Kind == 'w' || x.Kind == 'p' ? x.Text.ToUpperInvariant() : x.Text;
+    static string U(List<Token> t, int i) => i >= 0 && i < t.Count ? U(t[i]) : "";
+    static string Unq(Token x) => x.Kind == 'i' ? x.Text.Substring(1, x.Text.Length - 2) : x.Text;
 
-    static string Join(IEnumerable<T> t)
+    static string Join(IEnumerable<Token> t)
     {
         var b = new StringBuilder();
-        foreach (var x in t) { if (b.Length > 0 && x.sp) b.Append(' '); b.Append(x.s); }
+        foreach (var x in t) { if (b.Length > 0 && x.SpaceBefore) b.Append(' '); b.Append(x.Text); }
         return b.ToString();
     }
 
-    static int Match(List<T> t, int i)
+    static int Match(List<Token> t, int i)
     {
         for (int d = 0; i < t.Count; i++)
-            if (t[i].s == "(") d++;
-            else if (t[i].s == ")" && --d == 0) return i;
+            if (t[i].Text == "(") d++;
+            else if (t[i].Text == ")" && --d == 0) return i;
         return t.Count - 1;
     }
 
-    static List<List<T>> Split(List<T> t, int a, int b)
+    static List<List<Token>> Split(List<Token> t, int a, int b)
     {
-        var r = new List<List<T>> { new List<T>() };
+        var r = new List<List<Token>> { new List<Token>() };
         for (int i = a, d = 0; i < b; i++)
         {
-            if (t[i].s == "(") d++;
-            if (t[i].s == ")") d--;
-            if (t[i].s == "," && d == 0) r.Add(new List<T>());
+            if (t[i].Text == "(") d++;
+            if (t[i].Text == ")") d--;
+            if (t[i].Text == "," && d == 0) r.Add(new List<Token>());
             else r[r.Count - 1].Add(t[i]);
         }
         return r;
     }
 
-    static void Add(List<T> o, string text, bool sp)
+    static void Add(List<Token> o, string text, bool sp)
     {
         var l = Lex(text);
-        l[0].sp = sp;
+        l[0].SpaceBefore = sp;
         o.AddRange(l);
     }
 
     // Drops database and dbo prefixes: master..x, master.dbo.x, [dbo].[x] -> x
-    static List<T> Unprefix(List<T> s)
+    static List<Token> Unprefix(List<Token> s)
     {
-        var o = new List<T>();
+        var o = new List<Token>();
         bool sp = false;
         for (int i = 0; i < s.Count; i++)
         {
-            bool id = s[i].k == 'w' || s[i].k == 'i', dbo = id && Unq(s[i]).Equals("dbo", StringComparison.OrdinalIgnoreCase);
+            bool id = s[i].Kind == 'w' || s[i].Kind == 'i', dbo = id && Unq(s[i]).Equals("dbo", StringComparison.OrdinalIgnoreCase);
             if (id && U(s, i + 1) == "." && (U(s, i + 2) == "." || dbo || U(s, i + 3) == "." && Unq(s[i + 2]).Equals("dbo", StringComparison.OrdinalIgnoreCase)))
             {
-                sp |= s[i].sp;
+                sp |= s[i].SpaceBefore;
                 i += U(s, i + 2) == "." ? 2 : 1;
                 continue;
             }
-            o.Add(sp && !s[i].sp ? new T(s[i].s, s[i].k, true) : s[i]);
+            o.Add(sp && !s[i].SpaceBefore ? new Token(s[i].Text, s[i].Kind, true) : s[i]);
             sp = false;
         }
         return o;
     }
 
-    List<T> Tr(List<T> s)
+    List<Token> Tr(List<Token> s)
     {
         s = Unprefix(s);
-        var o = new List<T>();
+        var o = new List<Token>();
         string limit = null;
         for (int i = 0; i < s.Count; i++)
         {
-            T x = s[i];
+            Token x = s[i];
             string u = U(x);
             int close = U(s, i + 1) == "(" ? Match(s, i + 1) : -1;
-            if (x.k == 'w' && close > 0 && Fn(u, Split(s, i + 2, close), o, x.sp)) { i = close; continue; }
+            if (x.Kind == 'w' && close > 0 && Fn(u, Split(s, i + 2, close), o, x.SpaceBefore)) { i = close; continue; }
             if (u == "(" || u == "WITH" && close > 0 && Hints.Contains(U(s, i + 2)))
             {
                 int e = Match(s, i);
@@ -346,33 +346,33 @@ class Engine
             }
             if (u == "TOP" && (U(o, o.Count - 1) == "SELECT" || U(o, o.Count - 1) == "DISTINCT"))
             {
-                if (close > 0) { limit = Join(Tr(s.GetRange(i + 2, close - i - 2))); i = close; } else limit = s[++i].s;
+                if (close > 0) { limit = Join(Tr(s.GetRange(i + 2, close - i - 2))); i = close; } else limit = s[++i].Text;
                 if (U(s, i + 1) == "PERCENT") { i++; limit = null; }
                 continue;
             }
-            if (u == "@@IDENTITY") { Add(o, "CAST(last_insert_rowid() AS REAL)", x.sp); continue; }
-            string cat = x.k == 'w' && U(s, i - 1) != "." ? Catalog(u) : null;
+            if (u == "@@IDENTITY") { Add(o, "CAST(last_insert_rowid() AS REAL)", x.SpaceBefore); continue; }
+            string cat = x.Kind == 'w' && U(s, i - 1) != "." ? Catalog(u) : null;
             if (cat != null)
             {
-                Add(o, "(" + cat + ")", x.sp);
-                if (!(i + 1 < s.Count && (s[i + 1].k == 'w' || s[i + 1].k == 'i') && !Keywords.Contains(U(s, i + 1)) && !Starts.Contains(U(s, i + 1)))) o.Add(new T(x.s, 'w', true));
+                Add(o, "(" + cat + ")", x.SpaceBefore);
+                if (!(i + 1 < s.Count && (s[i + 1].Kind == 'w' || s[i + 1].Kind == 'i') && !Keywords.Contains(U(s, i + 1)) && !Starts.Contains(U(s, i + 1)))) o.Add(new Token(x.Text, 'w', true));
                 continue;
             }
             o.Add(x);
         }
         // '+' next to text is string concatenation
-        bool Text(int j) => j >= 0 && j < o.Count && (o[j].k == 's' || o[j].k == 'p' && ps.TryGetValue(o[j].s, out var v) && v is string);
+        bool Text(int j) => j >= 0 && j < o.Count && (o[j].Kind == 's' || o[j].Kind == 'p' && ps.TryGetValue(o[j].Text, out var v) && v is string);
         for (bool ch = true; ch;)
         {
             ch = false;
             for (int j = 0; j < o.Count; j++)
-                if (o[j].s == "+" && (Text(j - 1) || Text(j + 1) || U(o, j - 2) == "||" || U(o, j + 2) == "||")) { o[j] = new T("||", 'o', o[j].sp); ch = true; }
+                if (o[j].Text == "+" && (Text(j - 1) || Text(j + 1) || U(o, j - 2) == "||" || U(o, j + 2) == "||")) { o[j] = new Token("||", 'o', o[j].SpaceBefore); ch = true; }
         }
         if (limit != null) Add(o, "LIMIT " + limit, true);
         return o;
     }
 
-    bool Fn(string f, List<List<T>> a, List<T> o, bool sp)
+    bool Fn(string f, List<List<Token>> a, List<Token> o, bool sp)
     {
         string A(int k) => Join(Tr(a[k]));
         string r;
@@ -398,11 +398,11 @@ class Engine
     }
 
     // 'dbo.[Name]' -> 'Name'
-    string Obj(List<T> a) => a.Count == 1 && a[0].k == 's' ? "'" + a[0].s.Trim('\'').Replace("[", "").Replace("]", "").Split('.').Last() + "'" : Join(Tr(a));
+    string Obj(List<Token> a) => a.Count == 1 && a[0].Kind == 's' ? "'" + a[0].Text.Trim('\'').Replace("[", "").Replace("]", "").Split('.').Last() + "'" : Join(Tr(a));
 
-    static string Cast(string e, List<T> ty, string style)
+    static string Cast(string e, List<Token> ty, string style)
     {
-        string b = Unq(ty[0]).ToLowerInvariant(), n = ty.Count > 2 ? ty[2].s : null;
+        string b = Unq(ty[0]).ToLowerInvariant(), n = ty.Count > 2 ? ty[2].Text : null;
         if (b.Contains("char") || b.Contains("text"))
         {
             string f = style == "120" || style == "20" ? "%Y-%m-%d %H:%M:%S" : style == "121" || style == "21" || style == "126" ? "%Y-%m-%d %H:%M:%f"
@@ -413,7 +413,7 @@ class Engine
         if (b.Contains("int") || b == "bit") return $"CAST({e} AS INTEGER)";
         if (b.StartsWith("dec") || b.StartsWith("num") || b.Contains("money"))
         {
-            string sc = ty.Count > 4 ? ty[4].s : b.Contains("money") ? "4" : "0";
+            string sc = ty.Count > 4 ? ty[4].Text : b.Contains("money") ? "4" : "0";
             return sc == "0" ? $"CAST(ROUND(CAST({e} AS REAL)) AS INTEGER)" : $"ROUND(CAST({e} AS REAL), {sc})";
         }
         if (b == "float" || b == "real") return $"CAST({e} AS REAL)";
@@ -432,16 +432,16 @@ class Engine
         return null;
     }
 
-    string CreateTable(List<T> t)
+    string CreateTable(List<Token> t)
     {
-        int p = t.FindIndex(x => x.s == "(");
+        int p = t.FindIndex(x => x.Text == "(");
         var items = Split(t, p + 1, Match(t, p));
         bool ident = items.Any(it => it.Any(x => U(x) == "IDENTITY"));
         var cols = items.Where(it => !(ident && it.Any(x => U(x) == "PRIMARY") && (U(it, 0) == "CONSTRAINT" || U(it, 0) == "PRIMARY"))).Select(it => Col(it, false)).Where(c => c != null);
         return Join(t.Take(p)) + " (" + string.Join(", ", cols) + ")";
     }
 
-    void AlterTable(List<T> t)
+    void AlterTable(List<Token> t)
     {
         if (U(t, 3) == "ADD")
         {
@@ -456,7 +456,7 @@ class Engine
     }
 
     // One column definition or table constraint of CREATE TABLE / ALTER TABLE ADD.
-    string Col(List<T> it, bool add)
+    string Col(List<Token> it, bool add)
     {
         it = it.Where(x => U(x) != "CLUSTERED" && U(x) != "NONCLUSTERED" && U(x) != "ROWGUIDCOL").ToList();
         string f = U(it, 0);
@@ -481,7 +481,7 @@ class Engine
         bool id = rest.Any(x => U(x) == "IDENTITY");
         if (id) ty = "INTEGER PRIMARY KEY AUTOINCREMENT";
         else if (ty.Contains("char") || ty.Contains("text") || ty == "uniqueidentifier") ty += " COLLATE TSQL";
-        var o = new List<T>();
+        var o = new List<Token>();
         for (int k = 0; k < rest.Count; k++)
         {
             string u = U(rest, k);
@@ -490,16 +490,16 @@ class Engine
             if (u == "NOT" && U(rest, k + 1) == "FOR") { k += 2; continue; }
             if (u == "DEFAULT" && k + 1 < rest.Count)
             {
-                int a = k + 1, e = U(rest, a) == "(" ? Match(rest, a) : rest[a].k == 'w' && U(rest, a + 1) == "(" ? Match(rest, a + 1) : U(rest, a) == "-" ? a + 1 : a;
+                int a = k + 1, e = U(rest, a) == "(" ? Match(rest, a) : rest[a].Kind == 'w' && U(rest, a + 1) == "(" ? Match(rest, a + 1) : U(rest, a) == "-" ? a + 1 : a;
                 var g = rest.GetRange(a, e - a + 1);
-                while (g.Count > 2 && g[0].s == "(" && Match(g, 0) == g.Count - 1) g = g.GetRange(1, g.Count - 2);
+                while (g.Count > 2 && g[0].Text == "(" && Match(g, 0) == g.Count - 1) g = g.GetRange(1, g.Count - 2);
                 k = e;
-                if (g.Count == 1 || g.Count == 2 && g[0].s == "-") Add(o, "DEFAULT " + Join(g), true);
+                if (g.Count == 1 || g.Count == 2 && g[0].Text == "-") Add(o, "DEFAULT " + Join(g), true);
                 else if (!add) Add(o, "DEFAULT (" + Join(g) + ")", true);
                 continue;
             }
             o.Add(rest[k]);
         }
-        return it[0].s + " " + ty + " " + Join(Tr(o));
+        return it[0].Text + " " + ty + " " + Join(Tr(o));
     }
 }
