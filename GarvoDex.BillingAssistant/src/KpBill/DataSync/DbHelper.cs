@@ -54,10 +54,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.DataSync
                     }
                 }
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 Mycon.Close();
@@ -73,10 +69,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.DataSync
                 SqlCommand myCmd = new SqlCommand(sql, Mycon);
                 object pkid = myCmd.ExecuteScalar();
                 return pkid;
-            }
-            catch
-            {
-                throw;
             }
             finally
             {
@@ -159,12 +151,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill.DataSync
                 iresult = myCmd.ExecuteNonQuery();
 
                 return iresult;
-            }
-            catch (Exception ex)
-            {
-                ex.ToString();
-
-                throw;
             }
             finally
             {
