@@ -349,7 +349,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                         if (!isCreate)
                         {
                             MessageDxUtil.ShowTips("生成发票清单文件失败。");
-                            result = false;
                             return false;
                         }
                         if (isCreate)
@@ -552,7 +551,6 @@ namespace GarvoDex.BillingAssistant.UI.KpBill
                     if (!isCreate)
                     {
                         MessageDxUtil.ShowTips("生成xml文件失败。");
-                        result = false;
                         return false;
                     }
                     if (isCreate)
